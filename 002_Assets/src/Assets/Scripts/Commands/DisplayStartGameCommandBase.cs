@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.MatchMaking;
+
+namespace Assets.Scripts.Commands
+{
+    /// <summary>
+    /// Shared state for commands that start a game; subclasses build the game data and set up the
+    /// AI players.
+    /// </summary>
+    public abstract class DisplayStartGameCommandBase<TGame, TPlayer, TStatistics> : ICommand where TGame : IBaseGame<TGame,TPlayer,TStatistics>  where TPlayer : IBasePlayer<TPlayer, TStatistics> where TStatistics : IGameStatistics
+    {
+        protected bool local;
+        protected Guid[] aiplayers;
+        protected List<PlayerIdNamePic> PlayerIdNamePics;
+        protected Guid[] localPlayers;
+        protected Guid gameId;
+        protected GameType gameType;
+        protected int turntimeminutes;
+        protected IAdditionalGameData additionalGameData;
+
+        public DisplayStartGameCommandBase(bool local, GameType gameType,Guid[] aiplayers, List<PlayerIdNamePic> playerIdNamePics,Guid[] localplayers,Guid gameid,int turntimeminutes,IAdditionalGameData additionalGameData)
+        {
+            this.local = local;
+            this.aiplayers = aiplayers;
+            PlayerIdNamePics = playerIdNamePics;
+            localPlayers = localplayers;
+            gameId = gameid;
+            this.gameType = gameType;
+            this.turntimeminutes = turntimeminutes;
+
+            this.additionalGameData = additionalGameData;
+            // Replay controls are hidden as soon as the command is built, before it runs.
+            ReplayManager.Instance.ToggleControls(false);
+        }
+
+        protected abstract GameData<TGame, TPlayer, TStatistics> CreateGameData();
+        protected abstract void InitAIs(Guid guid);
+
+        public string MessageAsString()
+        {
+            return string.Empty;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Singleton with no members of its own.
+/// </summary>
+public class SteamStatsAndAchievements : zfMonoBehaviourSingleton<SteamStatsAndAchievements>
+{
+}
