@@ -62,19 +62,19 @@ public class CallToActionGO : MonoBehaviour
         if (game.AwaitingInputFromPlayers.Contains(zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[0].PlayerId) &&
             !zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[0].GetPlayer(game).IsAI)
         {
-            if (game.GamePhase == GamePhase.BoardPhase)
+            if (game.GamePhase == GamePhase.EndPhase)
             {
                 SetText("players_board", game.Players[zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.FocusPlayer].Name);
             }
             else
             {
-                if (game.GamePhase == GamePhase.RoundEndPhase)
+                if (game.GamePhase == GamePhase.LastRoundPhase)
                 {
                     SetText("last_round");
                 }
                 else
                 {
-                    if (game.GamePhase == GamePhase.RegularTurnPhase)
+                    if (game.GamePhase == GamePhase.PlayerTurnPhase)
                     {
                         // During a regular turn, placement prompts appear only while the local
                         // seat is in focus. Otherwise the prompt names whoever's board is focused.

@@ -309,10 +309,10 @@ internal class MainGameScreenManager : IMainGameScreenManagerBase<MainGameScreen
                                 PlayerInfos[index].GetComponent<zfUGUITweener>().StartTransition("Enter");
                                 Run.After(ParameterHolder.Instance.GUIMovementDuration * 0.6f, ()=>
                                 {
-                                    TreasureCounterManager.Instance.PunchTreasures(PlayerInfos[index].PlayerId, TreasureType.Treasure04, 2);
-			                        TreasureCounterManager.Instance.PunchTreasures(PlayerInfos[index].PlayerId, TreasureType.Treasure03, 2);
-			                        TreasureCounterManager.Instance.PunchTreasures(PlayerInfos[index].PlayerId, TreasureType.Treasure02, 2);
-			                        TreasureCounterManager.Instance.PunchTreasures(PlayerInfos[index].PlayerId, TreasureType.Treasure01, 2);
+                                    TreasureCounterManager.Instance.PunchTreasures(PlayerInfos[index].PlayerId, TreasureType.Feather, 2);
+			                        TreasureCounterManager.Instance.PunchTreasures(PlayerInfos[index].PlayerId, TreasureType.Mushroom, 2);
+			                        TreasureCounterManager.Instance.PunchTreasures(PlayerInfos[index].PlayerId, TreasureType.Nut, 2);
+			                        TreasureCounterManager.Instance.PunchTreasures(PlayerInfos[index].PlayerId, TreasureType.Berry, 2);
                                 });
                             });
 
@@ -733,7 +733,7 @@ internal class MainGameScreenManager : IMainGameScreenManagerBase<MainGameScreen
         }
 
         // Any index other than 0 reports the Player 2 focus event.
-        TutorialHelper.Instance.EventTriggered(index == 0 ? TutorialHelper.EventType.FocusPlayer1 : TutorialHelper.EventType.FocusPlayer2);
+        TutorialHelper.Instance.EventTriggered(index == 0 ? TutorialHelper.EventType.OwnMinimap : TutorialHelper.EventType.ForeignMinimap);
         MessageManager.Instance.DisplayFocusPlayer(PlayerInfos[index].PlayerId, false);
     }
 

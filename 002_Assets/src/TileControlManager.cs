@@ -113,7 +113,7 @@ public class TileControlManager : zfMonoBehaviourSingleton<TileControlManager>
             // A valid placement still stays disabled while the tutorial forbids confirming.
             b.interactable = CanConfirm&& zfMonoBehaviourSingleton<TutorialHelper>.Instance.IsConfirmAllowed();
         }
-        CurrentTile.BlinkEffect.SetBlinkMode(CanConfirm ? BlinkEffect.BlinkMode.Highlight : BlinkEffect.BlinkMode.Dissatisfied);
+        CurrentTile.BlinkEffect.SetBlinkMode(CanConfirm ? BlinkEffect.BlinkMode.Normal : BlinkEffect.BlinkMode.Error);
     }
 
     /// <summary>

@@ -197,7 +197,7 @@ public class TileGO : MonoBehaviour {
     /// <param name="flipped">If the tile should be flipped</param>
     /// <param name="onDone">The action to be executed once the flipping and the 
     /// turning of the tile is done</param>
-    public void DoOrientation(int orientation, bool flipped, System.Action onDone) {
+    public void DoOrientation(int orientation, bool flipped, System.Action onDone = null) {
         // Each step resolves before the next starts, so orientation 2 runs two clockwise turns one
         // after another, and orientation 3 takes one counter-clockwise turn instead of three
         // clockwise ones.
@@ -227,7 +227,7 @@ public class TileGO : MonoBehaviour {
     /// <param name="flipped">If the tile should be flipped</param>
     /// <param name="onDone">The action to be executed once the flipping and the 
     /// turning of the tile is done</param>
-    public void DoInstantOrientation(int orientation, bool flipped, System.Action onDone) {
+    public void DoInstantOrientation(int orientation, bool flipped, System.Action onDone = null) {
         if (!flipped && orientation == 0) {
             // The tile is already in the correct state
             if (onDone != null)
@@ -357,7 +357,7 @@ public class TileGO : MonoBehaviour {
         Player player = MainGameScreenManager.Instance.PlayerInfos[0].GetPlayer(game);
 
         // Squirrel hit, can place nut supply in any forest floor
-        if (game.GamePhase == GamePhase.SQUIRREL_RESOLUTION) {
+        if (game.GamePhase == GamePhase.PlayerTurnPhase) {
             // Players whose input is awaited follow the per-source limits on Placed, Squirrel,
             // mushroom and treasure; everyone else may place only when the board shown belongs to
             // the local player.
@@ -552,7 +552,7 @@ public class TileGO : MonoBehaviour {
         return placed;
     }
 
-    public void SetPlaced(bool placed) {
+    public void SetPlaced(bool placed = true) {
         this.placed = placed;
     }
 
@@ -605,10 +605,10 @@ public class TileGO : MonoBehaviour {
     }
 
     public bool IsAnimal() {
-        return TileIndex >= (int)WaterfallPieces.ANIMAL_TILE_HERON_BROWN_1 && TileIndex <= (int)WaterfallPieces.ANIMAL_TILE_OTTER;
+        return TileIndex >= (int)AnimalType.Bird3 && TileIndex <= (int)AnimalType.Badger4;
     }
 
     public bool IsSquirrel() {
-        return TileIndex == (int)WaterfallPieces.ANIMAL_TILE_SQUIRREL;
+        return TileIndex == (int)AnimalType.Squirrel1;
     }
 }

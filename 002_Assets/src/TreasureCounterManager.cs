@@ -98,7 +98,7 @@ public class TreasureCounterManager : zfMonoBehaviourSingleton<TreasureCounterMa
     	var localPlayer = zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[0].GetPlayer(game);
         // Outside the input phase only Nut can stay usable. Berry, Mushroom and Feather are always
         // shown as forbidden there.
-        if (game.GamePhase == GamePhase.WaitForInput) {       
+        if (game.GamePhase == GamePhase.PlayerTurnPhase) {       
 	    	// While the local player is being asked for input, the usual rules apply: Berry is
 	    	// blocked once the bag holds 6 or more pieces, and Berry or Nut are blocked after a
 	    	// Mushroom unless the player is only being asked to end the turn.
@@ -181,7 +181,7 @@ public class TreasureCounterManager : zfMonoBehaviourSingleton<TreasureCounterMa
     public void UpdateDraggability(Game game) {
 		for (int i = 0; i < Tokens.Length; ++i) {
 	        if (Tokens[i].GetComponentInChildren<TreasureDragHandler>()) {
-		    	if (game.GamePhase == GamePhase.WaitForInput) {
+		    	if (game.GamePhase == GamePhase.PlayerTurnPhase) {
 		        	Tokens[i].GetComponentInChildren<TreasureDragHandler>().SetDragable(
 		        		zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[0].GetPlayer(game).Treasures[i] > 0 &&
 		        		(zfMonoBehaviourSingleton<TutorialHelper>.Instance.IsTreasureUsageAllowed((TreasureType)i) || zfMonoBehaviourSingleton<TutorialHelper>.Instance.IsTreasureExchangeAllowed((TreasureType)i, (TreasureType)i))
@@ -206,7 +206,7 @@ public class TreasureCounterManager : zfMonoBehaviourSingleton<TreasureCounterMa
 		DisabledOverlays[(int)type].SetActive(zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[0].GetPlayer(game).Treasures[(int)type] == 0);
 
         if (Tokens[(int)type].GetComponentInChildren<TreasureDragHandler>()) {
-	    	if (game.GamePhase == GamePhase.WaitForInput) {
+	    	if (game.GamePhase == GamePhase.PlayerTurnPhase) {
 	        	Tokens[(int)type].GetComponentInChildren<TreasureDragHandler>().SetDragable(
 	        		zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[0].GetPlayer(game).Treasures[(int)type] > 0 &&
 	        		(zfMonoBehaviourSingleton<TutorialHelper>.Instance.IsTreasureUsageAllowed(type) || zfMonoBehaviourSingleton<TutorialHelper>.Instance.IsTreasureExchangeAllowed(type, type))
@@ -262,7 +262,7 @@ public class TreasureCounterManager : zfMonoBehaviourSingleton<TreasureCounterMa
 		DisabledOverlays[(int)type].SetActive(zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[0].GetPlayer(game).Treasures[(int)type] == 0);
 
         if (Tokens[(int)type].GetComponentInChildren<TreasureDragHandler>()) {
-	    	if (game.GamePhase == GamePhase.WaitForInput) {
+	    	if (game.GamePhase == GamePhase.PlayerTurnPhase) {
 	        	Tokens[(int)type].GetComponentInChildren<TreasureDragHandler>().SetDragable(
 	        		zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[0].GetPlayer(game).Treasures[(int)type] > 0 &&
 	        		(zfMonoBehaviourSingleton<TutorialHelper>.Instance.IsTreasureUsageAllowed(type) || zfMonoBehaviourSingleton<TutorialHelper>.Instance.IsTreasureExchangeAllowed(type, type))

@@ -247,7 +247,7 @@ public class TreasureDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandle
         var g = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data;
 
         // Tutorial drag events are assumed to follow Berry_Dragged in TreasureType order.
-        zfMonoBehaviourSingleton<TutorialHelper>.Instance.EventTriggered(TutorialHelper.EventType.Berry_Dragged + (int)Type);
+        zfMonoBehaviourSingleton<TutorialHelper>.Instance.EventTriggered(TutorialHelper.EventType.DragBerry + (int)Type);
 
         DraggedObject.SetDragable(false);
         zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.Bag.HideFullInfo();
@@ -425,7 +425,7 @@ public class TreasureDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandle
 
             var g = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data;
             //Try to trade tokens
-            if (g.GamePhase == GamePhase.TreePhase)
+            if (g.GamePhase == GamePhase.PlayerTurnPhase)
             {
                 var counts = zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[0].GetPlayer(g).Treasures;
                 // Trade targets follow Berry in the same order as TreasureType, so subtracting

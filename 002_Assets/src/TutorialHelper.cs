@@ -442,7 +442,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 			zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InTutorial = false;
 			zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.Tutorial = -1;
 			zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.UpdateTileStates(null);
-			zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.UpdateUndoButton(setActive: true);
+			zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.UpdateUndoButton(undoAllowed: true);
 			chatButton.gameObject.SetActive(value: true);
 			undoButton.gameObject.SetActive(value: true);
 			backButton.gameObject.SetActive(value: false);
@@ -1089,8 +1089,8 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 		// orientation and flip.
 		component.Position = coordinate;
 		component.TileImage.enabled = true;
-		component.SetGhost(value: true);
-		component.DragHandler.SetDragable(value: false);
+		component.SetGhost(ghost: true);
+		component.DragHandler.SetDragable(dragable: false);
 		component.gameObject.AddComponent<Animator>().runtimeAnimatorController = ghostAnimatorController;
 		ghostTiles.Add(component);
 		isEndTurnAllowed = false;
@@ -1270,8 +1270,8 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 			if (c.GetType() == typeof(RequestExchangeTreasureCommand))
 			{
 				RequestExchangeTreasureCommand requestExchangeTreasureCommand = (RequestExchangeTreasureCommand)c;
-				// TreasureType.NONE on either side matches any treasure.
-				if ((playerId == Guid.Empty || requestExchangeTreasureCommand.GetPlayerId() == playerId) && (fromTreasure == TreasureType.NONE || requestExchangeTreasureCommand.GetFromTreasure() == fromTreasure) && (toTreasure == TreasureType.NONE || requestExchangeTreasureCommand.GetToTreasure() == toTreasure))
+				// TreasureType.COUNT on either side matches any treasure.
+				if ((playerId == Guid.Empty || requestExchangeTreasureCommand.GetPlayerId() == playerId) && (fromTreasure == TreasureType.COUNT || requestExchangeTreasureCommand.GetFromTreasure() == fromTreasure) && (toTreasure == TreasureType.COUNT || requestExchangeTreasureCommand.GetToTreasure() == toTreasure))
 				{
 					def.Resolve();
 					return true;
@@ -1485,12 +1485,12 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 			allowToggleAnimals.Add(def);
 			// The UI is refreshed after the allowance is added so the button reflects the new
 			// gate.
-			zfMonoBehaviourSingleton<AnimalsManager>.Instance.UpdateAnimalsButton(setActive: false);
+			zfMonoBehaviourSingleton<AnimalsManager>.Instance.UpdateAnimalsButton(resetEnableButtonJumping: false);
 		}
 		if (type == EventType.Undo)
 		{
 			allowUndo.Add(def);
-			zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.UpdateUndoButton(setActive: true);
+			zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.UpdateUndoButton(undoAllowed: true);
 		}
 		OnEventTriggered(type).Done(delegate
 		{
@@ -1512,12 +1512,12 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 			if (type == EventType.ToggleAnimals)
 			{
 				allowToggleAnimals.Remove(def);
-				zfMonoBehaviourSingleton<AnimalsManager>.Instance.UpdateAnimalsButton(setActive: false);
+				zfMonoBehaviourSingleton<AnimalsManager>.Instance.UpdateAnimalsButton(resetEnableButtonJumping: false);
 			}
 			if (type == EventType.Undo)
 			{
 				allowUndo.Remove(def);
-				zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.UpdateUndoButton(setActive: true);
+				zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.UpdateUndoButton(undoAllowed: true);
 			}
 			def.Resolve();
 		});
@@ -1968,7 +1968,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 				ShowTutorial(Corner.BotLeft, "Tutorial_110", Actor.Lucy, advance: false, block: false);
 				Deferred mushroom = null;
 				// Mushroom usage stays open until the turn's placements are confirmed.
-				mushroom = AllowTreasureUsage(TreasureType.MUSHROOM);
+				mushroom = AllowTreasureUsage(TreasureType.Mushroom);
 				MultiPromises.MultiPromise.And(DoPlaceTile(zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.GetPlayerInfo(guid).playerPaths[0].Content.GetChild(0).GetComponentInChildren<TileGO>(), 3, flipped: true, new Coordinate(3, 3)), DoPlaceTile(zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.GetPlayerInfo(guid2).playerPaths[0].Content.GetChild(0).GetComponentInChildren<TileGO>(), 2, flipped: false, new Coordinate(2, 7))).Done(delegate
 				{
 					OnInteraction().Done(delegate
@@ -2026,7 +2026,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 			{
 				SetCallToAction("place_tiles");
 				Deferred feather = null;
-				feather = AllowTreasureUsage(TreasureType.FEATHER);
+				feather = AllowTreasureUsage(TreasureType.Feather);
 				MultiPromises.MultiPromise.And(DoPlaceTile(zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[0].playerPaths[0].Content.GetChild(0).GetComponentInChildren<TileGO>(), 0, flipped: false, new Coordinate(6, 3)), DoPlaceTile(zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[0].playerPaths[0].Content.GetChild(1).GetComponentInChildren<TileGO>(), 3, flipped: true, new Coordinate(0, 4))).Done(delegate
 				{
 					OnInteraction().Done(delegate
@@ -2057,7 +2057,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 					dragOutNutDemo.gameObject.SetActive(value: false);
 					dragNutInMushroomDemo.gameObject.SetActive(value: true);
 				});
-				DoExchangeTreasure(TreasureType.NUT, TreasureType.MUSHROOM).Done(delegate
+				DoExchangeTreasure(TreasureType.Nut, TreasureType.Mushroom).Done(delegate
 				{
 					dragNutInMushroomDemo.gameObject.SetActive(value: false);
 					OnInteraction().Done(delegate
@@ -2205,7 +2205,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 					{
 						SetCallToAction("place_tiles");
 						Deferred feather2 = null;
-						feather2 = AllowTreasureUsage(TreasureType.FEATHER);
+						feather2 = AllowTreasureUsage(TreasureType.Feather);
 						// On mobile the open animals panel has to be closed before path tiles can
 						// be reached.
 						if (!zfMonoBehaviourSingleton<DesktopViewManager>.Instance.DesktopViewEnabled && zfMonoBehaviourSingleton<AnimalsManager>.Instance.gameObject.activeSelf)

@@ -50,7 +50,7 @@ public class VisitorsManager : zfMonoBehaviourSingleton<VisitorsManager>
         // Visitors[2]. Types beyond the array are ignored.
         if (Visitors.Length > (int)type - 61)
         {
-            if (type == AnimalType.Fox)
+            if (type == AnimalType.Fox4)
             {
                 Run.After(1, () => MonoBehaviourSingleton<SoundManager>.Instance.Play("Animal" + ((int)type - 61)));
             }

@@ -64,7 +64,7 @@ namespace Assets.Scripts.Commands {
                     Deferred lastRoundAnimationDef = new Deferred();
                     // The last-round overlay appears once per round, when the turn passes to the
                     // first player in sorted order during the RunningLastRound phase.
-                    if (PlayerId == Game.PlayerGuidsSorted[0] && Game.GamePhase == GamePhase.RunningLastRound) {
+                    if (PlayerId == Game.PlayerGuidsSorted[0] && Game.GamePhase == GamePhase.LastRoundPhase) {
                         ((INSOverlaysManager)GameOverlaysManager.Instance).DoLastRoundAnimation().Done(delegate {
                             lastRoundAnimationDef.Resolve();
                         });
