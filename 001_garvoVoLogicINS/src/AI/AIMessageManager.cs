@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using garvoVo.Logic.INS;
 using garvoVo.Logic.INS.AI;
 using garvoVo.Logic.INS.Model;
-using garvoVo.BaseLogic.Network;
 using garvoVo.Logic.INS.Controller;
 using garvoVo.Logic.INS.Model.Actions;
 using garvoVo.BaseLogic.Tools;

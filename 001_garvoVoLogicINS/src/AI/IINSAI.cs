@@ -2,8 +2,6 @@ using System;
 using garvoVo.Logic.INS.Model.Actions;
 using garvoVo.Logic.INS.Model;
 using garvoVo.BaseLogic.AI;
-using garvoVo.BaseLogic.Model;
-using garvoVo.BaseLogic.Model.Actions;
 
 namespace garvoVo.Logic.INS.AI
 {

@@ -327,7 +327,7 @@ namespace garvoVo.Logic.INS.AI
             // Per treasure type: a linear term for each one held, plus a fixed term for holding
             // none or exactly one. The IN_HAND, NO and ONE entries must stay in the same
             // Berry..Feather order as TreasureType.
-            for (int i = (int)TreasureType.Berry; i < (int)TreasureType.NumTreasures; i++)
+            for (int i = (int)TreasureType.Berry; i < (int)TreasureType.COUNT; i++)
             {
                 value += aiParameterMixed[(int)AI_PARAMETER.IN_HAND_BERRY + i] * player.Treasures[i];
                 if (player.Treasures[i] == 0)
@@ -359,7 +359,7 @@ namespace garvoVo.Logic.INS.AI
             // Each treasure in an open hole is valued by its four neighbours, counted as open hole
             // or as free square. The multiplier is clamped at 0, so a badly placed treasure never
             // counts against the player.
-            for (int i = (int)TreasureType.Berry; i < (int)TreasureType.NumTreasures; i++)
+            for (int i = (int)TreasureType.Berry; i < (int)TreasureType.COUNT; i++)
             {
                 BB9x8 bb = ff.OpenholesBB;
                 double treasureValue = 0;
@@ -922,7 +922,7 @@ namespace garvoVo.Logic.INS.AI
                 data.Add(smallHoles);
                 data.Add(ff.CountSpaceEdges());
                 data.Add(BB9x8.bitcount(smallGroups));
-                for (int i = (int)TreasureType.Berry; i < (int)TreasureType.NumTreasures; i++)
+                for (int i = (int)TreasureType.Berry; i < (int)TreasureType.COUNT; i++)
                 {
                     data.Add(player.Treasures[i]);
                 }
@@ -938,7 +938,7 @@ namespace garvoVo.Logic.INS.AI
                     data.Add(BB9x8.bitcount(ff.MushroomsBB & ~ff.OccupiedBB & BB9x8.ALL3x6BLOCKS[i] & ~smallGroups));
                     data.Add(BB9x8.bitcount(ff.FeathersBB & ~ff.OccupiedBB & BB9x8.ALL3x6BLOCKS[i] & ~smallGroups));
                 }
-                for (int i = (int)TreasureType.Berry; i < (int)TreasureType.NumTreasures; i++)
+                for (int i = (int)TreasureType.Berry; i < (int)TreasureType.COUNT; i++)
                 {
                     BB9x8 bb = ff.OpenholesBB;
                     switch ((TreasureType)i)
@@ -1069,7 +1069,7 @@ namespace garvoVo.Logic.INS.AI
                 values[playerIndex][(int)AI_PARAMETER.SQUARE_VAL] += smallHoles;
                 values[playerIndex][(int)AI_PARAMETER.EDGE_PENALTY] += ff.CountSpaceEdges();
                 values[playerIndex][(int)AI_PARAMETER.SMALL_SPACE_PENALTY] += BB9x8.bitcount(smallGroups);
-                for (int i = (int)TreasureType.Berry; i < (int)TreasureType.NumTreasures; i++)
+                for (int i = (int)TreasureType.Berry; i < (int)TreasureType.COUNT; i++)
                 {
                     values[playerIndex][(int)AI_PARAMETER.IN_HAND_BERRY + i] += player.Treasures[i];
                     if (player.Treasures[i] == 0)
@@ -1114,7 +1114,7 @@ namespace garvoVo.Logic.INS.AI
                     intvalue = partialNotfilled * (BB9x8.bitcount(ff.FeathersBB & ~ff.OccupiedBB & BB9x8.ALL3x6BLOCKS[i] & ~smallGroups));
                     values[playerIndex][(int)AI_PARAMETER.ON_BOARD_FEATHER] += intvalue;
                 }
-                for (int i = (int)TreasureType.Berry; i < (int)TreasureType.NumTreasures; i++)
+                for (int i = (int)TreasureType.Berry; i < (int)TreasureType.COUNT; i++)
                 {
                     BB9x8 bb = ff.OpenholesBB;
                     double treasureValue = 0;
@@ -1506,7 +1506,7 @@ namespace garvoVo.Logic.INS.AI
                 // player's window.
                 switch (probeScore)
                 {
-                    case Hash.LOWERBOUND:
+                    case Hash.HASH_BETA:
                         {
                             short value = hash.value[gameCopy.GetZobrist().zobristKey % hash.size];
                             if (thinkingPlayer != gameCopy.CurrentPlayer)
@@ -1520,7 +1520,7 @@ namespace garvoVo.Logic.INS.AI
                             }
                             break;
                         }
-                    case Hash.UPPERBOUND:
+                    case Hash.HASH_ALPHA:
                         {
                             short value = hash.value[gameCopy.GetZobrist().zobristKey % hash.size];
                             if (thinkingPlayer != gameCopy.CurrentPlayer)
@@ -1534,7 +1534,7 @@ namespace garvoVo.Logic.INS.AI
                             }
                             break;
                         }
-                    case Hash.EXACT:
+                    case Hash.HASH_EXACT:
                         {
                             short value = hash.value[gameCopy.GetZobrist().zobristKey % hash.size];
                             if (thinkingPlayer != gameCopy.CurrentPlayer)
@@ -1626,7 +1626,7 @@ namespace garvoVo.Logic.INS.AI
         /// </summary>
         private void SearchThroughMoves(List<uint> moveList, List<double> sortList)
         {
-            ushort hashscore = Hash.UPPERBOUND;
+            ushort hashscore = Hash.HASH_ALPHA;
             //Clear killers next depth.
             killerMove[0, currDepth + 1] = 0;
             killerMove[1, currDepth + 1] = 0;
@@ -1689,7 +1689,7 @@ namespace garvoVo.Logic.INS.AI
                 // has raised alpha and the window is not open at the bottom. Moves sorted below
                 // -100 (an isolated placement, for example) lose 3 plies, moves after index 10
                 // lose 2, the others lose 1.
-                if (!alphaImproved && this.alpha > -INF && depthLeft >= 2 && i >= 6 && hashscore == Hash.UPPERBOUND)
+                if (!alphaImproved && this.alpha > -INF && depthLeft >= 2 && i >= 6 && hashscore == Hash.HASH_ALPHA)
                 {
                     reduction = (sortList[i] < -100) ? 3 : i > 10 ? 2 : 1;
                     reducedTimes++;
@@ -1845,7 +1845,7 @@ namespace garvoVo.Logic.INS.AI
                     if (superDebug)
                         Console.WriteLine("beta cutoff");
                     //Store alpha/beta cutoff type move!
-                    hash.record(gameCopy.GetZobrist().zobristKey, moveList[i], (ushort)depthLeft, Hash.LOWERBOUND, (short)thinkingPlayerScore);
+                    hash.record(gameCopy.GetZobrist().zobristKey, moveList[i], (ushort)depthLeft, Hash.HASH_BETA, (short)thinkingPlayerScore);
                     if (this.thinkingPlayer != alreadyDone)
                         switchAlphaBeta();
                     return; //Cutoffs yo
@@ -1856,7 +1856,7 @@ namespace garvoVo.Logic.INS.AI
                     bestMoveChain[currDepth] = currentAction;
                     alpha = thinkingPlayerScore;
                     isPVcandidate = true;
-                    hashscore = Hash.EXACT;
+                    hashscore = Hash.HASH_EXACT;
 
 
                     // When a later move improves alpha at depth above 1, the entry is replaced
@@ -1865,7 +1865,7 @@ namespace garvoVo.Logic.INS.AI
                     {
                         hash.delete_entry(gameCopy.GetZobrist().zobristKey);
 
-                        hash.record(gameCopy.GetZobrist().zobristKey, moveList[i], (ushort)depthLeft, Hash.LOWERBOUND, (short)thinkingPlayerScore);
+                        hash.record(gameCopy.GetZobrist().zobristKey, moveList[i], (ushort)depthLeft, Hash.HASH_BETA, (short)thinkingPlayerScore);
                     }
                 }
 

@@ -824,18 +824,16 @@ namespace garvoVo.Logic.INS.Controller
             int[] reward = ForestFloorController.GetAnimalTreasures(floor, animal, act.StartCoordinate);
 
             // Special animals
-            if (animal.ID == (int)AnimalType.Unicorn)
-                reward[(int)TreasureType.Berry] += 1; // Bonus for unicorn + bokehType shaped hole
-            if (animal.ID == (int)AnimalType.Hedgehog)
+            if (animal.ID == (int)AnimalType.Weasel4)
+                reward[(int)TreasureType.Berry] += 1; // Bonus token of the weasel
+            if (animal.ID == (int)AnimalType.Fox4)
             {
-                reward[(int)TreasureType.Nut] += 1;
-                activeplayer.Stats.NutsCollected++; // Bonus for hedgehog mini-hole
+                reward[(int)TreasureType.Nut] += 1; // Bonus token of the fox
             }
-            if (animal.ID == (int)AnimalType.Squirrel)
+            if (animal.ID == (int)AnimalType.Badger4)
             {
-                // Bonus for squirrel mini-hole (Will not trigger followup)
+                // Bonus token of the badger (Will not trigger followup)
                 reward[(int)TreasureType.Feather] += 1;
-                activeplayer.Stats.FeathersCollected++;
             }
 
 

@@ -8,7 +8,6 @@ using garvoVo.BaseLogic.BaseController.Backend;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.MatchMaking;
-using garvoVo.BaseLogic.Social;
 using garvoVo.BaseLogic.Tools;
 using garvoVo.Logic.INS.AI;
 using garvoVo.Logic.INS.Messages;
@@ -43,7 +42,7 @@ namespace garvoVo.Logic.INS.Controller
         public override Game CreateNewGame(CustomGameDescription gameDescription)
         {
             return GameLogicController.CreateNewGame(gameDescription.GameType, gameDescription.GameId, gameDescription.TurnTimeInMinutes,
-                gameDescription.SortedPlayerNamePairs, gameDescription.CustomGameTimeoutMode);
+                gameDescription.SortedPlayerNamePairs, gameDescription.CustomGameTimeoutMode, ((INSAdditionalData) gameDescription.AdditionalGameData).RandomSeed);
         }
 
         public override void SetCasualAIPlayers<TMessageManager>(Game game, List<Guid> Ais, TMessageManager mm)

@@ -4,11 +4,9 @@ using System.Linq;
 using garvoVo.BaseLogic.BaseController;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.MatchMaking;
-using garvoVo.BaseLogic.Social;
 using garvoVo.BaseLogic.Tools;
 using garvoVo.Logic.INS.Model;
 using garvoVo.Logic.INS.Model.Actions;
-using garvoVo.Logic.INS.Model.PropertyGetter;
 
 namespace garvoVo.Logic.INS.Controller
 {
@@ -328,7 +326,7 @@ namespace garvoVo.Logic.INS.Controller
                 throw new Exception("Nothing left to undo");
             }
 
-            var actionToUndo = game.UndoActionsBase.Last();
+            var actionToUndo = (INSActionBase)game.UndoActionsBase.Last();
             game.UndoActionsBase.RemoveAt(game.UndoActionsBase.Count() -1 );
             Player undoplayer = null;
             // An empty UndoPlayer means the undo runs with no player.

@@ -20,9 +20,9 @@ namespace garvoVo.Logic.INS.Controller
                                     Stats = new Statistics()
                                 };
 
-            // Each player starts with one squirrel, one snail and one nut.
-            player.Treasures[(int) TreasureType.Squirrel] = 1;
-            player.Treasures[(int) TreasureType.Snail] = 1;
+            // Each player starts with one berry, one mushroom and one nut.
+            player.Treasures[(int) TreasureType.Berry] = 1;
+            player.Treasures[(int) TreasureType.Mushroom] = 1;
             player.Treasures[(int) TreasureType.Nut] = 1;
             return player;
         }

@@ -4,7 +4,6 @@ using garvoVo.Logic.INS.Controller;
 using garvoVo.Logic.INS.Model;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
-using garvoVo.BaseLogic.garvoVoMessaging.Messages;
 using garvoVo.BaseLogic.Tools;
 using garvoVo.Logic.INS.Messages.Messages;
 

@@ -16,7 +16,7 @@ namespace garvoVo.Logic.INS.Model
         public bool DroppedOut { get; set; }
         public Statistics Stats { get; set; }
         /// <summary>
-        /// Indexed by TreasureType, with length TreasureType.NumberOfValues.
+        /// Indexed by TreasureType, with length TreasureType.COUNT.
         /// </summary>
         public int[] Treasures;
         public int BoardId { get; set; }
@@ -51,8 +51,8 @@ namespace garvoVo.Logic.INS.Model
             playerCopy.IsAI = IsAI;
             playerCopy.DroppedOut = DroppedOut;
 
-            playerCopy.Treasures = new int[(int)TreasureType.NumberOfValues];
-            for (int i = 0; i < (int)TreasureType.NumberOfValues; i++)
+            playerCopy.Treasures = new int[(int)TreasureType.COUNT];
+            for (int i = 0; i < (int)TreasureType.COUNT; i++)
                 playerCopy.Treasures[i] = Treasures[i];
 
             playerCopy.BoardId = BoardId;
@@ -68,9 +68,9 @@ namespace garvoVo.Logic.INS.Model
 
         public void UpdateScore(Game game)
         {
-            // Score is the covered cells within ALL_MASK plus the nuts plus half the feathers. For
-            // example, 20 cells, 3 nuts and 5 feathers give 25.5.
-            Score = BB9x8.bitcount(game.AllForestFloors[BoardId].OccupiedBB & BB9x8.ALL_MASK) + Treasures[(int)TreasureType.Nuts] + Treasures[(int)TreasureType.Feathers] / (float)2;
+            // Score is the covered cells within ALL_MASK plus the nuts plus half the berries. For
+            // example, 20 cells, 3 nuts and 5 berries give 25.5.
+            Score = BB9x8.bitcount(game.AllForestFloors[BoardId].OccupiedBB & BB9x8.ALL_MASK) + Treasures[(int)TreasureType.Nut] + Treasures[(int)TreasureType.Berry] / (float)2;
         }
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using garvoVo.BaseLogic.BaseController;
 using garvoVo.BaseLogic.BaseModel;
-using garvoVo.BaseLogic.Network;
 using garvoVo.BaseLogic.Tools;
-using garvoVo.BaseLogic.Model.Achievements;
 using garvoVo.BaseLogic.Achievements;
 
 namespace garvoVo.Logic.INS.Model

@@ -170,7 +170,7 @@ namespace garvoVo.Logic.INS.Messages.Manager
         /// </summary>
         protected override void InitializeAI()
         {
-            AI = new BackendGameLogicController().CreateServerAI(Game);
+            AI = new BackendGameLogicController().CreateServerAI((Game)Game);
         }
 
         #region Implementation of IINSMessageManager

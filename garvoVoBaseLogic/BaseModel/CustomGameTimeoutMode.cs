@@ -1,0 +1,12 @@
+namespace garvoVo.BaseLogic.BaseModel
+{
+    /// <summary>
+    /// What happens in a ranked game when a player surrenders or lets the turn time run out.
+    /// </summary>
+    public enum CustomGameTimeoutMode
+    {
+        UntilGameOver,
+        NoForfeitOutcome,
+        ForfeitOutcome,
+    }
+}

@@ -1,0 +1,8 @@
+namespace garvoVo.BaseLogic.BaseModel
+{
+    public enum GameType
+    {
+        CasualGame,
+        RankedGame,
+    }
+}

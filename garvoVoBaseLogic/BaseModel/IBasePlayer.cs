@@ -1,0 +1,23 @@
+using System;
+
+namespace garvoVo.BaseLogic.BaseModel
+{
+    /// <summary>
+    /// A player with the game's own statistics type.
+    /// </summary>
+    public interface IBasePlayer<TPlayer, TStatistics> : IBasePlayerBase
+        where TStatistics : IGameStatistics
+    {
+        Guid Id { get; set; }
+        string Name { get; set; }
+        float Score { get; set; }
+        string ImageUrl { get; set; }
+        bool IsAI { get; set; }
+        bool DroppedOut { get; set; }
+        TStatistics Stats { get; set; }
+
+        IGameStatistics BaseStatistics();
+
+        void ValueCopy(TPlayer playerCopy);
+    }
+}

@@ -1,0 +1,9 @@
+namespace garvoVo.BaseLogic.BaseModel
+{
+    /// <summary>
+    /// A player of any game.
+    /// </summary>
+    public interface IBasePlayerBase
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace garvoVo.BaseLogic.MatchMaking
+{
+    public enum RankedGameTimeMode
+    {
+        GameTime,
+    }
+}
