@@ -1,5 +1,4 @@
 using UnityEngine;
-using MenuManager = MenuScreenManagerBase<garvoVo.Logic.INS.Model.Game, garvoVo.Logic.INS.Model.Player, garvoVo.Logic.INS.Model.Statistics>;
 
 /// <summary>
 /// Maps gamepad shoulder buttons to menu tab changes. Bumpers and triggers move in opposite
@@ -39,7 +38,7 @@ public class ControllerMenuTabManager : MonoBehaviour
                     break;
                 // Left bumper does nothing on the more-games tabs.
                 case MenuManager.MenuTab.MoreGames:
-                case MenuManager.MenuTab.NordadexMoreGames:
+                case MenuManager.MenuTab.AsmodeeMoreGames:
                     break;
             }
         }
@@ -64,7 +63,7 @@ public class ControllerMenuTabManager : MonoBehaviour
                     zfMonoBehaviourSingleton<MenuManager>.Instance.ProfileClicked();
                     break;
                 case MenuManager.MenuTab.MoreGames:
-                case MenuManager.MenuTab.NordadexMoreGames:
+                case MenuManager.MenuTab.AsmodeeMoreGames:
                     zfMonoBehaviourSingleton<MenuManager>.Instance.MessagesClicked();
                     break;
             }
@@ -97,7 +96,7 @@ public class ControllerMenuTabManager : MonoBehaviour
                 case MenuManager.MenuTab.Profile:
                 case MenuManager.MenuTab.Messages:
                 case MenuManager.MenuTab.MoreGames:
-                case MenuManager.MenuTab.NordadexMoreGames:
+                case MenuManager.MenuTab.AsmodeeMoreGames:
                     zfMonoBehaviourSingleton<MenuManager>.Instance.PlayClicked();
                     break;
             }
@@ -131,7 +130,7 @@ public class ControllerMenuTabManager : MonoBehaviour
                 case MenuManager.MenuTab.Profile:
                 case MenuManager.MenuTab.Messages:
                 case MenuManager.MenuTab.MoreGames:
-                case MenuManager.MenuTab.NordadexMoreGames:
+                case MenuManager.MenuTab.AsmodeeMoreGames:
                     zfMonoBehaviourSingleton<MenuManager>.Instance.CreditsClicked();
                     break;
             }

@@ -62,7 +62,7 @@ public class DisplayReloadGameV2Command : DisplayReloadGameV2CommandBase<Game, P
     protected override void AdditonalSetup()
     {
         // Unlike the ready-to-play command, this assumes the backgrounds object exists.
-        MenuManager.Instance.AdditionalBackgrounds.SetActive(false);
+        ((MenuManager)MenuManager.Instance).AdditionalBackgrounds.SetActive(false);
     }
 
     protected override Promise AdditionalStartGameAnimations()

@@ -1,5 +1,6 @@
 using System;
 using garvoVo.BaseLogic;
+using BaseModel = garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.INS.Model;
 using UnityEngine;
 

@@ -449,7 +449,7 @@ public abstract class MenuScreenManagerBase<TGame,TPlayer,TStatistics> : zfMonoB
         // IDeserialisingGame.
         zfTransitionQueueManager.Instance.Play("ToLoadingScreen", () =>
         {
-            CurrentTestHolder.RequestedGameId = game.GameId;
+            CurrentTestHolder.RequestedGameId = game.Id;
             if (game is IDeserialisingGame<TGame,TPlayer, TStatistics>)
             {
                 ((IDeserialisingGame<TGame,TPlayer, TStatistics>)game).Deserialised();

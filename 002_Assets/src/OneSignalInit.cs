@@ -55,7 +55,7 @@ public class OneSignalInit : MonoBehaviour
             else if (GameHolder.Instance.CurrentGameGuid == Guid.Empty)
             {
                 Debug.Log("OneSignal RunningClicked");
-                MenuScreenManager.Instance.RunningClicked();
+                MenuManager.Instance.RunningClicked();
             }
             else
             {
@@ -73,7 +73,7 @@ public class OneSignalInit : MonoBehaviour
                 // deferred to the action run after start.
                 IntroManager.Instance.AfterStartAction = () =>
                 {
-                    MenuScreenManager.Instance.PlayClicked();
+                    MenuManager.Instance.PlayClicked();
                     LoadingBlockerManager.Instance.ShowBlock(I2.Loc.ScriptLocalization.Get("Loading"), I2.Loc.ScriptLocalization.Get("Cancel"), () =>
                     {
                         cancel = true;
@@ -94,7 +94,7 @@ public class OneSignalInit : MonoBehaviour
                             Data = reply2.Game
                         };
                         LoadingBlockerManager.Instance.ShowBlock(I2.Loc.ScriptLocalization.Get("Loading"));
-                        MenuScreenManager.Instance.ReloadGame(GameHolder.Instance.Games[gameid].Data);
+                        MenuManager.Instance.ReloadGame(GameHolder.Instance.Games[gameid].Data);
                     });
                 };
             }

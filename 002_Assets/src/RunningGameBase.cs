@@ -57,6 +57,8 @@ public abstract class RunningGameBase<T, Q, R> : MonoBehaviour where T : IBaseGa
 
 	protected abstract void RemoveNotes();
 
+	public abstract void UpdateTime();
+
 	/// <summary>
 	/// Switches the row into invite mode: accept and reject buttons only, with no turn, timer or
 	/// surrender controls.

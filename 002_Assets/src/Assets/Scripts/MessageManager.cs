@@ -18,6 +18,7 @@ using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.INS.AI;
 using garvoVo.Logic.INS.Controller;
+using Controller = garvoVo.Logic.INS.Controller;
 using garvoVo.Logic.INS.Messages;
 using garvoVo.Logic.INS.Messages.Messages;
 using garvoVo.Logic.INS.Model;
@@ -332,8 +333,8 @@ namespace Assets.Scripts
       SRManager.Instance.SetConnection(modelAssembly, "ins", GameHub);
       // These base holders are assigned here, so base code that uses them must not run before
       // SetSpecificGameReferences.
-      BaseManagerHolder.OnlinePlayManager = OnlinePlayManager<Game, Player, Statistics>.Instance;
-      BaseManagerHolder.GameHolder = GameHolder<Game, Player, Statistics>.Instance;
+      BaseManagerHolder.OnlinePlayManager = OnlinePlayManager.Instance;
+      BaseManagerHolder.GameHolder = GameHolder.Instance;
     }
 
     /// <summary>
@@ -349,26 +350,26 @@ namespace Assets.Scripts
         // The cast assumes LPManager delivers only the registered message type to this listener.
         var msg = (RequestEndTurnMessage)a.Message;
         // Id our game is in the games dictionary add the messages to the queue
-        if (GameHolder<Game, Player, Statistics>.Instance.Games.ContainsKey(msg.GameId))
+        if (GameHolder.Instance.Games.ContainsKey(msg.GameId))
         {
           // A move for a game that is not on screen is applied straight to its model. The
           // INSDummyMessageManager receives the controller's display callbacks, so nothing is
           // animated for a board the user cannot see.
-          if (msg.GameId != GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid)
+          if (msg.GameId != GameHolder.Instance.CurrentGameGuid)
           {
             // The logic controller validates and applies the move to the stored game data. The
             // message's own fields are passed on unchanged.
-            Controller.GameLogicController.RequestEndTurn(GameHolder<Game, Player, Statistics>.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager());
+            Controller.GameLogicController.RequestEndTurn(GameHolder.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager());
 
             /// If we are not currently displaying a game update the data model.
             /// This is because the other handlers are queued up on the command executor
             /// and will handle their own data updates.
-            if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == Guid.Empty)
-              MenuScreenManager.Instance.UpdateGame(msg.GameId);
+            if (GameHolder.Instance.CurrentGameGuid == Guid.Empty)
+              MenuManager.Instance.UpdateGame(msg.GameId);
             else
               GoToNextGameManager.Instance.UpdateData();
           }
-          else if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == msg.GameId)
+          else if (GameHolder.Instance.CurrentGameGuid == msg.GameId)
             DisplayRequestEndTurn(msg.PlayerId, a.Priority);
         }
         else
@@ -378,21 +379,21 @@ namespace Assets.Scripts
       {
         var msg = (RequestExchangeTreasureMessage)a.Message;
         // Id our game is in the games dictionary add the messages to the queue
-        if (GameHolder<Game, Player, Statistics>.Instance.Games.ContainsKey(msg.GameId))
+        if (GameHolder.Instance.Games.ContainsKey(msg.GameId))
         {
-          if (msg.GameId != GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid)
+          if (msg.GameId != GameHolder.Instance.CurrentGameGuid)
           {
-            Controller.GameLogicController.RequestExchangeTreasure(GameHolder<Game, Player, Statistics>.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager(), msg.FromTreasure, msg.ToTreasure);
+            Controller.GameLogicController.RequestExchangeTreasure(GameHolder.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager(), msg.FromTreasure, msg.ToTreasure);
 
             /// If we are not currently displaying a game update the data model.
             /// This is because the other handlers are queued up on the command executor
             /// and will handle their own data updates.
-            if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == Guid.Empty)
-              MenuScreenManager.Instance.UpdateGame(msg.GameId);
+            if (GameHolder.Instance.CurrentGameGuid == Guid.Empty)
+              MenuManager.Instance.UpdateGame(msg.GameId);
             else
               GoToNextGameManager.Instance.UpdateData();
           }
-          else if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == msg.GameId)
+          else if (GameHolder.Instance.CurrentGameGuid == msg.GameId)
             DisplayRequestExchangeTreasure(msg.PlayerId, msg.FromTreasure, msg.ToTreasure, a.Priority);
         }
         else
@@ -402,21 +403,21 @@ namespace Assets.Scripts
       {
         var msg = (RequestPlaceAnimalMessage)a.Message;
         // Id our game is in the games dictionary add the messages to the queue
-        if (GameHolder<Game, Player, Statistics>.Instance.Games.ContainsKey(msg.GameId))
+        if (GameHolder.Instance.Games.ContainsKey(msg.GameId))
         {
-          if (msg.GameId != GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid)
+          if (msg.GameId != GameHolder.Instance.CurrentGameGuid)
           {
-            Controller.GameLogicController.RequestPlaceAnimal(GameHolder<Game, Player, Statistics>.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager(), msg.AnimalId, msg.Orientation, msg.Flipped, msg.StartCoordinate);
+            Controller.GameLogicController.RequestPlaceAnimal(GameHolder.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager(), msg.AnimalId, msg.Orientation, msg.Flipped, msg.StartCoordinate);
 
             /// If we are not currently displaying a game update the data model.
             /// This is because the other handlers are queued up on the command executor
             /// and will handle their own data updates.
-            if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == Guid.Empty)
-              MenuScreenManager.Instance.UpdateGame(msg.GameId);
+            if (GameHolder.Instance.CurrentGameGuid == Guid.Empty)
+              MenuManager.Instance.UpdateGame(msg.GameId);
             else
               GoToNextGameManager.Instance.UpdateData();
           }
-          else if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == msg.GameId)
+          else if (GameHolder.Instance.CurrentGameGuid == msg.GameId)
             DisplayRequestPlaceAnimal(msg.PlayerId, msg.AnimalId, msg.Orientation, msg.Flipped, msg.StartCoordinate, a.Priority);
         }
         else
@@ -426,21 +427,21 @@ namespace Assets.Scripts
       {
         var msg = (RequestPlacePieceMessage)a.Message;
         // Id our game is in the games dictionary add the messages to the queue
-        if (GameHolder<Game, Player, Statistics>.Instance.Games.ContainsKey(msg.GameId))
+        if (GameHolder.Instance.Games.ContainsKey(msg.GameId))
         {
-          if (msg.GameId != GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid)
+          if (msg.GameId != GameHolder.Instance.CurrentGameGuid)
           {
-            Controller.GameLogicController.RequestPlacePiece(GameHolder<Game, Player, Statistics>.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager(), msg.PieceId, msg.Bagindex, msg.Orientation, msg.Flipped, msg.StartCoordinate, msg.FromPlayer);
+            Controller.GameLogicController.RequestPlacePiece(GameHolder.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager(), msg.PieceId, msg.Bagindex, msg.Orientation, msg.Flipped, msg.StartCoordinate, msg.FromPlayer);
 
             /// If we are not currently displaying a game update the data model.
             /// This is because the other handlers are queued up on the command executor
             /// and will handle their own data updates.
-            if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == Guid.Empty)
-              MenuScreenManager.Instance.UpdateGame(msg.GameId);
+            if (GameHolder.Instance.CurrentGameGuid == Guid.Empty)
+              MenuManager.Instance.UpdateGame(msg.GameId);
             else
               GoToNextGameManager.Instance.UpdateData();
           }
-          else if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == msg.GameId)
+          else if (GameHolder.Instance.CurrentGameGuid == msg.GameId)
             DisplayRequestPlacePiece(msg.PlayerId, msg.PieceId, msg.Bagindex, msg.Orientation, msg.Flipped, msg.StartCoordinate, msg.FromPlayer, a.Priority);
         }
         else
@@ -450,21 +451,21 @@ namespace Assets.Scripts
       {
         var msg = (RequestPlaceSquirrelMessage)a.Message;
         // Id our game is in the games dictionary add the messages to the queue
-        if (GameHolder<Game, Player, Statistics>.Instance.Games.ContainsKey(msg.GameId))
+        if (GameHolder.Instance.Games.ContainsKey(msg.GameId))
         {
-          if (msg.GameId != GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid)
+          if (msg.GameId != GameHolder.Instance.CurrentGameGuid)
           {
-            Controller.GameLogicController.RequestPlaceSquirrel(GameHolder<Game, Player, Statistics>.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager(), msg.StartCoordinate, msg.UseNut);
+            Controller.GameLogicController.RequestPlaceSquirrel(GameHolder.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager(), msg.StartCoordinate, msg.UseNut);
 
             /// If we are not currently displaying a game update the data model.
             /// This is because the other handlers are queued up on the command executor
             /// and will handle their own data updates.
-            if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == Guid.Empty)
-              MenuScreenManager.Instance.UpdateGame(msg.GameId);
+            if (GameHolder.Instance.CurrentGameGuid == Guid.Empty)
+              MenuManager.Instance.UpdateGame(msg.GameId);
             else
               GoToNextGameManager.Instance.UpdateData();
           }
-          else if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == msg.GameId)
+          else if (GameHolder.Instance.CurrentGameGuid == msg.GameId)
             DisplayRequestPlaceSquirrel(msg.PlayerId, msg.StartCoordinate, msg.UseNut, a.Priority);
         }
         else
@@ -474,21 +475,21 @@ namespace Assets.Scripts
       {
         var msg = (RequestRefillBagMessage)a.Message;
         // Id our game is in the games dictionary add the messages to the queue
-        if (GameHolder<Game, Player, Statistics>.Instance.Games.ContainsKey(msg.GameId))
+        if (GameHolder.Instance.Games.ContainsKey(msg.GameId))
         {
-          if (msg.GameId != GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid)
+          if (msg.GameId != GameHolder.Instance.CurrentGameGuid)
           {
-            Controller.GameLogicController.RequestRefillBag(GameHolder<Game, Player, Statistics>.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager());
+            Controller.GameLogicController.RequestRefillBag(GameHolder.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager());
 
             /// If we are not currently displaying a game update the data model.
             /// This is because the other handlers are queued up on the command executor
             /// and will handle their own data updates.
-            if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == Guid.Empty)
-              MenuScreenManager.Instance.UpdateGame(msg.GameId);
+            if (GameHolder.Instance.CurrentGameGuid == Guid.Empty)
+              MenuManager.Instance.UpdateGame(msg.GameId);
             else
               GoToNextGameManager.Instance.UpdateData();
           }
-          else if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == msg.GameId)
+          else if (GameHolder.Instance.CurrentGameGuid == msg.GameId)
             DisplayRequestRefillBag(msg.PlayerId, a.Priority);
         }
         else
@@ -499,21 +500,21 @@ namespace Assets.Scripts
       {
         var msg = (RequestUndoMessage)a.Message;
         // Id our game is in the games dictionary add the messages to the queue
-        if (GameHolder<Game, Player, Statistics>.Instance.Games.ContainsKey(msg.GameId))
+        if (GameHolder.Instance.Games.ContainsKey(msg.GameId))
         {
-          if (msg.GameId != GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid)
+          if (msg.GameId != GameHolder.Instance.CurrentGameGuid)
           {
-            Controller.GameLogicController.RequestUndo(GameHolder<Game, Player, Statistics>.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager());
+            Controller.GameLogicController.RequestUndo(GameHolder.Instance.Games[msg.GameId].Data, msg.PlayerId, new INSDummyMessageManager());
 
             /// If we are not currently displaying a game update the data model.
             /// This is because the other handlers are queued up on the command executor
             /// and will handle their own data updates.
-            if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == Guid.Empty)
-              MenuScreenManager.Instance.UpdateGame(msg.GameId);
+            if (GameHolder.Instance.CurrentGameGuid == Guid.Empty)
+              MenuManager.Instance.UpdateGame(msg.GameId);
             else
               GoToNextGameManager.Instance.UpdateData();
           }
-          else if (GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid == msg.GameId)
+          else if (GameHolder.Instance.CurrentGameGuid == msg.GameId)
             DisplayRequestUndo(msg.PlayerId, a.Priority);
         }
         else
@@ -526,21 +527,21 @@ namespace Assets.Scripts
       {
         var msg = (NotifyAiTakeOverMessage)a.Message;
         // Id our game is in the games dictionary add the messages to the queue
-        if (GameHolder<Game, Player, Statistics>.Instance.Games.ContainsKey(msg.GameId))
+        if (GameHolder.Instance.Games.ContainsKey(msg.GameId))
         {
           // An AI takeover is only acted on for the game currently on screen. For a known game in
           // the background it is dropped without a log entry.
-          if (msg.GameId == GameHolder<Game, Player, Statistics>.Instance.CurrentGameGuid)
+          if (msg.GameId == GameHolder.Instance.CurrentGameGuid)
           {
             // The end reason is set before AITakeOver, so anything the takeover triggers already
             // sees "time_up".
             MainGameScreenManager.Instance.End_Reason = "time_up";
-            Controller.GameLogicController.AITakeOver(GameHolder<Game, Player, Statistics>.Instance.Games[msg.GameId].Data, msg.PlayerId, this);
+            Controller.GameLogicController.AITakeOver(GameHolder.Instance.Games[msg.GameId].Data, msg.PlayerId, this);
 
             // The phase is ended only when at least two non-AI players remain and the player taken
             // over is local to this client. Players that have already become AI are not counted.
-            if (GameHolder<Game, Player, Statistics>.Instance.Games[msg.GameId].Data.Players.Values.Count(player => !player.IsAI) >= 2 && GameHolder<Game, Player, Statistics>.Instance.Games[msg.GameId].LocalPlayers.Contains(msg.PlayerId))
-              Controller.GameLogicController.EndPhase(GameHolder<Game, Player, Statistics>.Instance.Games[msg.GameId].Data, this);
+            if (GameHolder.Instance.Games[msg.GameId].Data.Players.Values.Count(player => !player.IsAI) >= 2 && GameHolder.Instance.Games[msg.GameId].LocalPlayers.Contains(msg.PlayerId))
+              Controller.GameLogicController.EndPhase(GameHolder.Instance.Games[msg.GameId].Data, this);
           }
         }
         else

@@ -31,9 +31,9 @@ namespace Assets.Scripts.Commands
         protected override void AdditionalSetup()
         {
             // The extra backgrounds are optional in the menu scene, hence the null check.
-            if (MenuManager.Instance.AdditionalBackgrounds != null)
+            if (((MenuManager)MenuManager.Instance).AdditionalBackgrounds != null)
             {
-                MenuManager.Instance.AdditionalBackgrounds.SetActive(false);
+                ((MenuManager)MenuManager.Instance).AdditionalBackgrounds.SetActive(false);
             }
         }
 

@@ -48,8 +48,8 @@ namespace Assets.Scripts.Commands {
             // least three players.
             GameHolder.Instance.GetCurrentGameData().LocalPlayers.Add(game.PlayerGuidsSorted[2]);
 
-            MenuScreenManager.Instance.gameObject.SetActive(false);
-            ((MenuManager)MenuScreenManager.Instance).AdditionalBackgrounds.SetActive(false);
+            MenuManager.Instance.gameObject.SetActive(false);
+            ((MenuManager)MenuManager.Instance).AdditionalBackgrounds.SetActive(false);
             MainGameScreenManager.Instance.gameObject.SetActive(true);
             MainGameScreenManager.Instance.Tutorial = Index;
             // The tutorial step starts at -1, so the first AdvanceTutorial call, made after the

@@ -30,7 +30,7 @@ namespace Assets.Scripts.Commands.Requests
                     AdditionalGameSetupStep(reply.Game);
                     // The indexer throws if the game is not held already.
                     GameHolder.Instance.Games[gameid].Data = reply.Game;
-                    MenuScreenManager.Instance.ReloadGame(GameHolder.Instance.Games[gameid].Data);
+                    MenuManager.Instance.ReloadGame(GameHolder.Instance.Games[gameid].Data);
                     LoadingBlockerManager.Instance.HideBlock();
                     def.Resolve();
                 });
