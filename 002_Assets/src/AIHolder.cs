@@ -4,7 +4,6 @@ using garvoVo.Logic.INS.Controller;
 using garvoVo.Logic.INS.Model;
 using UnityEngine;
 using garvoVo.Logic.INS.Messages.Signals;
-using AITactics;
 using garvoVo.Logic.INS.Data;
 
 /// <summary>

@@ -2,12 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using TMPro;
-using LibTessDotNet;
-using zsCommonControllers;
-using zsUGUIControllers;
 using garvoVo.BaseLogic.Utility;
-using i3D;
 using garvoVo.Logic.INS.Model;
 using garvoVo.Logic.INS.Controller;
 

@@ -1,7 +1,6 @@
 using System;
 using garvoVo.Logic.INS.Model;
 using garvoVo.Logic.INS.Controller;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -6,7 +6,6 @@ using garvoVo.Logic.INS.Model;
 using UnityEngine;
 using UnityEngine.UI;
 using Promises;
-using alvetro.Utils;
 
 public class TreasureCounterManager : zfMonoBehaviourSingleton<TreasureCounterManager> {
 
