@@ -14,6 +14,7 @@ namespace garvoVo.BaseLogic.BaseModel
         Guid TIdPre { get; set; }
         Guid TIdPost { get; set; }
         NetworkGameInfos NetworkGameInfos { get; set; }
+        new List<TurnStep> TurnSteps { get; set; }
         List<garvoVoMessageBase> GameSteps { get; set; }
         Guid CurrentPlayer { get; set; }
         List<Guid> PlayerOrder { get; set; }

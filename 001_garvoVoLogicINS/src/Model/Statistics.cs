@@ -21,11 +21,10 @@ namespace garvoVo.Logic.INS.Model
         {
         }
 
-        /// <summary>
-        /// NutsCollected and FeathersCollected are not copied and stay 0.
-        /// </summary>
         public Statistics (Statistics s)
         {
+            this.NutsCollected = s.NutsCollected;
+            this.FeathersCollected = s.FeathersCollected;
             this.PlayedMatches = s.PlayedMatches;
             this.WonMatches = s.WonMatches;
             this.LostMatches = s.LostMatches;

@@ -6,6 +6,7 @@ using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.MatchMaking;
 using garvoVo.BaseLogic.Tools;
+using garvoVo.Logic.Base.garvoVoMessaging;
 
 namespace garvoVo.BaseLogic.BaseController.Backend
 {
@@ -19,8 +20,16 @@ namespace garvoVo.BaseLogic.BaseController.Backend
         where TPlayer : IBasePlayer<TPlayer, TStatistics>
         where TStatistics : IGameStatistics
     {
+        /// <summary>
+        /// Starts the game with its rules; a game created without network data gets an empty one,
+        /// as the rules read it when the game ends.
+        /// </summary>
         public void StartGame(TGame game, IMessageManagerBase messageManager)
         {
+            if (game.NetworkGameInfos == null)
+            {
+                game.NetworkGameInfos = new NetworkGameInfos();
+            }
             new TGameLogicController().StartGame(game, messageManager);
         }
 
@@ -32,6 +41,29 @@ namespace garvoVo.BaseLogic.BaseController.Backend
             ServerMessageManagerBase messageManager = CreateServerMessageManagerImpl(game, receivers);
             messageManager.EndTurnHandler = playerId => ServerEndTurn((TGame)messageManager.Game, playerId, messageManager);
             return messageManager;
+        }
+
+        /// <summary>
+        /// Rebuilds a game: a fresh game made like the original is started and every message of
+        /// the original's turn steps is replayed on it. The rebuilt game keeps the original's
+        /// network data and action stream, so play can go on with it.
+        /// </summary>
+        public TGame ReloadByTurnSteps(TGame original)
+        {
+            TGame newGame = (TGame)CreateNewGameForReloadByTurnSteps(original);
+            newGame.NetworkGameInfos = original.NetworkGameInfos;
+            StartGame(newGame, null);
+            IReloadMessageManager reloadMessageManager = CreateReloadMessageManager(newGame);
+            foreach (TurnStep step in original.GetAllTurnSteps())
+            {
+                foreach (garvoVoMessageBase message in step.Actions)
+                {
+                    reloadMessageManager.HandleMessage(message);
+                }
+            }
+            newGame.TurnSteps = original.TurnSteps;
+            PostReloadByTurnStepsAction(original, newGame);
+            return newGame;
         }
 
         public abstract IAdditionalGameData GetAdditionalGameData(TGame game);
