@@ -95,6 +95,8 @@ namespace UnityEngine
 
         public void Play(string stateName) => State = stateName;
 
+        public void Play(string stateName, int layer, float normalizedTime) => State = stateName;
+
         public void SetBool(string name, bool value)
         {
         }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -62,26 +63,30 @@ namespace UnityEngine
         public static bool visible { get; set; } = true;
     }
 
-    /// <summary>Whole-number settings kept in a file in the persistent data folder.</summary>
+    /// <summary>Settings kept in a file in the persistent data folder.</summary>
     public static class PlayerPrefs
     {
-        private static Dictionary<string, int> values;
+        private static Dictionary<string, string> values;
 
-        private static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
+        private static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
-        private static Dictionary<string, int> Values => values ??= File.Exists(FilePath)
-            ? File.ReadAllLines(FilePath).Select(l => l.Split('\t')).ToDictionary(p => p[0], p => int.Parse(p[1]))
-            : new Dictionary<string, int>();
+        private static Dictionary<string, string> Values => values ??= File.Exists(FilePath)
+            ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
+            : new Dictionary<string, string>();
 
-        public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out int value) ? value : defaultValue;
+        public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out string value) ? value : defaultValue;
+
+        public static int GetInt(string key, int defaultValue) => int.TryParse(GetString(key, null), out int value) ? value : defaultValue;
 
         public static int GetInt(string key) => GetInt(key, 0);
 
-        public static void SetInt(string key, int value)
+        public static void SetString(string key, string value)
         {
             Values[key] = value;
-            File.WriteAllLines(FilePath, Values.Select(p => p.Key + "\t" + p.Value));
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
         }
+
+        public static void SetInt(string key, int value) => SetString(key, value.ToString());
     }
 
     public enum RuntimePlatform

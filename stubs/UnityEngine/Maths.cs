@@ -125,6 +125,8 @@ namespace UnityEngine
             return Axis(0, 1, 0, euler.y) * Axis(1, 0, 0, euler.x) * Axis(0, 0, 1, euler.z);
         }
 
+        public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
+
         private static Quaternion Axis(float ax, float ay, float az, float degrees)
         {
             double half = degrees * Math.PI / 360;

@@ -104,6 +104,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
         internal static int suspended;
+        internal static int sceneToLoad = -1;
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>Set by Application.Quit: the host should stop stepping.</summary>
@@ -137,6 +138,12 @@ namespace UnityEngine
             {
                 destroyQueue.Remove(o);
                 o.DestroyNow();
+            }
+            if (sceneToLoad >= 0)
+            {
+                int index = sceneToLoad;
+                sceneToLoad = -1;
+                SceneManagement.SceneManager.SceneBuilder?.Invoke(index);
             }
             Input.ButtonsDown.Clear();
             Input.KeysDown.Clear();
