@@ -54,7 +54,7 @@ namespace UnityEngine
             PlayerLoop.behaviours.Remove(this);
         }
 
-        /// <summary>Start once, then Update or LateUpdate, for an enabled script on an active object.</summary>
+        /// <summary>Start once, then the given message (Update or LateUpdate), for an enabled script on an active object.</summary>
         internal void Tick(string message)
         {
             if (!on)
@@ -65,6 +65,10 @@ namespace UnityEngine
             {
                 started = true;
                 PlayerLoop.Send(this, "Start");
+            }
+            if (message == null)
+            {
+                return;
             }
             if (message == "Update" && transform is RectTransform rt && rt.rect.size != lastSize)
             {
@@ -95,8 +99,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The engine's frame loop, driven by the host: each Step runs Start, Update, the coroutines,
-    /// LateUpdate and the pending Destroys, in that order.
+    /// The engine's frame loop, driven by the host: each Step runs the pending Starts, Update, the
+    /// coroutines, LateUpdate, the pending Destroys and a scene load, in that order.
     /// </summary>
     public static class PlayerLoop
     {
@@ -116,6 +120,10 @@ namespace UnityEngine
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
             Time.frameCount++;
+            foreach (MonoBehaviour b in behaviours.ToArray())
+            {
+                b.Tick(null);
+            }
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
                 b.Tick("Update");
