@@ -27,7 +27,10 @@ public class Go : MonoBehaviour
         return tween;
     }
 
-    public static List<GoTween> tweensWithTarget(object target)
+    /// <summary>
+    /// The running tweens of the target (there are no tween chains here to look into).
+    /// </summary>
+    public static List<GoTween> tweensWithTarget(object target, bool traverseCollections = false)
     {
         return tweens.FindAll(tween => ReferenceEquals(tween.target, target));
     }
