@@ -8,5 +8,10 @@ namespace garvoVo.BaseLogic.BaseModel
         UntilGameOver,
         NoForfeitOutcome,
         ForfeitOutcome,
+
+        /// <summary>
+        /// No turn time is kept, as in a replay.
+        /// </summary>
+        Off,
     }
 }

@@ -4,5 +4,34 @@ namespace garvoVo.BaseLogic.BaseModel
     {
         CasualGame,
         RankedGame,
+
+        /// <summary>
+        /// A game on this device only; a downloaded game saved as a local one gets this value.
+        /// </summary>
+        LocalPlay,
+        Tutorial,
+        Online,
+        AI,
+        CustomGameOnline,
+        CustomTwoPlayer,
+        HardCut,
+        INS,
+        Invitational,
+        MultiPlayer,
+        OneVsOne,
+        OnlineGame,
+        OpenTwoPlayer,
+        Quick,
+        RankedMatchMaking,
+        RealTime,
+        SinglePlayer_RandomAI,
+        StandardTwoPlayer,
+        Synced,
+        garvoVoTest,
+
+        // The client reads these names for the values above that its games are created with.
+        Casual = CasualGame,
+        Local = LocalPlay,
+        LocalGame = LocalPlay,
     }
 }

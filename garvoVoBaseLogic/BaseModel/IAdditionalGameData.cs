@@ -13,5 +13,12 @@ namespace garvoVo.BaseLogic.BaseModel
         public int TurnTimeInMinutes { get; set; }
         public List<PlayerIdNamePic> SortedPlayerNamePairs { get; set; }
         public CustomGameTimeoutMode CustomGameTimeoutMode { get; set; }
+        public GameType GameType { get; set; }
+        public Guid GameId { get; set; }
+
+        /// <summary>
+        /// Each player's turn deadline, in UTC ticks.
+        /// </summary>
+        public Dictionary<Guid, long> PlayerDueTimes { get; set; }
     }
 }

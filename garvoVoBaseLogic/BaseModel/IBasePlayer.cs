@@ -9,9 +9,7 @@ namespace garvoVo.BaseLogic.BaseModel
         where TStatistics : IGameStatistics
     {
         Guid Id { get; set; }
-        string Name { get; set; }
         float Score { get; set; }
-        string ImageUrl { get; set; }
         bool IsAI { get; set; }
         bool DroppedOut { get; set; }
         TStatistics Stats { get; set; }

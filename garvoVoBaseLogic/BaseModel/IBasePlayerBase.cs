@@ -5,5 +5,7 @@ namespace garvoVo.BaseLogic.BaseModel
     /// </summary>
     public interface IBasePlayerBase
     {
+        string Name { get; set; }
+        string ImageUrl { get; set; }
     }
 }

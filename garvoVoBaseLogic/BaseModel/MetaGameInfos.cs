@@ -25,5 +25,7 @@ namespace garvoVo.BaseLogic.BaseModel
         /// Rank per player once the game has ended; higher is better, ties share a rank.
         /// </summary>
         public Dictionary<Guid, int> PlayerIdRankDictionary { get; set; }
+        public Guid WinnerId { get; set; }
+        public TimeSpan AdditionalTimePerTurn { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using garvoVo.BaseLogic.Mechanics.ELO_Rating;
 
 namespace garvoVo.BaseLogic.BaseModel
 {
@@ -14,5 +15,16 @@ namespace garvoVo.BaseLogic.BaseModel
         /// </summary>
         public List<Guid> PureAIPlayers { get; set; } = new List<Guid>();
         public IAdditionalGameData AdditionalGameData { get; set; }
+        public List<Guid> PlayerIds { get; set; }
+
+        /// <summary>
+        /// How each player's rating changed, once a rated game has ended.
+        /// </summary>
+        public List<ELOMatchResult> EloMatchResults { get; set; }
+
+        /// <summary>
+        /// The version of the game's data.
+        /// </summary>
+        public int Version { get; set; }
     }
 }

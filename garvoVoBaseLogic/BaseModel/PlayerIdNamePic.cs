@@ -8,5 +8,6 @@ namespace garvoVo.BaseLogic.BaseModel
         public Guid Id { get; set; }
         public string Name { get; set; }
         public string ImageUrl { get; set; }
+        public bool isAI { get; set; }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.Profile;
 
 namespace garvoVo.BaseLogic.MatchMaking
 {
@@ -17,5 +18,15 @@ namespace garvoVo.BaseLogic.MatchMaking
         public int TurnTimeInMinutes { get; set; }
         public RankedGameTimeMode RankedGameTimeMode { get; set; }
         public CustomGameTimeoutMode CustomGameTimeoutMode { get; set; }
+
+        /// <summary>
+        /// The players asked to join.
+        /// </summary>
+        public List<FriendInfo> Invitees { get; set; }
+
+        /// <summary>
+        /// AdditionalGameData as JSON text, which a newer server takes instead.
+        /// </summary>
+        public string SerializedAdditionalGameData { get; set; }
     }
 }

@@ -10,5 +10,6 @@ namespace garvoVo.BaseLogic.MatchMaking
     public class MatchMakingQueueRequest
     {
         public garvoVoAccountInfo UserInfo { get; set; }
+        public int RequestedGamesCount { get; set; }
     }
 }

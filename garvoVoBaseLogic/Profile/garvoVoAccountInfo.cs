@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace garvoVo.BaseLogic.Profile
 {
@@ -8,5 +9,14 @@ namespace garvoVo.BaseLogic.Profile
         public Guid garvoVoId { get; set; }
         public string DisplayName { get; set; }
         public string ProfilePicUrl { get; set; }
+        public GamesInfo GamesInfo { get; set; }
+
+        /// <summary>
+        /// The prefixes of the games the account has played.
+        /// </summary>
+        public IEnumerable<string> GetAllAvailableGamePrefixes()
+        {
+            return GamesInfo?.Games ?? new List<string>();
+        }
     }
 }
