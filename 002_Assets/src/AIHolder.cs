@@ -4,7 +4,6 @@ using garvoVo.Logic.INS.Controller;
 using garvoVo.Logic.INS.Model;
 using UnityEngine;
 using garvoVo.Logic.INS.Messages.Signals;
-using garvoVo.Logic.INS.Data;
 
 /// <summary>
 /// Binds the generic AI holder to this game's model and AI interface.

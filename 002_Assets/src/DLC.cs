@@ -4,15 +4,11 @@ using Assets.Scripts.Commands;
 using Assets.Scripts.Utilities;
 using garvoVo.BaseLogic.BaseController.Backend;
 using garvoVo.BaseLogic.BaseModel;
-using garvoVo.BaseLogic.DemoData;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.MatchMaking;
 using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.INS.Controller;
-using garvoVo.Logic.INS.Data;
-using garvoVo.Logic.INS.Messages.Client;
-using garvoVo.Logic.INS.Messages.Server;
 using garvoVo.Logic.INS.Model;
 using Promises;
 

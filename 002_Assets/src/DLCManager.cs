@@ -1,9 +1,6 @@
 using garvoVo.Logic.INS.Model;
 using garvoVo.Logic.INS.Controller;
-using garvoVo.Logic.INS.Messages.Server;
-using garvoVo.BaseLogic.Base.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging;
-using garvoVo.BaseLogic.garvoVoMessaging.ActionTypes;
 using Assets.Scripts.AIBehaveRuntime;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 

@@ -6,10 +6,8 @@ using garvoVo.BaseLogic.MatchMaking;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.Logic.INS.Controller;
-using garvoVo.Logic.INS.Messages.Client;
 using garvoVo.Logic.INS.Model;
 using System.Collections.Generic;
-using garvoVo.Logic.INS.Messages.Server;
 using Assets.Scripts.Utilities;
 
 public class EndGameScreenManager : zfMonoBehaviourSingleton<EndGameScreenManager>

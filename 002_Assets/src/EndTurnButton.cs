@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using garvoVo.Logic.INS.Model;
 using garvoVo.BaseLogic.BaseModel;
-using garvoVo.Logic.INS.Data;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 
 public class EndTurnButton : zfMonoBehaviourSingleton<EndTurnButton>

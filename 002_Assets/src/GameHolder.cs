@@ -1,4 +1,3 @@
-using garvoVo.Logic.INS.Messages.Server;
 using garvoVo.Logic.INS.Model;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.INS.Controller;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using garvoVo.BaseLogic.Utility;
 using garvoVo.Logic.INS.Model;
 using garvoVo.Logic.INS.Controller;
 

@@ -3,10 +3,8 @@ using _GarvoVoSharedScripts.Helpers;
 using garvoVo.BaseLogic;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
-using garvoVo.BaseLogic.garvoVoMessaging.MatchMaking;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Matchmaking;
 using garvoVo.Logic.Base.garvoVoMessaging;
-using garvoVo.Session;
 using Newtonsoft.Json;
 using UnityEngine;
 

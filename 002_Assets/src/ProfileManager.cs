@@ -14,7 +14,6 @@ using _GarvoVoLibs.Net;
 using Assets.Scripts.Online.UI.LoadingBlocker;
 using Assets._GarvoVoLibs.Net;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
-using garvoVo.BaseLogic.garvoVoMessaging.Signals.Profile;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ChaosLogic.Util;
-using garvoVo.Logic.Base.Signals;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Social;
 using garvoVo.Logic.Base;
-using garvoVo.Logic.Base.Signals;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using System;
 using garvoVo.BaseLogic.garvoVoApiCommands.Replys;
-using garvoVo.BaseLogic.garvoVoApiCommands.Replys.Enums;
 using garvoVo.Logic.Base.garvoVoApiCommands;
 using I2.Loc;
 using UnityEngine;

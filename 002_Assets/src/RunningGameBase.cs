@@ -6,7 +6,6 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Matchmaking;
 using garvoVo.Logic.Base.garvoVoMessaging;
-using garvoVo.Logic.Base.Signals;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Com.garvoVo.Api;
-using garvoVo.Logic.INS.Api;
 using garvoVo.Logic.INS.Model;
 using UnityEngine;
 using UnityEngine.UI;

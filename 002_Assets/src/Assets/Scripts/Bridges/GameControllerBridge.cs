@@ -1,6 +1,5 @@
 using garvoVo.BaseLogic.BaseController.Backend;
 using garvoVo.Logic.INS.Controller;
-using garvoVo.Logic.INS.Messages.Client;
 
 namespace Assets.Scripts.Bridges
 {

@@ -2,8 +2,6 @@ using Assets.Scripts.Commands;
 using Promises;
 using System;
 
-using ddMath = garvoVo.Functional.Math;
-using SVM = garvoVo.BaseLogic.BaseModel.ShapeVariation;
 using garvoVo.Logic.INS.Model;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using System.Linq;

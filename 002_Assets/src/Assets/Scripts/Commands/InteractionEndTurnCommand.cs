@@ -5,7 +5,6 @@ using Assets.Scripts.AIBehaveRuntime;
 using garvoVo.Logic.INS;
 using garvoVo.Logic.INS.AI;
 using garvoVo.Logic.INS.Model;
-using garvoVo.Logic.INS.Reports;
 using Promises;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using Promises;
 using garvoVo.Logic.INS;
 using garvoVo.Logic.INS.Model;
-using garvoVo.Logic.INS.Model.Events;
 using garvoVo.Logic.INS.Messages.Signals;
 
 namespace Assets.Scripts.Commands

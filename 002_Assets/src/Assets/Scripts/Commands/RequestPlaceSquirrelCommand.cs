@@ -4,7 +4,6 @@ using garvoVo.Logic.INS.Messages.Signals;
 using Promises;
 using garvoVo.Logic.INS;
 using garvoVo.Logic.INS.Model;
-using garvoVo.Logic.INS.Model.Events;
 
 namespace Assets.Scripts.Commands
 {

@@ -3,7 +3,6 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.Logic.INS;
 using garvoVo.Logic.INS.Messages.Signals;
 using garvoVo.Logic.INS.Model;
-using garvoVo.Logic.INS.Model.Events;
 using Promises;
 
 namespace Assets.Scripts.Commands

@@ -4,7 +4,6 @@ using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.Logic.INS.Messages.Signals;
 using garvoVo.Logic.INS.Model;
-using garvoVo.Logic.INS.Utilities;
 using Promises;
 using System;
 

@@ -4,7 +4,6 @@ using garvoVo.BaseLogic.BaseController.Backend;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.Logic.INS.Controller;
-using garvoVo.Logic.INS.Messages.Server;
 using garvoVo.Logic.INS.Messages.Signals;
 using garvoVo.Logic.INS.Model;
 using Promises;

@@ -4,7 +4,6 @@ using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
-using garvoVo.Logic.Base.garvoVoMessaging.Signals;
 using garvoVo.Logic.INS.Messages.Signals;
 using garvoVo.Logic.INS.Model;
 using Promises;

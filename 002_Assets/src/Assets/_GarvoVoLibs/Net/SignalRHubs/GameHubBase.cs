@@ -15,6 +15,7 @@ using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.IAP;
+using Signals = garvoVo.BaseLogic.garvoVoMessaging.Signals;
 
 namespace Assets._GarvoVoLibs.Net.SignalRHubs
 {
