@@ -16,7 +16,7 @@ namespace BestHTTP.SignalR.Hubs
     {
         private readonly Dictionary<string, Action<string>> handlers = new Dictionary<string, Action<string>>();
         private HubConnection connection;
-        private UnityMainThreadDispatcher dispatcher;
+        private UnityMainThreadDispatcher pushDispatcher;
 
         public Hub(string name)
         {
@@ -36,7 +36,7 @@ namespace BestHTTP.SignalR.Hubs
         /// </summary>
         public void Open(Uri serverAddress, Action onOpened, Action<string> onError)
         {
-            dispatcher = UnityMainThreadDispatcher.Instance;
+            UnityMainThreadDispatcher dispatcher = pushDispatcher = UnityMainThreadDispatcher.Instance;
             connection = new HubConnectionBuilder().WithUrl(new Uri(serverAddress, Name)).Build();
             foreach (string method in handlers.Keys)
             {
@@ -61,7 +61,7 @@ namespace BestHTTP.SignalR.Hubs
         /// </summary>
         public void Call(string method, string signalJson, Action<string> onResult, Action<string> onError)
         {
-            dispatcher = dispatcher ?? UnityMainThreadDispatcher.Instance;
+            UnityMainThreadDispatcher dispatcher = UnityMainThreadDispatcher.Instance;
             if (!IsConnected)
             {
                 dispatcher.Enqueue(() => onError("No game-server is connected to hub " + Name + "."));
@@ -100,7 +100,7 @@ namespace BestHTTP.SignalR.Hubs
 
         private void Listen(string method)
         {
-            connection.On<string>(method, json => dispatcher.Enqueue(() => handlers[method](json)));
+            connection.On<string>(method, json => pushDispatcher.Enqueue(() => handlers[method](json)));
         }
     }
 }
