@@ -8,5 +8,6 @@ namespace garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat
     [Serializable]
     public class ChatInGameSignal : garvoVoBaseSignal<ChatInGameSignal>
     {
+        public string Message { get; set; }
     }
 }
