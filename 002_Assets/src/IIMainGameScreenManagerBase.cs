@@ -1,0 +1,6 @@
+/// <summary>
+/// The game screen, whatever its game types.
+/// </summary>
+public interface IIMainGameScreenManagerBase
+{
+}
