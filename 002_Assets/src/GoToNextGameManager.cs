@@ -71,7 +71,7 @@ public class GoToNextGameManager : zfMonoBehaviourSingleton<GoToNextGameManager>
             }
 
             def.Promise()
-            .Always(guid =>
+            .Always(() =>
             {
                 foreach (var keyValuePair in GameHolder.Instance.Games)
                 {

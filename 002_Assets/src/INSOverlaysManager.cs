@@ -161,7 +161,7 @@ public class INSOverlaysManager : GameOverlaysManager
                 {
                     // Unlike the turn banner, this one resolves only after the exit transition
                     // completes.
-                    zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ExitLastRound", def.Resolve);
+                    zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ExitLastRound", () => def.Resolve());
                 });
             });
         };

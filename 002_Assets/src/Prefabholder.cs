@@ -153,13 +153,13 @@ public class Prefabholder : zfMonoBehaviourSingleton<Prefabholder>
     {
         switch (treasureType)
         {
-            case TreasureType.BerrySquare:
+            case TreasureType.Berry:
                 return BerryToken;
-            case TreasureType.NutSquare:
+            case TreasureType.Nut:
                 return NutToken;
-            case TreasureType.MushroomSquare:
+            case TreasureType.Mushroom:
                 return MushroomToken;
-            case TreasureType.FeatherSquare:
+            case TreasureType.Feather:
                 return FeatherToken;
             // Any other treasure type has no token, so callers must handle null.
             default:

@@ -10,7 +10,6 @@ using Promises;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using _GarvoVoLibs.Net;
 using Assets.Scripts.Online.UI.LoadingBlocker;
 using Assets._GarvoVoLibs.Net;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
