@@ -1,5 +1,6 @@
 using System;
 using garvoVo.BaseLogic.garvoVoMessaging;
+using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.INS.Controller;
 using garvoVo.Logic.INS.Model;
 using garvoVo.Logic.INS.AI;
@@ -61,8 +62,12 @@ namespace garvoVo.Logic.INS.Messages.Manager
         {
         }
 
+        /// <summary>
+        /// Tells the game's players that the computer takes the seat over.
+        /// </summary>
         public void DisplayAITakeover(Guid surrenderId)
         {
+            ProcessReceivers(new NotifyAiTakeOverMessage { PlayerId = surrenderId }, false, false);
         }
 
         public void DisplayVictory(System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<Guid, Single>> scoreorder)
