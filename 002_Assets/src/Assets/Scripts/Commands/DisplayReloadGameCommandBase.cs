@@ -26,6 +26,65 @@ namespace Assets.Scripts.Commands
             this.isLocal = isLocal;
         }
 
+        /// <summary>
+        /// Holds the game as the current game, sets it back to before its last turn step and
+        /// shows it; then replays that step's messages, and unlocks the reload with the game's
+        /// due time. A reload already under way (CheckIfReloading) makes this one do nothing.
+        /// </summary>
+        public Promise<Exception> Execute()
+        {
+            Deferred<Exception> def = new Deferred<Exception>();
+            try
+            {
+                if (CheckIfReloading())
+                {
+                    def.Resolve();
+                    return def.Promise();
+                }
+                GameHolderBase<TGame, TPlayer, TStatistics> holder = zfMonoBehaviourSingleton<GameHolderBase<TGame, TPlayer, TStatistics>>.Instance;
+                if (!holder.Games.ContainsKey(game.Id))
+                {
+                    holder.Games[game.Id] = new GameData<TGame, TPlayer, TStatistics> { AiPlayers = new List<Guid>() };
+                }
+                holder.Games[game.Id].Data = game;
+                holder.Games[game.Id].IsLocal = isLocal;
+                holder.CurrentGameGuid = game.Id;
+                List<garvoVoMessageBase> lastStep = game.TurnSteps.Count > 0 ? game.TurnSteps.Last().Actions : new List<garvoVoMessageBase>();
+                bool replay = SetToPreviousState();
+
+                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.Reloading = true;
+                AdditonalSetup();
+                zfMonoBehaviourSingleton<MenuScreenManagerBase<TGame, TPlayer, TStatistics>>.Instance.gameObject.SetActive(false);
+                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.gameObject.SetActive(true);
+                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InitGameScreen(true, false, game.Id).Done(() =>
+                {
+                    zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("PlayStart", () =>
+                    {
+                        AdditionalStartGameAnimations().Done(() =>
+                        {
+                            // Resolved first: the replayed messages queue their displays behind
+                            // this command.
+                            def.Resolve();
+                            Action unlock = () => zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayUnlockReload(DisplayReloadedGame, game.MetaGameInfos.NextTurnDueTime);
+                            if (replay)
+                            {
+                                DoReplay(0, lastStep, unlock);
+                            }
+                            else
+                            {
+                                unlock();
+                            }
+                        });
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                def.Reject(ex);
+            }
+            return def.Promise();
+        }
+
         public string MessageAsString()
         {
             return string.Empty;

@@ -31,6 +31,83 @@ namespace Assets.Scripts.Commands
             this.isLocal = isLocal;
         }
 
+        /// <summary>
+        /// Rebuilds the game from its additional data by applying its turn steps through the rules,
+        /// holds it as the current game and shows it; once shown, the reload is unlocked with the
+        /// game's due time.
+        /// </summary>
+        public Promise<Exception> Execute()
+        {
+            Deferred<Exception> def = new Deferred<Exception>();
+            try
+            {
+                TGame original = game;
+                nextturnduetime = original.MetaGameInfos.NextTurnDueTime;
+                game = CreateGameFromAddtionalData(original);
+                StartGame(game);
+                foreach (TurnStep step in original.TurnSteps)
+                {
+                    foreach (garvoVoMessageBase action in step.Actions)
+                    {
+                        HandleReloadMessageManagerMessage(action);
+                    }
+                }
+                game.TurnSteps.Clear();
+                game.TurnSteps.AddRange(original.TurnSteps);
+                game.NetworkGameInfos = original.NetworkGameInfos;
+
+                GameHolderBase<TGame, TPlayer, TStatistics> holder = zfMonoBehaviourSingleton<GameHolderBase<TGame, TPlayer, TStatistics>>.Instance;
+                if (!holder.Games.ContainsKey(game.Id))
+                {
+                    holder.Games[game.Id] = new GameData<TGame, TPlayer, TStatistics> { AiPlayers = new List<Guid>() };
+                }
+                GameData<TGame, TPlayer, TStatistics> data = holder.Games[game.Id];
+                data.Data = game;
+                data.IsLocal = isLocal;
+                if (!isLocal && !data.LocalPlayers.Contains(zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.garvoVoId))
+                {
+                    data.LocalPlayers.Add(zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.garvoVoId);
+                }
+                holder.CurrentGameGuid = game.Id;
+                for (int i = 0; i < game.PlayerGuidsSorted.Count; i++)
+                {
+                    if (data.AiPlayers.Contains(game.PlayerGuidsSorted[i]))
+                    {
+                        InitAI(i);
+                    }
+                }
+
+                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.Reloading = true;
+                AdditonalSetup();
+                zfMonoBehaviourSingleton<MenuScreenManagerBase<TGame, TPlayer, TStatistics>>.Instance.gameObject.SetActive(false);
+                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.gameObject.SetActive(true);
+                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InitGameScreen(true, false, game.Id).Done(() =>
+                {
+                    zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("PlayStart", () =>
+                    {
+                        AdditionalStartGameAnimations().Done(() =>
+                        {
+                            if (game.MetaGameInfos.GameEnded)
+                            {
+                                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.Reloading = false;
+                                DisplayEndGame();
+                            }
+                            else
+                            {
+                                zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayUnlockReload(DisplayReloadedGame, nextturnduetime);
+                            }
+                            def.Resolve();
+                        });
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                def.Reject(ex);
+            }
+            return def.Promise();
+        }
+
         public string MessageAsString()
         {
             return string.Empty;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.MatchMaking;
+using Promises;
 
 namespace Assets.Scripts.Commands
 {
@@ -33,6 +34,31 @@ namespace Assets.Scripts.Commands
             this.additionalGameData = additionalGameData;
             // Replay controls are hidden as soon as the command is built, before it runs.
             ReplayManager.Instance.ToggleControls(false);
+        }
+
+        /// <summary>
+        /// Creates the game, holds it as the current game with its AI and local seats, and sets
+        /// up the AI players.
+        /// </summary>
+        public Promise<Exception> Execute()
+        {
+            Deferred<Exception> def = new Deferred<Exception>();
+            try
+            {
+                GameData<TGame, TPlayer, TStatistics> data = CreateGameData();
+                data.AiPlayers.AddRange(aiplayers);
+                data.LocalPlayers.AddRange(localPlayers);
+                GameHolderBase<TGame, TPlayer, TStatistics> holder = zfMonoBehaviourSingleton<GameHolderBase<TGame, TPlayer, TStatistics>>.Instance;
+                holder.Games[gameId] = data;
+                holder.CurrentGameGuid = gameId;
+                InitAIs(gameId);
+                def.Resolve();
+            }
+            catch (Exception ex)
+            {
+                def.Reject(ex);
+            }
+            return def.Promise();
         }
 
         protected abstract GameData<TGame, TPlayer, TStatistics> CreateGameData();
