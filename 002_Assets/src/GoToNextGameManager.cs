@@ -1,5 +1,4 @@
 using System.Linq;
-using ChaosLogic.Util;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;

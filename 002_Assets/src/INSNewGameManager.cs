@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GalleLix.Util;
 using garvoVo.BaseLogic;
 using garvoVo.BaseLogic.Profile;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;

@@ -9,7 +9,6 @@ using garvoVo.BaseLogic.Profile;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Social;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
-using ChaosLogic.Util;
 using Promises;
 using UnityEngine;
 using UnityEngine.UI;

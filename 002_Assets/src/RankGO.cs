@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using GalleLix.Util;
 using garvoVo.BaseLogic.Mechanics.ELO_Rating;
 using garvoVo.Logic.INS.Model;
 using MultiPromises;

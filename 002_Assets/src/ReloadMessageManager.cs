@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets._GarvoVoSharedScripts.MessageManagerNamespace;
-using GalleLix.Util;
 using garvoVo.BaseLogic.BaseController;
 using garvoVo.BaseLogic.garvoVoMessaging.Messages;
 using garvoVo.BaseLogic.Tools;

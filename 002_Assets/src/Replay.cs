@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ChaosLogic.Util;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Social;

@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Commands.Requests;
-using GalleLix.Util;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.INS.Model;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Assets._GarvoVoSharedScripts.MessageManagerNamespace;
-using GalleLix.Util;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.Logic.INS.Model;

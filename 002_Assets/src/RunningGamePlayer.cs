@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GalleLix.Util;
 using garvoVo.Logic.INS.Model;
 using I2.Loc;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using garvoVo.Logic.INS.Model;
 using UnityEngine;
-using GalleLix.Util;
 
 /// <summary>
 /// Opens the small profile for the player at playerIndex in the current game's sorted player order.

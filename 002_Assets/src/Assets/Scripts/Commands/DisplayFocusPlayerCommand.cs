@@ -2,7 +2,6 @@ using System;
 
 using _GarvoVoLibs.Commands.ChaosCommands;
 
-using ChaosLogic.Util;
 
 using garvoVo.Logic.INS.Controller;
 using garvoVo.Logic.INS.Model;
