@@ -1,7 +1,5 @@
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.Base.garvoVoMessaging;
-using garvoVo.Logic.Base.garvoVoMessaging.messages;
-using garvoVo.Logic.Base.Messages;
 using System;
 using System.Collections.Generic;
 using Promises;
