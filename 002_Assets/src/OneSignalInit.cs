@@ -1,4 +1,3 @@
-using Assets.Scripts.Online.UI.LoadingBlocker;
 using garvoVo.BaseLogic;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;

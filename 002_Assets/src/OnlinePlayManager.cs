@@ -1,5 +1,4 @@
 using Assets.Scripts.INSHubs;
-using Assets.Scripts.Online.UI.LoadingBlocker;
 using garvoVo.BaseLogic;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;

@@ -10,7 +10,6 @@ using Promises;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Assets.Scripts.Online.UI.LoadingBlocker;
 using Assets._GarvoVoLibs.Net;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
