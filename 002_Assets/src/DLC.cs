@@ -1,7 +1,6 @@
 using Assets.Scripts.AIBehaveRuntime;
 using Assets.Scripts.Bridges;
 using Assets.Scripts.Commands;
-using Assets.Scripts.Utilities;
 using garvoVo.BaseLogic.BaseController.Backend;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;

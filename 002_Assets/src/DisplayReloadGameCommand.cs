@@ -22,6 +22,38 @@ public class DisplayReloadGameCommand : DisplayReloadGameCommandBase<Game, Playe
     {
     }
 
+    /// <summary>A reload already showing on the game screen makes this one do nothing.</summary>
+    protected override bool CheckIfReloading()
+    {
+        return MainGameScreenManager.Instance.Reloading;
+    }
+
+    /// <summary>Sets the game back to the state it held before its last turn step, where kept.</summary>
+    protected override bool SetToPreviousState()
+    {
+        if (game.PreviousState == null)
+        {
+            return false;
+        }
+        game = game.PreviousState;
+        return true;
+    }
+
+    /// <summary>Hands the turn to the player the reloaded game awaits, or shows its end.</summary>
+    protected override void DisplayReloadedGame()
+    {
+        if (game.MetaGameInfos.GameEnded)
+        {
+            MainGameScreenManager.Instance.DisplayEndGame();
+            MainGameScreenManager.Instance.ExitMenu();
+        }
+        else
+        {
+            MessageManager.Instance.DisplayFocusPlayer(game.AwaitingInputFromPlayers[0], true);
+            MessageManager.Instance.InteractionPlayerTurn(game.AwaitingInputFromPlayers[0]);
+        }
+    }
+
     protected override Promise AdditionalStartGameAnimations()
     {
         Deferred def = new Deferred();

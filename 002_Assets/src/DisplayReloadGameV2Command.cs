@@ -1,7 +1,6 @@
 using Assets.Scripts;
 using Assets.Scripts.AIBehaveRuntime;
 using Assets.Scripts.Commands;
-using Assets.Scripts.Utilities;
 using garvoVo.BaseLogic.BaseController;
 using garvoVo.BaseLogic.BaseController.Backend;
 using garvoVo.BaseLogic.BaseModel;

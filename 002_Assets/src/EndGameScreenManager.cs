@@ -1,4 +1,3 @@
-using Commands;
 using Assets.Scripts.Commands;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.Mechanics.ELO_Rating;
@@ -8,7 +7,6 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.Logic.INS.Controller;
 using garvoVo.Logic.INS.Model;
 using System.Collections.Generic;
-using Assets.Scripts.Utilities;
 
 public class EndGameScreenManager : zfMonoBehaviourSingleton<EndGameScreenManager>
 {

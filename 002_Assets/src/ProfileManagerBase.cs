@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets._GarvoVoLibs.Net;
-using Assets.Scripts.UIScripts;
 using Assets._GarvoVoSharedScripts.UI.MenuScreen;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.Profile;

@@ -5,7 +5,6 @@ using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.Logic.INS.Model;
 using I2.Loc;
-using ScriptMobile.GalleLix.Core;
 using UnityEngine;
 using UnityEngine.UI;
 

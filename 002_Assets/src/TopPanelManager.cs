@@ -1,4 +1,3 @@
-using Assets.Scripts.Common.CoreLogicGui;
 using garvoVo.Logic.INS.AI;
 using garvoVo.Logic.INS.Model;
 using System;

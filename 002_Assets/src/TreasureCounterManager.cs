@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Com.garvoVo.Api;
 using garvoVo.Logic.INS.Model;
 using UnityEngine;
 using UnityEngine.UI;

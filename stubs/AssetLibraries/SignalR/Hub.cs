@@ -31,13 +31,15 @@ namespace BestHTTP.SignalR.Hubs
         }
 
         /// <summary>
-        /// Connects to this hub on the game-server at serverAddress (its path is the hub's name);
+        /// Connects to this hub on the game-server at serverAddress (its path is the hub's name, its
+        /// query kept);
         /// calls onOpened, or onError with the reason.
         /// </summary>
         public void Open(Uri serverAddress, Action onOpened, Action<string> onError)
         {
             UnityMainThreadDispatcher dispatcher = pushDispatcher = UnityMainThreadDispatcher.Instance;
-            connection = new HubConnectionBuilder().WithUrl(new Uri(serverAddress, Name)).Build();
+            UriBuilder address = new UriBuilder(serverAddress) { Path = serverAddress.AbsolutePath.TrimEnd('/') + "/" + Name };
+            connection = new HubConnectionBuilder().WithUrl(address.Uri).Build();
             foreach (string method in handlers.Keys)
             {
                 Listen(method);

@@ -10,7 +10,6 @@ using Assets.Scripts.AIBehaveRuntime;
 using Assets.Scripts.Commands;
 using Assets.Scripts.Commands.Displays;
 using Assets.Scripts.INSHubs;
-using Assets.Scripts.INSSettings;
 
 using garvoVo.BaseLogic;
 using garvoVo.BaseLogic.BaseController;

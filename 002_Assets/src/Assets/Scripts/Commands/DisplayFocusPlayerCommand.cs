@@ -1,6 +1,5 @@
 using System;
 
-using _GarvoVoLibs.Commands.ChaosCommands;
 
 
 using garvoVo.Logic.INS.Controller;

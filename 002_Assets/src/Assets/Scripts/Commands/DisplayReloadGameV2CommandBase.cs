@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using Promises;
 using System.Linq;
-using Assets.GarvoVo.Helpers;
 using Assets._GarvoVoSharedScripts.MessageManagerNamespace;
 using garvoVo.Logic.Base;
 

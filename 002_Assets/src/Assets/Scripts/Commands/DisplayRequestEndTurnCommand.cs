@@ -1,6 +1,5 @@
 using System;
 
-using ChaosUIPromises.Commands;
 
 using garvoVo.Logic.INS.Controller;
 using garvoVo.Logic.INS.Model;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Commands;
-using Assets.Scripts.Utilities;
 using garvoVo.BaseLogic.BaseController.Backend;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
