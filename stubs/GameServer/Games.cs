@@ -46,6 +46,7 @@ namespace GameServer
         /// <summary>Made by the ranked queue: its end changes the players' ratings.</summary>
         public bool Rated;
         public bool Finished;
+        public bool Thinking;
         public HashSet<Guid> Invited = new HashSet<Guid>();
         public HashSet<Guid> Archived = new HashSet<Guid>();
         public ChatThread Chat = new ChatThread();
@@ -242,17 +243,31 @@ namespace GameServer
             }
         }
 
+        private static bool AITurn(Game game)
+        {
+            Guid next = game.AwaitingInputFromPlayers.FirstOrDefault();
+            return !game.MetaGameInfos.GameEnded && next != Guid.Empty && game.Players[next].IsAI;
+        }
+
         private void Settle(GameRecord record)
         {
             Game game = record.Game;
             Guid next = game.AwaitingInputFromPlayers.FirstOrDefault();
-            if (!game.MetaGameInfos.GameEnded && next != Guid.Empty && game.Players[next].IsAI)
+            if (AITurn(game))
             {
-                Task.Run(() => InGame(Guid.Empty, game.Id, r =>
+                if (!record.Thinking)
                 {
-                    controller.RunServerAI(r.Game, r.MessageManager, r.MessageManager.AI);
-                    return 0;
-                }));
+                    record.Thinking = true;
+                    Task.Run(() => InGame(Guid.Empty, game.Id, r =>
+                    {
+                        r.Thinking = false;
+                        if (AITurn(r.Game))
+                        {
+                            controller.RunServerAI(r.Game, r.MessageManager, r.MessageManager.AI);
+                        }
+                        return 0;
+                    }));
+                }
                 return;
             }
             if (next != record.Awaited)
@@ -301,10 +316,13 @@ namespace GameServer
             });
         }
 
-        /// <summary>The server AI takes the seats whose due time has passed.</summary>
+        /// <summary>
+        /// The server AI takes the seats whose due time has passed; the caller, who waits on them,
+        /// is sent the takeover too.
+        /// </summary>
         public GameCommandReplySignal DueTime(Guid id, Guid gameId)
         {
-            return InGame(id, gameId, record =>
+            return InGame(Guid.Empty, gameId, record =>
             {
                 controller.InteractWithGameBecauseOfDueTimeExecuteOnServer(record.Game, id, record.MessageManager);
                 return new GameCommandReplySignal { GameId = gameId };

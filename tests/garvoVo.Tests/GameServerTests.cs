@@ -82,6 +82,7 @@ namespace garvoVo.Tests
         {
             await a.Connection.DisposeAsync();
             await b.Connection.DisposeAsync();
+            await server.StopAsync();
             await server.DisposeAsync();
         }
 
