@@ -2,6 +2,7 @@
 // as JSON and gets the reply signal as JSON; a failure is a reply whose Error says why. The
 // connection names the player's account with the query parameter garvoVoId.
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
@@ -9,6 +10,7 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Matchmaking;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Social;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
+using garvoVo.BaseLogic.Profile;
 using Microsoft.AspNetCore.SignalR;
 using Newtonsoft.Json;
 
@@ -86,5 +88,10 @@ namespace GameServer
         public string SearchForUsersWithDisplayName(string json) => Call<StringSignal>(json, s => accounts.Search(s.String));
         public string SetDisplayName(string json) => Call<SetProfileNameAndImageSignal>(json, s => accounts.SetName(Me, s.DisplayName));
         public string SetProfileImage(string json) => Call<SetProfileNameAndImageSignal>(json, s => accounts.SetImage(Me, s.ProfilePicUrl));
+        public string Profile(string json) => Call<GuidSignal>(json, s => new UsersSignal { Users = new List<garvoVoAccountInfo> { accounts.Get(s.Guid).Info } });
+        public string MyChatThreadInfosWithFriends(string json) => Call<EmptySignal>(json, s => new ChatThreadInfosSignal { ChatThreadWithFriendInfos = new List<ChatThread>() });
+        public string Replays(string json) => Call<GuidAndPrefixSignal>(json, s => games.Replays(s.Guid));
+        public string ConcreteReplay(string json) => Call<GuidSignal>(json, s => new GameReplayDataSignal { Replay = games.Replay(Me, s.Guid) });
+        public string RemoveReplayFromAccount(string json) => Call<RemoveReplayFromAccountSignal>(json, s => games.RemoveReplay(Me, s.GameId));
     }
 }

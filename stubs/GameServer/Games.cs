@@ -49,6 +49,10 @@ namespace GameServer
         public bool Thinking;
         public HashSet<Guid> Invited = new HashSet<Guid>();
         public HashSet<Guid> Archived = new HashSet<Guid>();
+
+        /// <summary>The players who removed the game's replay from their profile.</summary>
+        public HashSet<Guid> ReplayRemoved = new HashSet<Guid>();
+        public DateTime EndTime;
         public ChatThread Chat = new ChatThread();
     }
 
@@ -281,6 +285,7 @@ namespace GameServer
             if (game.MetaGameInfos.GameEnded && !record.Finished)
             {
                 record.Finished = true;
+                record.EndTime = DateTime.UtcNow;
                 Finish(game, record.Rated);
             }
         }
@@ -489,6 +494,44 @@ namespace GameServer
         public ChatThreadSignal ChatThread(Guid id, Guid gameId)
         {
             return InGame(id, gameId, record => new ChatThreadSignal { ChatThread = Copy(record.Chat) });
+        }
+
+        /// <summary>
+        /// The replay of an ended game: its players with their ratings after it (-1 unrated) and
+        /// its recorded messages; null while the game runs.
+        /// </summary>
+        public GameReplayData Replay(Guid id, Guid gameId)
+        {
+            return InGame(id, gameId, record =>
+            {
+                Game game = record.Game;
+                List<ELOMatchResult> results = game.NetworkGameInfos.EloMatchResults ?? new List<ELOMatchResult>();
+                return !record.Finished ? null : Copy(new GameReplayData
+                {
+                    GameId = game.Id, PlayerOrder = game.PlayerGuidsSorted, AdditionalGameData = game.NetworkGameInfos.AdditionalGameData,
+                    GameStartTime = game.MetaGameInfos.GameStartDate, GameEndTime = record.EndTime, Version = game.NetworkGameInfos.Version, TurnSteps = game.TurnSteps,
+                    PlayerDict = game.PlayerGuidsSorted.ToDictionary(player => player, player => new ReplayPlayerInfo
+                    {
+                        Name = game.Players[player].Name, ProfilePic = game.Players[player].ImageUrl,
+                        Elo = results.Where(result => result.AccountId == player).Select(result => result.RankingPoints).DefaultIfEmpty(-1).First()
+                    })
+                });
+            });
+        }
+
+        /// <summary>The replays of the account's ended games that it has not removed.</summary>
+        public ReplaysSignal Replays(Guid id)
+        {
+            return new ReplaysSignal { Replays = GamesOf(id).Where(game => !game.ReplayRemoved.Contains(id)).Select(game => Replay(id, game.Game.Id)).Where(replay => replay != null).ToList() };
+        }
+
+        public EmptySignal RemoveReplay(Guid id, Guid gameId)
+        {
+            return InGame(id, gameId, record =>
+            {
+                record.ReplayRemoved.Add(id);
+                return new EmptySignal();
+            });
         }
 
         /// <summary>The achievements the player has earned in this game kind.</summary>
