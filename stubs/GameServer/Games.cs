@@ -262,15 +262,16 @@ namespace GameServer
                 if (!record.Thinking)
                 {
                     record.Thinking = true;
+                    // An AI move that fails leaves the game waiting rather than trying it again.
                     Task.Run(() => InGame(Guid.Empty, game.Id, r =>
                     {
-                        r.Thinking = false;
                         if (AITurn(r.Game))
                         {
                             controller.RunServerAI(r.Game, r.MessageManager, r.MessageManager.AI);
                         }
+                        r.Thinking = false;
                         return 0;
-                    }));
+                    })).ContinueWith(run => Console.WriteLine("Server AI of game " + game.Id + ": " + run.Exception.GetBaseException().Message), TaskContinuationOptions.OnlyOnFaulted);
                 }
                 return;
             }
