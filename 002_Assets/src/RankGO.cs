@@ -125,7 +125,7 @@ public class RankGO : MonoBehaviour {
 
         // Treasures[1] feeds the nuts count and picks the short or long arrow. Treasures[0] only
         // toggles the berry.
-        nuts.GetComponentInChildren<Text>().text = player.Treasures[1] + "";
+        nuts.GetComponentInChildren<Text>(true).text = player.Treasures[1] + "";
         nuts.SetActive(player.Treasures[1] > 0);
         berry.SetActive(player.Treasures[0] > 0);
         shortArrow.SetActive(player.Treasures[1] > 0);

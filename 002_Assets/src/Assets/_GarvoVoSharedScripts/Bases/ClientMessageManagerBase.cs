@@ -75,20 +75,37 @@ namespace Assets._GarvoVoSharedScripts.Bases
             Enqueue(interactions, command);
         }
 
+        /// <summary>
+        /// Queues the command. It runs on the player loop once the call that queued it has ended:
+        /// a display sees the game as the rules left it, and an AI's thread touches no scene object.
+        /// </summary>
         private void Enqueue(CommandQueue queue, ICommand command)
         {
-            queue.Pending.Enqueue(command);
-            RunNext(queue);
+            lock (queue)
+            {
+                queue.Pending.Enqueue(command);
+            }
+        }
+
+        protected virtual void Update()
+        {
+            RunNext(requests);
+            RunNext(displays);
+            RunNext(interactions);
         }
 
         private void RunNext(CommandQueue queue)
         {
-            if (queue.Running != null || queue.Pending.Count == 0)
+            ICommand command;
+            lock (queue)
             {
-                return;
+                if (queue.Running != null || queue.Pending.Count == 0)
+                {
+                    return;
+                }
+                command = queue.Pending.Dequeue();
+                queue.Running = command;
             }
-            ICommand command = queue.Pending.Dequeue();
-            queue.Running = command;
             Promise<Exception> result;
             try
             {
