@@ -18,7 +18,7 @@ namespace garvoVo.Example
     /// <summary>
     /// Carries out one typed line per action:
     /// click NAME | drag NAME cell X Y | drag NAME X Y | drag NAME ONTO | press INPUT | type NAME TEXT |
-    /// focus true|false | wait SECONDS | show. A NAME is an object's name, optionally after names of
+    /// focus true|false | wait SECONDS (of real time, as for the server) | show. A NAME is an object's name, optionally after names of
     /// objects above it (a/b) and with #n for the n-th of that name.
     /// </summary>
     public static class Host
@@ -40,8 +40,12 @@ namespace garvoVo.Example
                 case "show":
                     return Show();
                 case "wait":
-                    Settle(float.Parse(rest, CultureInfo.InvariantCulture));
-                    return "";
+                    for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < float.Parse(rest, CultureInfo.InvariantCulture);)
+                    {
+                        PlayerLoop.Step(Frame);
+                        Thread.Sleep((int)(Frame * 1000));
+                    }
+                    break;
                 case "press":
                     if (Enum.TryParse(rest, out KeyCode key))
                     {

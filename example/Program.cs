@@ -17,8 +17,9 @@ namespace garvoVo.Example
         {
             TextWriter output = Console.Out;
             Console.SetOut(Console.Error);
-            SceneManager.SceneBuilder = index => Scene.Build();
-            Scene.Build();
+            Application.persistentDataPath = Environment.GetEnvironmentVariable("GARVOVO_DATA") ?? Application.persistentDataPath;
+            SceneManager.SceneBuilder = index => Build();
+            Build();
             Host.Settle(1);
             output.WriteLine("actions: " + Host.Usage);
             string line;
@@ -30,6 +31,16 @@ namespace garvoVo.Example
             {
                 Application.Quit();
             }
+        }
+
+        /// <summary>
+        /// Builds the scene. Two clients on one machine each keep their own data in the folder
+        /// GARVOVO_DATA names; GARVOVO_SERVER names the game-server's address.
+        /// </summary>
+        private static void Build()
+        {
+            Scene.Build();
+            SRManager.Instance.ServerAddress = Environment.GetEnvironmentVariable("GARVOVO_SERVER") ?? SRManager.Instance.ServerAddress;
         }
     }
 }

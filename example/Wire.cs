@@ -4,14 +4,13 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 namespace garvoVo.Example
 {
     /// <summary>
     /// Calls Handler ("Type.Method") when its object's button is clicked or its input field's edit
     /// ends, and with the new value when its toggle or slider changes: on the nearest component of
-    /// that type at or above the object, else on the scene's. "Type.Method(value)" passes that value.
+    /// that type at or above the object, else on the scene's, active or not. "Type.Method(value)" passes that value.
     /// </summary>
     public class Wire : MonoBehaviour
     {
@@ -35,7 +34,7 @@ namespace garvoVo.Example
             {
                 target = t.gameObject.GetComponent(type);
             }
-            target = target as Component ?? typeof(Object).GetMethod(nameof(FindObjectOfType)).MakeGenericMethod(type).Invoke(null, null);
+            target = target ?? Scene.Canvas.GetComponentsInChildren<Component>(true).FirstOrDefault(type.IsInstanceOfType);
             ParameterInfo[] parameters = method.GetParameters();
             method.Invoke(target, parameters.Length == 0 ? null : new[] { Convert.ChangeType(value, parameters[0].ParameterType) });
         }

@@ -1,0 +1,298 @@
+extern alias client;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using client::Assets.Scripts;
+using client::garvoVo.Example;
+using garvoVo.Logic.INS.Controller;
+using garvoVo.Logic.INS.Model;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace garvoVo.Tests
+{
+    /// <summary>The engine stand-in runs one scene per process, so the tests that drive it run one at a time.</summary>
+    [CollectionDefinition("Engine")]
+    public class EngineCollection
+    {
+    }
+
+    /// <summary>
+    /// The client as the start joins it: its scene, then typed actions through the engine's event
+    /// system, checked on what the screen shows and on the game the client holds.
+    /// </summary>
+    [Collection("Engine")]
+    public class ClientTests
+    {
+        static bool built;
+
+        public ClientTests()
+        {
+            Application.persistentDataPath = Directory.CreateTempSubdirectory("garvoVo").FullName;
+            SceneManager.SceneBuilder = index => Scene.Build();
+            if (built)
+            {
+                SceneManager.LoadScene(0);
+                PlayerLoop.Step(0.1f);
+            }
+            else
+            {
+                Scene.Build();
+                built = true;
+            }
+            Host.Settle(1);
+            Do("click OptionsButton", "type SpeedSlider 20", "click NewGameButton");
+        }
+
+        static void Do(params string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                Assert.Equal("", Host.Do(line));
+            }
+        }
+
+        static string Show() => Host.Show();
+
+        static List<string> Listed(string what) => Regex.Match(Show(), "^" + what + ": (.*)$", RegexOptions.Multiline).Groups[1].Value.Split(", ").ToList();
+
+        static Game Game => client::GameHolder.Instance.GetCurrentGameData().Data;
+
+        static Player Me => Game.Players[client::GameHolder.Instance.GetCurrentGameData().LocalPlayers[0]];
+
+        static Player Ai => Game.Players[client::GameHolder.Instance.GetCurrentGameData().AiPlayers[0]];
+
+        /// <summary>Seats the given players besides the local one (or without it) and starts the game.</summary>
+        static void StartGame(bool human, params string[] seats)
+        {
+            Do("click LocalGameButton");
+            if (!human)
+            {
+                Do("click Local Player");
+            }
+            foreach (string seat in seats)
+            {
+                Do("click " + seat);
+            }
+            Do("click PlayButton");
+        }
+
+        /// <summary>Drags the object to board cells, then does the actions, until the placement may be confirmed, and confirms it.</summary>
+        static void Place(string tile, params string[] actions)
+        {
+            foreach ((int x, int y) in new[] { (4, 4), (4, 3), (3, 4), (5, 5), (2, 2), (6, 2), (2, 5) })
+            {
+                Do("drag " + tile + " cell " + x + " " + y);
+                Do(actions);
+                if (Listed("click").Contains("Confirm"))
+                {
+                    Do("click Confirm");
+                    return;
+                }
+                Do("click Cancel");
+            }
+            Assert.Fail(tile + " fits nowhere");
+        }
+
+        static string OwnTile => Listed("drag").First(d => d.StartsWith("P0/"));
+
+        static int Pieces(Player player) => Game.AllForestFloors[player.BoardId].PieceTuples.Count;
+
+        [Fact]
+        public void TheMenuLeadsToTheLocalGameSetup()
+        {
+            Assert.Contains("LocalGameButton", Listed("click"));
+            Do("click LocalGameButton");
+            Assert.Contains("Rabbit Easy", Listed("click"));
+            Assert.Contains("Menu/NewGame/DropHandlers0/MenuPlayerDragPrefab/NameText: Local Player", Show());
+        }
+
+        [Fact]
+        public void ALocalGameSeatsTheChosenHumansAndAIs()
+        {
+            StartGame(true, "Guest", "Rabbit Easy", "Fox Medium");
+            Assert.Equal(4, Game.Players.Count);
+            Assert.Equal(2, client::GameHolder.Instance.GetCurrentGameData().AiPlayers.Count);
+            Assert.Equal(new[] { "Fox Medium", "Guest", "Local Player", "Rabbit Easy" }, Game.Players.Values.Select(p => p.Name).OrderBy(n => n));
+            Assert.Contains("P3/minimap", Listed("click"));
+            Assert.Contains("board Canvas/Game/P0/Board:", Show());
+        }
+
+        [Fact]
+        public void ATileDraggedFromTheBagAndConfirmedLiesOnTheBoard()
+        {
+            StartGame(true, "Rabbit Easy");
+            int bag = Me.PiecesInBag.Count;
+            string tile = OwnTile;
+            Place(tile);
+            Assert.Equal(1, Pieces(Me));
+            Assert.Equal(bag - 1, Me.PiecesInBag.Count);
+            Assert.Matches("pieces: " + tile.Substring(7) + "@", Show());
+            Assert.Contains("EndTurn", Listed("click"));
+        }
+
+        [Fact]
+        public void ATurnedAndFlippedTileIsPlacedSo()
+        {
+            StartGame(true, "Rabbit Easy");
+            Place(OwnTile, "click TurnRight", "click Flip");
+            Assert.Contains("turned 1 flipped", Show());
+            Assert.Equal(1, Game.AllForestFloors[Me.BoardId].PieceTuples.Single().Orientation);
+        }
+
+        [Fact]
+        public void ATileDroppedOffTheBoardGoesBackToTheBag()
+        {
+            StartGame(true, "Rabbit Easy");
+            string tile = OwnTile;
+            Do("drag " + tile + " 100 100");
+            Assert.Contains(tile, Listed("drag"));
+            Assert.DoesNotContain("Confirm", Listed("click"));
+            Assert.Equal(0, Pieces(Me));
+        }
+
+        [Fact]
+        public void TheMushroomTakesTheFirstTileOfAnotherBag()
+        {
+            StartGame(true, "Rabbit Easy");
+            int first = Ai.PiecesInBag[0];
+            Place("P1/Tile" + first);
+            Assert.Equal(0, Me.Treasures[(int)TreasureType.Mushroom]);
+            Assert.Equal(first, Game.AllForestFloors[Me.BoardId].PieceTuples[0].PieceId);
+            Assert.DoesNotContain(Listed("drag"), d => d.StartsWith("P1/"));
+        }
+
+        [Fact]
+        public void ATileTakenFromThePathLiesOnTheBoard()
+        {
+            StartGame(true, "Rabbit Easy");
+            int first = Game.ForestPath[0];
+            Place("CommonPath/Tile" + first);
+            Assert.Equal(first, Game.AllForestFloors[Me.BoardId].PieceTuples[0].PieceId);
+        }
+
+        [Fact]
+        public void ASquirrelFromTheSupplyLiesOnTheBoard()
+        {
+            StartGame(true, "Rabbit Easy");
+            Place("MainSupplySpawnContainer/Squirrel");
+            Assert.Equal(68, Game.AllForestFloors[Me.BoardId].PieceTuples[0].PieceId);
+            Assert.Contains("pieces: 68@", Show());
+        }
+
+        [Fact]
+        public void AnAnimalFromItsPanelSitsOnOpenHoles()
+        {
+            StartGame(true, "Rabbit Easy");
+            if (Host.Find("Animals/Tile61") == null)
+            {
+                Do("click AnimalsButton");
+            }
+            ForestFloor floor = Game.AllForestFloors[Me.BoardId];
+            floor.OpenholesBB |= Game.GetAllPieces()[61].currentBB(new Coordinate(4, 4));
+            client::AnimalsManager.Instance.UpdateTileStates(Game);
+            Place("Animals/Tile61");
+            Assert.Equal(61, floor.AnimalTuples.Single().PieceId);
+            Assert.Contains("pieces: 61@4,4", Show());
+        }
+
+        [Fact]
+        public void ATradeOfferConfirmedExchangesTheTreasures()
+        {
+            StartGame(true, "Rabbit Easy");
+            Do("drag TreasureCounter/Mushroom Tokens1");
+            Assert.Contains("ConfirmTrade", Listed("click"));
+            Do("click ConfirmTrade");
+            Assert.Equal(new[] { 1, 2, 0, 0 }, Me.Treasures.Take(4));
+        }
+
+        [Fact]
+        public void ABerryDroppedInTheBagRefillsIt()
+        {
+            StartGame(true, "Rabbit Easy");
+            int bag = Me.PiecesInBag.Count, path = Game.ForestPath.Count;
+            Do("drag TreasureCounter/Berry Bag");
+            Assert.Equal(0, Me.Treasures[(int)TreasureType.Berry]);
+            Assert.Equal(bag + path - Game.ForestPath.Count, Me.PiecesInBag.Count);
+            Assert.True(Me.PiecesInBag.Count > bag);
+        }
+
+        [Fact]
+        public void UndoTakesTheTurnBack()
+        {
+            StartGame(true, "Rabbit Easy");
+            List<int> bag = Me.PiecesInBag.ToList();
+            Place(OwnTile);
+            Do("click UndoButton");
+            Assert.Equal(0, Pieces(Me));
+            Assert.Equal(bag, Me.PiecesInBag);
+            Assert.DoesNotContain("pieces: 3", Show());
+        }
+
+        [Fact]
+        public void AfterTheEndOfTurnTheAIPlaysItsTurn()
+        {
+            StartGame(true, "Rabbit Easy");
+            Place(OwnTile);
+            Do("click EndTurn");
+            Assert.Equal(1, Game.CurrentRoundIndex);
+            Assert.Equal(Me.Id, Game.AwaitingInputFromPlayers.Single());
+            Assert.NotEqual(0, Pieces(Ai));
+            Assert.Contains("P0/", string.Join(",", Listed("drag")));
+        }
+
+        [Fact]
+        public void AMoveOutOfTurnIsRefused()
+        {
+            StartGame(true, "Rabbit Easy");
+            MessageManager.Instance.RequestPlacePiece(Ai.Id, Ai.PiecesInBag[0], 0, 0, false, new Coordinate(4, 4), Ai.Id);
+            Host.Settle(1);
+            Assert.Equal(0, Pieces(Ai));
+            Assert.Equal(Me.Id, Game.AwaitingInputFromPlayers.Single());
+        }
+
+        [Fact]
+        public void AFinishedGameShowsTheRanking()
+        {
+            StartGame(false, "Rabbit Easy", "Fox Medium");
+            for (int i = 0; i < 20 && !Game.MetaGameInfos.GameEnded; i++)
+            {
+                Host.Settle(10);
+            }
+            string screen = Show();
+            Assert.True(Game.MetaGameInfos.GameEnded);
+            int first = int.Parse(Regex.Match(screen, "Ranks0/score: (\\d+)").Groups[1].Value), second = int.Parse(Regex.Match(screen, "Ranks1/score: (\\d+)").Groups[1].Value);
+            Assert.True(first >= second);
+            Assert.Equal(Game.Players.Values.OrderByDescending(p => p.Score).First().Name, Regex.Match(screen, "Ranks0/playerName: (.*)").Groups[1].Value);
+            Do("click QuitButton");
+            Assert.Contains("NewGameButton", Listed("click"));
+        }
+
+        [Fact]
+        public void LosingFocusOrQuittingSavesTheLocalGame()
+        {
+            StartGame(true, "Rabbit Easy");
+            string file = Path.Combine(Application.persistentDataPath, "games", Game.Id + ".gam");
+            Do("focus false");
+            Assert.True(File.Exists(file));
+            File.Delete(file);
+            Application.Quit();
+            Assert.True(File.Exists(file));
+            Assert.True(PlayerLoop.QuitRequested);
+        }
+
+        [Fact]
+        public void TheOptionsSetSpeedQualityAndDesktopView()
+        {
+            Do("click OptionsButton", "type SpeedSlider 4");
+            Assert.Equal(4, PlayerPrefs.GetInt("SpeedSlider", 0));
+            bool quality = client::QualityManager.Instance.QualitySetting, desktop = client::DesktopViewManager.Instance.DesktopViewEnabled;
+            Do("click Quality", "click DesktopView");
+            Assert.NotEqual(quality, client::QualityManager.Instance.QualitySetting);
+            Assert.NotEqual(desktop, client::DesktopViewManager.Instance.DesktopViewEnabled);
+        }
+    }
+}
