@@ -32,6 +32,7 @@ namespace garvoVo.Tests
         public ClientTests()
         {
             Application.persistentDataPath = Directory.CreateTempSubdirectory("garvoVo").FullName;
+            typeof(PlayerLoop).GetProperty(nameof(PlayerLoop.QuitRequested)).SetValue(null, false);
             SceneManager.SceneBuilder = index => Scene.Build();
             if (built)
             {
@@ -108,6 +109,13 @@ namespace garvoVo.Tests
             Do("click LocalGameButton");
             Assert.Contains("Rabbit Easy", Listed("click"));
             Assert.Contains("Menu/NewGame/DropHandlers0/MenuPlayerDragPrefab/NameText: Local Player", Show());
+        }
+
+        [Fact]
+        public void QuittingFromTheMenuEndsTheProgram()
+        {
+            Do("click QuitButton");
+            Assert.True(PlayerLoop.QuitRequested);
         }
 
         [Fact]
