@@ -1,10 +1,12 @@
 // The start's input and display: hands the user's typed actions to the UI through the engine's
 // event system, runs the frames in between and prints what the screen shows.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Assets.Scripts;
@@ -83,7 +85,7 @@ namespace garvoVo.Example
         /// <summary>
         /// Runs frames for at least the given seconds, then until the screen (its objects, their
         /// places in the tree and their texts) has stayed the same for three seconds while no command
-        /// waits and no AI player thinks, or for thirty seconds with no AI player thinking.
+        /// waits or runs and no AI player thinks, or for thirty seconds with no AI player thinking.
         /// </summary>
         public static void Settle(float seconds)
         {
@@ -100,7 +102,7 @@ namespace garvoVo.Example
                 bool thinking = Objects(Scene.Canvas).Any(go => go.name == "AIThinking");
                 int now = Objects(Scene.Canvas).Aggregate(0, (h, go) => HashCode.Combine(h, go.name, go.transform.GetSiblingIndex(), go.GetComponent<Text>()?.text));
                 same = now == last && !thinking ? same + 6 * Frame : 0;
-                still = MessageManager.Instance.AreQueuesEmpty() ? same : 0;
+                still = Idle() ? same : 0;
                 last = now;
                 if (thinking)
                 {
@@ -108,6 +110,13 @@ namespace garvoVo.Example
                 }
             }
         }
+
+        /// <summary>True when the message manager's request, display and interaction queues neither hold nor run a command.</summary>
+        private static bool Idle() => new[] { "requests", "displays", "interactions" }.All(name =>
+        {
+            object queue = typeof(MessageManager).BaseType.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MessageManager.Instance);
+            return queue.GetType().GetField("Running").GetValue(queue) == null && ((ICollection)queue.GetType().GetField("Pending").GetValue(queue)).Count == 0;
+        });
 
         /// <summary>The active objects below and at the root, depth first.</summary>
         private static IEnumerable<GameObject> Objects(GameObject root)
@@ -259,7 +268,7 @@ namespace garvoVo.Example
             {
                 return "drag " + Name(go) + " where?";
             }
-            object offset = handler.GetType().GetField("touchOffset", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(handler);
+            object offset = handler.GetType().GetField("touchOffset", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(handler);
             if (offset != null && board != null)
             {
                 target -= board.transform.TransformVector((Vector3)offset);
