@@ -165,7 +165,7 @@ public class BoardGO : MonoBehaviour
 			newTile.GetComponent<RectTransform>().sizeDelta = newTile.GetComponent<TileGO>().size * container.x / 9;
 			newTile.GetComponent<TileGO>().DragHandler.SetDragable(false);
 			if (newTile.GetComponent<TileGO>().TileIndex == 68) { // Squirrel
-				newTile.transform.GetComponentInChildren<SpriteRandomizer>().SetSprite(new int[3]{ game.Id.GetHashCode(), playerId.GetHashCode(), forestFloor.PieceTuples.IndexOf(pieceCoordinateTuple) } );
+				newTile.GetComponentInChildren<SpriteRandomizer>(true).SetSprite(new int[3]{ game.Id.GetHashCode(), playerId.GetHashCode(), forestFloor.PieceTuples.IndexOf(pieceCoordinateTuple) } );
 			}
 			newTile.GetComponent<TileGO>().SetPlaced();
 			newTile.GetComponent<TileGO>().UpdateState(game);

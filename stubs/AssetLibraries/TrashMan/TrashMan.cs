@@ -46,6 +46,14 @@ public static class TrashMan
             Object.Destroy(go);
             return;
         }
+        // Clones it holds go back to their own pools, so a clone handed out again holds none.
+        foreach (Transform child in go.GetComponentsInChildren<Transform>(true))
+        {
+            if (child != go.transform && prefabOfClone.ContainsKey(child.gameObject))
+            {
+                despawn(child.gameObject);
+            }
+        }
         go.SetActive(false);
         go.transform.SetParent(null);
         if (!pools.TryGetValue(prefab, out Stack<GameObject> pool))
