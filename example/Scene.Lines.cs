@@ -77,6 +77,8 @@ namespace garvoVo.Example
             "Canvas/Menu/Running/ReplayToggle >OnlinePlayManager.ToggleReplay",
             "Canvas/Menu/Running/ReloadOnlineGamesButton >OnlinePlayManager.GetOnlineGames",
             "Prefabs/RunningGamePrefab RunningGame Button",
+            "Prefabs/RunningGamePrefab/AcceptButton Button >RunningGame.AcceptInvite",
+            "Prefabs/RunningGamePrefab/RejectButton Button >RunningGame.RejectInvite",
             "Canvas/Menu/Tutorial TutorialMenuManager tab:MenuToTutorial TutorialImage=@~/Chapter0|@~/Chapter1|@~/Chapter2",
             "Canvas/Menu/Tutorial/Chapter0 Button >TutorialMenuManager.StartTutorial(0)",
             "Canvas/Menu/Tutorial/Chapter1 Button >TutorialMenuManager.StartTutorial(1)",

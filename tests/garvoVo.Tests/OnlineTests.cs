@@ -1,0 +1,305 @@
+extern alias client;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using GameServer;
+using client::garvoVo.Example;
+using garvoVo.BaseLogic.MatchMaking;
+using garvoVo.BaseLogic.Profile;
+using garvoVo.BaseLogic.garvoVoMessaging;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Matchmaking;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Social;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
+using garvoVo.Logic.Base.garvoVoMessaging;
+using garvoVo.Logic.INS.Messages.Messages;
+using garvoVo.Logic.INS.Messages.Signals;
+using garvoVo.Logic.INS.Model;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.SignalR.Client;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace garvoVo.Tests
+{
+    /// <summary>
+    /// Online play: the client, as the start joins it, against the game-server stand-in on a free
+    /// loopback port; the other seat is played over the hub, as a second client calls it.
+    /// </summary>
+    [Collection("Engine")]
+    public class OnlineTests : IDisposable
+    {
+        WebApplication server;
+        HubConnection other;
+        readonly Guid otherId = Guid.NewGuid();
+        readonly List<garvoVoMessageBase> pushed = new List<garvoVoMessageBase>();
+
+        /// <summary>Starts the server with the turn time of matchmade games, the other seat's connection and the client's scene.</summary>
+        void Start(int turnTimeInMinutes = 1440)
+        {
+            server = ServerHost.Build(new[] { "--urls", "http://127.0.0.1:0", "--TurnTimeInMinutes", turnTimeInMinutes.ToString(), "--DueTimeCheckSeconds", "3600" });
+            server.StartAsync().Wait();
+            other = new HubConnectionBuilder().WithUrl(server.Urls.First() + "/garvoVoGameINSHub?garvoVoId=" + otherId).Build();
+            other.On<string>("StreamMessage", json =>
+            {
+                string type = (string)JObject.Parse(json)["MessageType"];
+                lock (pushed)
+                {
+                    pushed.Add((garvoVoMessageBase)JsonConvert.DeserializeObject(json, typeof(Game).Assembly.GetType(type) ?? typeof(garvoVoMessageBase).Assembly.GetType(type), ServerHost.Json));
+                }
+            });
+            other.StartAsync().Wait();
+            Application.persistentDataPath = Directory.CreateTempSubdirectory("garvoVo").FullName;
+            SceneManager.SceneBuilder = index => Scene.Build();
+            SceneManager.LoadScene(0);
+            PlayerLoop.Step(0.1f);
+            client::SRManager.Instance.ServerAddress = server.Urls.First() + "/";
+            Host.Settle(1);
+            Do("click OptionsButton", "type SpeedSlider 20", "click NewGameButton", "click OnlineGameButton");
+            Until(() => Show().Contains("NameText: Player " + MyId.ToString().Substring(0, 4)));
+        }
+
+        public void Dispose()
+        {
+            SceneManager.SceneBuilder = index => { };
+            SceneManager.LoadScene(0);
+            PlayerLoop.Step(0.1f);
+            other?.DisposeAsync().AsTask().Wait();
+            server?.StopAsync().Wait();
+            server?.DisposeAsync().AsTask().Wait();
+        }
+
+        static Guid MyId => client::garvoVoIdentityManager.Instance.garvoVoId;
+
+        static Game Game => client::GameHolder.Instance.GetCurrentGameData().Data;
+
+        static void Do(params string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                Assert.Equal("", Host.Do(line));
+            }
+        }
+
+        static string Show() => Host.Show();
+
+        static List<string> Listed(string what) => Regex.Match(Show(), "^" + what + ": (.*)$", RegexOptions.Multiline).Groups[1].Value.Split(", ").ToList();
+
+        /// <summary>Runs the client's frames until the condition holds, for up to twenty seconds.</summary>
+        static void Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                Thread.Sleep(100);
+                Host.Settle(0.2f);
+            }
+            Assert.True(condition());
+        }
+
+        T Call<T>(string method, object signal) =>
+            JsonConvert.DeserializeObject<T>(other.InvokeAsync<string>(method, JsonConvert.SerializeObject(signal, ServerHost.Json)).Result, ServerHost.Json);
+
+        T Pushed<T>(Func<T, bool> match = null) where T : garvoVoMessageBase
+        {
+            T found = null;
+            Until(() =>
+            {
+                lock (pushed)
+                {
+                    found = pushed.OfType<T>().FirstOrDefault(m => match == null || match(m));
+                }
+                return found != null;
+            });
+            return found;
+        }
+
+        /// <summary>The client joins the ranked queue from its matchmaker panel, the other seat over the hub; the client opens the game.</summary>
+        Guid RankedGame()
+        {
+            Do("click MatchmakerButton", "click JoinQueueButton");
+            Call<EmptySignal>("JoinQueue", new JoinQueueSignal { GameRequestCount = 1 });
+            Guid id = Pushed<MatchMakedGameCreatedStreamMessage>().GameId;
+            Do("click RunningGameButton");
+            Until(() => Show().Contains("RunningGamePrefab/Gametype"));
+            return id;
+        }
+
+        void Open(int row = 1)
+        {
+            Do("click RunningGamePrefab#" + row);
+            Until(() => client::GameHolder.Instance.GetCurrentGameData() != null && Show().Contains("board Canvas/Game/P0/Board"));
+        }
+
+        /// <summary>Drags the client's first bag tile to a cell where it fits, confirms it and ends the turn.</summary>
+        static void PlayATile()
+        {
+            string tile = Listed("drag").First(d => d.StartsWith("P0/"));
+            foreach ((int x, int y) in new[] { (4, 4), (4, 3), (3, 4), (2, 2), (6, 2) })
+            {
+                Do("drag " + tile + " cell " + x + " " + y);
+                if (Listed("click").Contains("Confirm"))
+                {
+                    Do("click Confirm", "click EndTurn");
+                    return;
+                }
+                Do("click Cancel");
+            }
+            Assert.Fail(tile + " fits nowhere");
+        }
+
+        /// <summary>The other seat places the first piece of its bag at its lowest corner and ends its turn.</summary>
+        void OtherPlaysATile(Guid gameId)
+        {
+            Game game = Call<GameReplySignal<Game>>("Game", new GameSignal { GameId = gameId }).Game;
+            Piece shape = game.GetAllPieces()[game.Players[otherId].PiecesInBag[0]];
+            RequestPlacePieceSignal move = new RequestPlacePieceSignal { GameId = gameId, PieceId = shape.ID, Bagindex = 0, StartCoordinate = new Coordinate(shape.MinX(), shape.MinY()), FromPlayer = otherId };
+            Assert.Null(Call<GameCommandReplySignal>("EndTurn", new EndTurnSignal { GameId = gameId, Signals = new List<IddNetSignal> { move } }).Error);
+        }
+
+        static int Pieces(Guid player) => Game.AllForestFloors[Game.Players[player].BoardId].PieceTuples.Count;
+
+        [Fact]
+        public void TheClientSignsInWithItsAccount()
+        {
+            Start();
+            Assert.Equal("Player " + MyId.ToString().Substring(0, 4), Call<UsersSignal>("Profile", new GuidSignal(MyId)).Users.Single().DisplayName);
+        }
+
+        [Fact]
+        public void TheRankedQueuePairsTheClientAndListsTheGame()
+        {
+            Start();
+            Guid id = RankedGame();
+            Assert.Equal(new[] { MyId, otherId }, Call<GameReplySignal<Game>>("Game", new GameSignal { GameId = id }).Game.PlayerGuidsSorted);
+            Assert.Contains("Menu/Running/RunningGamePrefab/runningGamePlayers1/playerName: Player " + otherId.ToString().Substring(0, 4), Show());
+        }
+
+        [Fact]
+        public void MovesReachTheOtherPlayerAndBack()
+        {
+            Start();
+            Guid id = RankedGame();
+            Open();
+            PlayATile();
+            Assert.Equal(MyId, Pushed<RequestEndTurnMessage>().PlayerId);
+            Assert.Equal(id, Pushed<RequestPlacePieceMessage>().GameId);
+            OtherPlaysATile(id);
+            Until(() => Pieces(otherId) == 1);
+            Assert.Contains(MyId, Game.AwaitingInputFromPlayers);
+        }
+
+        [Fact]
+        public void AReopenedGameIsRebuiltFromItsTurnSteps()
+        {
+            Start();
+            Guid id = RankedGame();
+            Open();
+            PlayATile();
+            OtherPlaysATile(id);
+            Do("click MenuButton", "click ToRunningGames");
+            Until(() => Show().Contains("RunningGamePrefab/Gametype"));
+            Open();
+            Assert.Equal(new[] { 1, 1 }, new[] { Pieces(MyId), Pieces(otherId) });
+            Assert.Contains(MyId, Game.AwaitingInputFromPlayers);
+        }
+
+        [Fact]
+        public void TheClientSwitchesBetweenRunningGames()
+        {
+            Start();
+            Guid first = RankedGame();
+            Do("click MatchmakerButton", "click JoinQueueButton");
+            Call<EmptySignal>("JoinQueue", new JoinQueueSignal { GameRequestCount = 1 });
+            Guid second = Pushed<MatchMakedGameCreatedStreamMessage>(m => m.GameId != first).GameId;
+            Do("click ReloadOnlineGamesButton");
+            Until(() => Host.Find("RunningGamePrefab#2") != null);
+            Open(1);
+            Guid opened = Game.Id;
+            Do("click MenuButton", "click ToRunningGames");
+            Until(() => Host.Find("RunningGamePrefab#2") != null);
+            Open(2);
+            Assert.Equal(new[] { first, second }.OrderBy(g => g), new[] { opened, Game.Id }.OrderBy(g => g));
+        }
+
+        [Fact]
+        public void ACustomGameWithAFriendStartsOnceTheFriendAccepts()
+        {
+            Start();
+            Call<BoolSignal>("PublishFriendRequest", new FriendInfoSignal { FriendInfo = new FriendInfo { garvoVoAccountID = MyId } });
+            client::Assets._GarvoVoLibs.Net.Net.Social.PublishFriendRequest(new FriendInfoSignal { FriendInfo = new FriendInfo { garvoVoAccountID = otherId } });
+            Do("click NewGameButton", "click OnlineGameButton");
+            string friend = "Player " + otherId.ToString().Substring(0, 4);
+            Until(() => Listed("click").Contains(friend));
+            Do("click " + friend, "click PlayButton");
+            Guid id = Pushed<NotifyCustomTwoPlayerGameCreated>().GameId;
+            Call<EmptySignal>("CustomGameReply", new CustomGameReplySignal(true, id));
+            Until(() => Show().Contains("RunningGamePrefab/Gametype"));
+            Open();
+            Assert.Equal(id, Game.Id);
+            Assert.Equal(new[] { MyId, otherId }.OrderBy(p => p), Game.PlayerGuidsSorted.OrderBy(p => p));
+            Assert.DoesNotContain(Call<GameReplySignal<Game>>("Game", new GameSignal { GameId = id }).Game.Players.Values, p => p.IsAI);
+        }
+
+        [Fact]
+        public void AnInvitationRejectedInTheRunningGamesLeavesTheSeatToTheAI()
+        {
+            Start();
+            CustomGameDescription description = new CustomGameDescription
+            {
+                Invitees = new List<FriendInfo> { new FriendInfo { garvoVoAccountID = otherId }, new FriendInfo { garvoVoAccountID = MyId } },
+                AdditionalGameData = new INSAdditionalData { RandomSeed = 7 },
+            };
+            Guid id = Call<GuidSignal>("CustomGame", new CustomGameSignal(description)).Guid;
+            Do("click RunningGameButton");
+            Until(() => Listed("click").Contains("RejectButton"));
+            Do("click RejectButton");
+            Until(() => Call<GameReplySignal<Game>>("Game", new GameSignal { GameId = id }).Game.Players[MyId].IsAI);
+            Assert.DoesNotContain("RejectButton", Listed("click"));
+        }
+
+        [Fact]
+        public void ChatInAGameReachesTheOtherPlayer()
+        {
+            Start();
+            Guid id = RankedGame();
+            Open();
+            Do("type ChatInput hello forest");
+            Until(() => Call<ChatThreadSignal>("RequestChatThreadForGame", new GuidSignal(id)).ChatThread.ChatMessages.Any(m => m.Message == "hello forest" && m.Sender == MyId));
+            Assert.Contains("MessageText: hello forest", Show());
+        }
+
+        [Fact]
+        public void SurrenderEndsTheGameWithTheRankingAndTheRatings()
+        {
+            Start();
+            Guid id = RankedGame();
+            Open();
+            Do("click MenuButton", "click Surrender", "click Yes");
+            Assert.Equal(MyId, Pushed<NotifyAiTakeOverMessage>().PlayerId);
+            Until(() => Show().Contains("Scoreboard/Ranks0/playerName: Player " + otherId.ToString().Substring(0, 4)));
+            Game ended = Call<GameReplySignal<Game>>("Game", new GameSignal { GameId = id }).Game;
+            Assert.Equal(otherId, ended.MetaGameInfos.WinnerId);
+            Assert.Equal(new[] { 984, 1016 }, new[] { MyId, otherId }.Select(p => ((Statistics)Call<StatisticsReplySignal>("Statistics", new GuidSignal(p)).GameStatistics).CurrentELOScore));
+        }
+
+        /// <summary>The server's due-time check is the one the other player's claim starts (the timer's is off in these tests).</summary>
+        [Fact]
+        public void ATurnPastItsDueTimeIsTakenOverByTheAI()
+        {
+            Start(0);
+            Guid id = RankedGame();
+            Open();
+            Call<GameCommandReplySignal>("EndGameBecauseOfDueTime", new GuidSignal(id));
+            Until(() => Game.Players[MyId].IsAI);
+            Assert.Equal(MyId, Pushed<NotifyAiTakeOverMessage>().PlayerId);
+        }
+    }
+}
