@@ -67,8 +67,10 @@ namespace garvoVo.Tests
             Until(() => Show().Contains("NameText: Player " + MyId.ToString().Substring(0, 4)));
         }
 
+        /// <summary>Stops the server; the settings outlive the data folder in this process, so the profile's name goes back to none.</summary>
         public void Dispose()
         {
+            PlayerPrefs.SetString("ProfileName", "");
             SceneManager.SceneBuilder = index => { };
             SceneManager.LoadScene(0);
             PlayerLoop.Step(0.1f);
@@ -233,10 +235,13 @@ namespace garvoVo.Tests
         public void ACustomGameWithAFriendStartsOnceTheFriendAccepts()
         {
             Start();
-            Call<BoolSignal>("PublishFriendRequest", new FriendInfoSignal { FriendInfo = new FriendInfo { garvoVoAccountID = MyId } });
-            client::Assets._GarvoVoLibs.Net.Net.Social.PublishFriendRequest(new FriendInfoSignal { FriendInfo = new FriendInfo { garvoVoAccountID = otherId } });
-            Do("click NewGameButton", "click OnlineGameButton");
             string friend = "Player " + otherId.ToString().Substring(0, 4);
+            Do("click ProfileButton", "type SearchInputField " + friend, "click SearchButton");
+            Until(() => Listed("click").Contains(friend));
+            Do("click " + friend, "click AddButton");
+            Until(() => Listed("click").Contains(friend + " (Pending Reply)"));
+            Call<EmptySignal>("AnswerFriendRequest", new AnswerFriendRequestSignal(true, false, MyId));
+            Do("click NewGameButton", "click OnlineGameButton");
             Until(() => Listed("click").Contains(friend));
             Do("click " + friend, "click PlayButton");
             Guid id = Pushed<NotifyCustomTwoPlayerGameCreated>().GameId;
