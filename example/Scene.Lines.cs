@@ -195,6 +195,7 @@ namespace garvoVo.Example
             "Canvas/Game/ChatTweener/Chat INSChatManager",
             "Canvas/Game/ChatButton Button >MainGameScreenManager.ToggleChatView",
             "Canvas/Game/ChatTweener/Chat wideScreenInputField=@Canvas/Game/WideChat/ChatInput wideScreenContent=@Canvas/Game/WideChat/Lines wideScreenChatScrollRect=@Canvas/Game/WideChat",
+            "Canvas/Game/WideChat ScrollRect content=@~/Lines",
             "Canvas/YesNo YesNoActionPanelManager out",
             "Canvas/YesNo/Yes Button >YesNoActionPanelManager.DoAction1",
             "Canvas/YesNo/No Button >YesNoActionPanelManager.DoAction2",

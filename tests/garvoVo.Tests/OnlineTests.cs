@@ -292,7 +292,9 @@ namespace garvoVo.Tests
             Until(() => Show().Contains("Scoreboard/Ranks0/playerName: Player " + otherId.ToString().Substring(0, 4)));
             Game ended = Call<GameReplySignal<Game>>("Game", new GameSignal { GameId = id }).Game;
             Assert.Equal(otherId, ended.MetaGameInfos.WinnerId);
-            Assert.Equal(new[] { 984, 1016 }, new[] { MyId, otherId }.Select(p => ((Statistics)Call<StatisticsReplySignal>("Statistics", new GuidSignal(p)).GameStatistics).CurrentELOScore));
+            Assert.Equal(1016, ((Statistics)Call<StatisticsReplySignal>("Statistics", new GuidSignal(otherId)).GameStatistics).CurrentELOScore);
+            Do("click QuitButton", "click ProfileButton");
+            Until(() => Show().Contains("Menu/Profile/ELOText: 984"));
         }
 
         /// <summary>The server's due-time check is the one the other player's claim starts (the timer's is off in these tests).</summary>
