@@ -208,6 +208,7 @@ namespace garvoVo.Example
             "Canvas/Matchmaking MatchmakingSelectManager out",
             "Canvas/Matchmaking/JoinQueueButton Button >MatchmakingSelectManager.JoinQueue",
             "Canvas/Matchmaking/LeaveQueueButton Button >MatchmakingSelectManager.LeaveQueue",
+            "Canvas/Notification NotificationsManager Button out >NotificationsManager.Clicked",
             "!Canvas/LoadingBlocker/Blocker",
             "Canvas/LoadingBlocker LoadingBlockerManager BlockText=@~/Blocker/BlockText ActionButton=@~/Blocker/ActionButton ActionButtonText=@~/Blocker/ActionButton/Text",
         };

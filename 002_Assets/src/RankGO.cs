@@ -76,7 +76,7 @@ public class RankGO : MonoBehaviour {
             tween.complete();
         }
         
-        Butterfly.GetComponentInChildren<Animator>().Play("Butterfly_Animation_Disabled");
+        Butterfly.GetComponentInChildren<Animator>(true).Play("Butterfly_Animation_Disabled");
         PlayerId = Guid.Empty;
         points = 0;
         score.text = string.Empty;

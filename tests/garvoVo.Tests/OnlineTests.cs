@@ -282,7 +282,7 @@ namespace garvoVo.Tests
         }
 
         [Fact]
-        public void SurrenderEndsTheGameWithTheRankingAndTheRatings()
+        public void SurrenderHandsTheSeatToTheAIAndEndsTheGame()
         {
             Start();
             Guid id = RankedGame();
@@ -290,11 +290,25 @@ namespace garvoVo.Tests
             Do("click MenuButton", "click Surrender", "click Yes");
             Assert.Equal(MyId, Pushed<NotifyAiTakeOverMessage>().PlayerId);
             Until(() => Show().Contains("Scoreboard/Ranks0/playerName: Player " + otherId.ToString().Substring(0, 4)));
-            Game ended = Call<GameReplySignal<Game>>("Game", new GameSignal { GameId = id }).Game;
-            Assert.Equal(otherId, ended.MetaGameInfos.WinnerId);
-            Assert.Equal(1016, ((Statistics)Call<StatisticsReplySignal>("Statistics", new GuidSignal(otherId)).GameStatistics).CurrentELOScore);
+            Assert.Equal(otherId, Call<GameReplySignal<Game>>("Game", new GameSignal { GameId = id }).Game.MetaGameInfos.WinnerId);
+        }
+
+        [Fact]
+        public void AnEndedGameShowsItsRankingAndTheNewRatings()
+        {
+            Start();
+            Guid id = RankedGame();
+            Open();
+            Call<GameCommandReplySignal>("SurrenderGame", new GuidSignal(id));
+            string me = "Scoreboard/Ranks0/playerName: Player " + MyId.ToString().Substring(0, 4);
+            Until(() => Show().Contains(me));
+            Do("click MenuButton", "click ToRunningGames");
+            Until(() => Show().Contains("RunningGamePrefab/ActionPending: Game Ended"));
+            Do("click RunningGamePrefab");
+            Until(() => Show().Contains(me));
             Do("click QuitButton", "click ProfileButton");
-            Until(() => Show().Contains("Menu/Profile/ELOText: 984"));
+            Until(() => Show().Contains("Menu/Profile/ELOText: 1016"));
+            Assert.Equal(984, ((Statistics)Call<StatisticsReplySignal>("Statistics", new GuidSignal(otherId)).GameStatistics).CurrentELOScore);
         }
 
         /// <summary>The server's due-time check is the one the other player's claim starts (the timer's is off in these tests).</summary>
