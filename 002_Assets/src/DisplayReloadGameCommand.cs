@@ -18,8 +18,13 @@ public class DisplayReloadGameCommand : DisplayReloadGameCommandBase<Game, Playe
     {
     }
 
+    /// <summary>
+    /// A game saved at the start of a turn is a copy of it; reloaded, it is the real game again,
+    /// as when the game screen reverts to that stage.
+    /// </summary>
     protected override void AdditonalSetup()
     {
+        game.Copy = false;
     }
 
     /// <summary>A reload already showing on the game screen makes this one do nothing.</summary>

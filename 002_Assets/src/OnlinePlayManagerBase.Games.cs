@@ -31,15 +31,24 @@ public abstract partial class OnlinePlayManagerBase<T, Q, R>
   }
 
   /// <summary>
-  /// Adds the game's row and holds the game, so its messages and updates find it.
+  /// Adds the game's row and holds the game, so its messages and updates find it. A game saved on
+  /// this device is held as a local one, seated as StartLocalPlay seats it: its pure AI players play
+  /// on this device and its other players are the local ones.
   /// </summary>
   public void AddGame(T game, Guid focusId)
   {
     GameHolderBase<T, Q, R> holder = zfMonoBehaviourSingleton<GameHolderBase<T, Q, R>>.Instance;
     if (!holder.Games.ContainsKey(game.Id))
     {
-      holder.Games[game.Id] = new GameData<T, Q, R> { AiPlayers = new List<Guid>() };
-      holder.Games[game.Id].LocalPlayers.Add(garvoVoIdentityManager.Instance.garvoVoId);
+      GameData<T, Q, R> data = new GameData<T, Q, R> { AiPlayers = new List<Guid>(), IsLocal = game.MetaGameInfos.GameType == GameType.LocalPlay };
+      if (data.IsLocal)
+      {
+        foreach (Guid seat in game.PlayerGuidsSorted)
+          (game.NetworkGameInfos.PureAIPlayers.Contains(seat) ? data.AiPlayers : data.LocalPlayers).Add(seat);
+      }
+      else
+        data.LocalPlayers.Add(garvoVoIdentityManager.Instance.garvoVoId);
+      holder.Games[game.Id] = data;
     }
     holder.Games[game.Id].Data = game;
     this.games.Add(game);

@@ -112,8 +112,9 @@ public class RunningGame : RunningGameBase<Game, Player, Statistics>
 			return;
 		}
 
-		// Skipped when the local player's seat is controlled by the AI.
-		if (game.Players[garvoVoIdentityManager.@_.garvoVoId].IsAI)
+		// Skipped when the local player's seat is controlled by the AI, or the account has no seat
+		// (a local game, whose seats are its own).
+		if (!game.Players.ContainsKey(garvoVoIdentityManager.@_.garvoVoId) || game.Players[garvoVoIdentityManager.@_.garvoVoId].IsAI)
 		{
 			return;
 		}

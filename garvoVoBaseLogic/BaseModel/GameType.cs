@@ -19,7 +19,6 @@ namespace garvoVo.BaseLogic.BaseModel
         Invitational,
         MultiPlayer,
         OneVsOne,
-        OnlineGame,
         OpenTwoPlayer,
         Quick,
         RankedMatchMaking,
@@ -29,9 +28,11 @@ namespace garvoVo.BaseLogic.BaseModel
         Synced,
         garvoVoTest,
 
-        // The client reads these names for the values above that its games are created with.
+        // The client reads these names for the values above that its games are created with; the
+        // running games list takes the games saved on this device as OnlineGame.
         Casual = CasualGame,
         Local = LocalPlay,
         LocalGame = LocalPlay,
+        OnlineGame = LocalPlay,
     }
 }

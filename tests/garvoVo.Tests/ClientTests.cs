@@ -4,10 +4,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using client::Assets.Scripts;
 using client::garvoVo.Example;
+using GameServer;
 using garvoVo.Logic.INS.Controller;
 using garvoVo.Logic.INS.Model;
+using I2.Loc;
+using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -293,9 +297,50 @@ namespace garvoVo.Tests
         }
 
         [Fact]
-        public void TheOptionsSetSpeedQualityAndDesktopView()
+        public async Task ASavedLocalGameResumesFromTheRunningGamesList()
         {
-            Do("click OptionsButton", "type SpeedSlider 4");
+            WebApplication server = ServerHost.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            await server.StartAsync();
+            try
+            {
+                StartGame(true, "Rabbit Easy");
+                Place(OwnTile);
+                Do("click EndTurn", "focus false");
+                Guid id = Game.Id;
+                string board = Regex.Match(Show(), "pieces: .*").Value;
+                SceneManager.LoadScene(0);
+                PlayerLoop.Step(0.1f);
+                client::SRManager.Instance.ServerAddress = server.Urls.First() + "/";
+                Host.Settle(1);
+                Do("click RunningGameButton");
+                for (int i = 0; i < 20 && Host.Find("RunningGamePrefab") == null; i++)
+                {
+                    Do("wait 1");
+                }
+                Do("click RunningGamePrefab");
+                Assert.Equal(id, Game.Id);
+                Assert.Equal(1, Pieces(Me));
+                Assert.Contains(board, Show());
+                Place(OwnTile);
+                Do("click EndTurn");
+                Assert.Equal(2, Pieces(Me));
+                Assert.Equal(2, Game.CurrentRoundIndex);
+            }
+            finally
+            {
+                SceneManager.SceneBuilder = index => { };
+                SceneManager.LoadScene(0);
+                PlayerLoop.Step(0.1f);
+                await server.StopAsync();
+                await server.DisposeAsync();
+            }
+        }
+
+        [Fact]
+        public void TheOptionsSetLanguageSpeedQualityAndDesktopView()
+        {
+            Do("click OptionsButton", "click German", "type SpeedSlider 4");
+            Assert.Equal("German", LocalizationManager.CurrentLanguage);
             Assert.Equal(4, PlayerPrefs.GetInt("SpeedSlider", 0));
             bool quality = client::QualityManager.Instance.QualitySetting, desktop = client::DesktopViewManager.Instance.DesktopViewEnabled;
             Do("click Quality", "click DesktopView");

@@ -47,7 +47,7 @@ namespace Assets.Scripts.Commands
                 holder.Games[game.Id].Data = game;
                 holder.Games[game.Id].IsLocal = isLocal;
                 holder.CurrentGameGuid = game.Id;
-                List<garvoVoMessageBase> lastStep = game.TurnSteps.Count > 0 ? game.TurnSteps.Last().Actions : new List<garvoVoMessageBase>();
+                List<garvoVoMessageBase> lastStep = game.TurnSteps != null && game.TurnSteps.Count > 0 ? game.TurnSteps.Last().Actions : new List<garvoVoMessageBase>();
                 bool replay = SetToPreviousState();
 
                 zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.Reloading = true;
