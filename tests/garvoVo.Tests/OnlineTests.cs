@@ -31,19 +31,18 @@ using Xunit;
 namespace garvoVo.Tests
 {
     /// <summary>
-    /// Online play: the client, as the start joins it, against the game-server stand-in on a free
-    /// loopback port; the other seat is played over the hub, as a second client calls it.
+    /// The client, as the start joins it, against the game-server stand-in on a free loopback
+    /// port; the other player is a second connection that calls the hub as a client does.
     /// </summary>
-    [Collection("Engine")]
-    public class OnlineTests : IDisposable
+    public abstract class OnlineTestBase : IDisposable
     {
-        WebApplication server;
-        HubConnection other;
-        readonly Guid otherId = Guid.NewGuid();
+        protected WebApplication server;
+        protected HubConnection other;
+        protected readonly Guid otherId = Guid.NewGuid();
         readonly List<garvoVoMessageBase> pushed = new List<garvoVoMessageBase>();
 
         /// <summary>Starts the server with the turn time of matchmade games, the other seat's connection and the client's scene.</summary>
-        void Start(int turnTimeInMinutes = 1440)
+        protected void Start(int turnTimeInMinutes = 1440)
         {
             server = ServerHost.Build(new[] { "--urls", "http://127.0.0.1:0", "--TurnTimeInMinutes", turnTimeInMinutes.ToString(), "--DueTimeCheckSeconds", "3600" });
             server.StartAsync().Wait();
@@ -79,11 +78,11 @@ namespace garvoVo.Tests
             server?.DisposeAsync().AsTask().Wait();
         }
 
-        static Guid MyId => client::garvoVoIdentityManager.Instance.garvoVoId;
+        protected static Guid MyId => client::garvoVoIdentityManager.Instance.garvoVoId;
 
-        static Game Game => client::GameHolder.Instance.GetCurrentGameData().Data;
+        protected static Game Game => client::GameHolder.Instance.GetCurrentGameData().Data;
 
-        static void Do(params string[] lines)
+        protected static void Do(params string[] lines)
         {
             foreach (string line in lines)
             {
@@ -91,12 +90,12 @@ namespace garvoVo.Tests
             }
         }
 
-        static string Show() => Host.Show();
+        protected static string Show() => Host.Show();
 
-        static List<string> Listed(string what) => Regex.Match(Show(), "^" + what + ": (.*)$", RegexOptions.Multiline).Groups[1].Value.Split(", ").ToList();
+        protected static List<string> Listed(string what) => Regex.Match(Show(), "^" + what + ": (.*)$", RegexOptions.Multiline).Groups[1].Value.Split(", ").ToList();
 
         /// <summary>Runs the client's frames until the condition holds, for up to twenty seconds.</summary>
-        static void Until(Func<bool> condition)
+        protected static void Until(Func<bool> condition)
         {
             for (int i = 0; i < 100 && !condition(); i++)
             {
@@ -106,10 +105,10 @@ namespace garvoVo.Tests
             Assert.True(condition());
         }
 
-        T Call<T>(string method, object signal) =>
+        protected T Call<T>(string method, object signal) =>
             JsonConvert.DeserializeObject<T>(other.InvokeAsync<string>(method, JsonConvert.SerializeObject(signal, ServerHost.Json)).Result, ServerHost.Json);
 
-        T Pushed<T>(Func<T, bool> match = null) where T : garvoVoMessageBase
+        protected T Pushed<T>(Func<T, bool> match = null) where T : garvoVoMessageBase
         {
             T found = null;
             Until(() =>
@@ -124,7 +123,7 @@ namespace garvoVo.Tests
         }
 
         /// <summary>The client joins the ranked queue from its matchmaker panel, the other seat over the hub; the client opens the game.</summary>
-        Guid RankedGame()
+        protected Guid RankedGame()
         {
             Do("click MatchmakerButton", "click JoinQueueButton");
             Call<EmptySignal>("JoinQueue", new JoinQueueSignal { GameRequestCount = 1 });
@@ -134,14 +133,14 @@ namespace garvoVo.Tests
             return id;
         }
 
-        void Open(int row = 1)
+        protected void Open(int row = 1)
         {
             Do("click RunningGamePrefab#" + row);
             Until(() => client::GameHolder.Instance.GetCurrentGameData() != null && Show().Contains("board Canvas/Game/P0/Board"));
         }
 
         /// <summary>Drags the client's first bag tile to a cell where it fits, confirms it and ends the turn.</summary>
-        static void PlayATile()
+        protected static void PlayATile()
         {
             string tile = Listed("drag").First(d => d.StartsWith("P0/"));
             foreach ((int x, int y) in new[] { (4, 4), (4, 3), (3, 4), (2, 2), (6, 2) })
@@ -158,7 +157,7 @@ namespace garvoVo.Tests
         }
 
         /// <summary>The other seat places the first piece of its bag at its lowest corner and ends its turn.</summary>
-        void OtherPlaysATile(Guid gameId)
+        protected void OtherPlaysATile(Guid gameId)
         {
             Game game = Call<GameReplySignal<Game>>("Game", new GameSignal { GameId = gameId }).Game;
             Piece shape = game.GetAllPieces()[game.Players[otherId].PiecesInBag[0]];
@@ -166,8 +165,14 @@ namespace garvoVo.Tests
             Assert.Null(Call<GameCommandReplySignal>("EndTurn", new EndTurnSignal { GameId = gameId, Signals = new List<IddNetSignal> { move } }).Error);
         }
 
-        static int Pieces(Guid player) => Game.AllForestFloors[Game.Players[player].BoardId].PieceTuples.Count;
+        protected static int Pieces(Guid player) => Game.AllForestFloors[Game.Players[player].BoardId].PieceTuples.Count;
 
+    }
+
+    /// <summary>Online play: the other seat is played over the hub.</summary>
+    [Collection("Engine")]
+    public class OnlineTests : OnlineTestBase
+    {
         [Fact]
         public void TheClientSignsInWithItsAccount()
         {
