@@ -8,7 +8,7 @@ namespace garvoVo.Example
         private static readonly string[] Unfilled = { "TileGO.container", "TileContainer.Tile", "TileControlManager.CurrentTile", "MenuScreenManagerBase`3.FirstSelectedElements" };
 
         /// <summary>Singletons that this scene does without.</summary>
-        private static readonly string[] Unmade = { "WideScreenScaleController", "AmplitudeManager", "IAPDownloadManager", "SteamStatsAndAchievements" };
+        private static readonly string[] Unmade = { "WideScreenScaleController", "SteamStatsAndAchievements" };
 
         private static readonly string[] Lines =
         {
