@@ -12,4 +12,13 @@ public class LoginPanel : zfMonoBehaviourSingleton<LoginPanel>
     {
         return Regex.IsMatch(text, @"^[^@\s]+@[^@\s]+\.[^@\s.]+$");
     }
+
+    /// <summary>
+    /// Closes the panel and opens the password reset, which opens it again when cancelled.
+    /// </summary>
+    public void ForgotPasswordClicked()
+    {
+        GetComponent<zfUGUITweener>().StartTransition("Exit");
+        ResetPasswordManager.Instance.Init(() => GetComponent<zfUGUITweener>().StartTransition("Enter"));
+    }
 }

@@ -104,9 +104,10 @@ public class ResetPasswordManager : zfMonoBehaviourSingleton<ResetPasswordManage
         };
         WebServiceHelper.Instance.ApiCall<ResetPasswordApiReply, CreatePasswordResetTokenApiCommand>(cmd, false, "POST", false, default(TimeSpan)).Done(delegate (ApiReplyWrapper<ResetPasswordApiReply> reply)
         {
-            // Success opens the code step while the loading blocker is still shown.
+            // Success closes the loading blocker and opens the code step.
             if (reply.Reply.Done)
             {
+                zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock();
                 Step2Tweener.StartTransition("Enter");
                 if (InputTypeHelper.Controller)
                 {
@@ -195,8 +196,9 @@ public class ResetPasswordManager : zfMonoBehaviourSingleton<ResetPasswordManage
             {
                 if (reply.Reply.Done)
                 {
-                    // On success the login panel reopens; this panel is not told to exit since it
-                    // already did.
+                    // On success the blocker closes and the login panel reopens; this panel is not
+                    // told to exit since it already did.
+                    zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock();
                     zfMonoBehaviourSingleton<LoginPanel>.Instance.GetComponent<zfUGUITweener>().StartTransition("Enter");
                     if (InputTypeHelper.Controller)
                     {

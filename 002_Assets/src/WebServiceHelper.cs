@@ -11,12 +11,13 @@ using Promises;
 
 /// <summary>
 /// The server's web API: a command is posted as JSON to BaseUrl plus the command's class name,
-/// and the reply comes back as JSON. BaseUrlContent is where downloadable content lies.
+/// and the reply comes back as JSON. BaseUrlContent is where downloadable content lies. Both are
+/// on the game-server's address.
 /// </summary>
 public class WebServiceHelper : zfMonoBehaviourSingleton<WebServiceHelper>
 {
-    public string BaseUrl = "http://127.0.0.1:5000/api/";
-    public string BaseUrlContent = "http://127.0.0.1:5000/content/";
+    public string BaseUrl { get { return SRManager.Instance.ServerAddress + "api/"; } }
+    public string BaseUrlContent { get { return SRManager.Instance.ServerAddress + "content/"; } }
 
     /// <summary>
     /// Sends the command; the promise resolves with the reply, or rejects with ClientError set.

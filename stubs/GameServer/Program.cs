@@ -1,5 +1,5 @@
-// Stand-in for the game's server: starts its hub on this machine, at the address set in
-// appsettings.json or given with --urls, and checks the games' due times on a timer.
+// Stand-in for the game's server: starts its hub and its web API on this machine, at the address
+// set in appsettings.json or given with --urls, and checks the games' due times on a timer.
 using System;
 using System.Threading;
 using Microsoft.AspNetCore.Builder;
@@ -23,7 +23,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The server with the game hub at /garvoVoGameINSHub, the hub name the client connects to.
+        /// The server with the game hub at /garvoVoGameINSHub, the hub name the client connects to,
+        /// and the web API and content beside it.
         /// </summary>
         public static WebApplication Build(string[] args)
         {
@@ -31,8 +32,10 @@ namespace GameServer
             builder.Services.AddSignalR();
             builder.Services.AddSingleton<Accounts>();
             builder.Services.AddSingleton<Games>();
+            builder.Services.AddSingleton<WebApi>();
             WebApplication app = builder.Build();
             app.MapHub<GameHub>("/garvoVoGameINSHub");
+            app.Services.GetRequiredService<WebApi>().Map(app);
             Games games = app.Services.GetRequiredService<Games>();
             TimeSpan period = TimeSpan.FromSeconds(app.Configuration.GetValue("DueTimeCheckSeconds", 10.0));
             Timer timer = new Timer(_ => games.CheckDueTimes(), null, period, period);
