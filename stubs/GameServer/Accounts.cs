@@ -89,10 +89,16 @@ namespace GameServer
             return new EmptySignal();
         }
 
+        /// <summary>The account's friends, with each friend's name and picture as they are now.</summary>
         public FriendInfosSignal Friends(Guid id)
         {
             lock (this)
             {
+                foreach (FriendInfo friend in Get(id).Friends.Values)
+                {
+                    friend.DisplayName = Get(friend.garvoVoAccountID).Info.DisplayName;
+                    friend.ProfilePicUrl = Get(friend.garvoVoAccountID).Info.ProfilePicUrl;
+                }
                 return new FriendInfosSignal { Friends = Get(id).Friends.Values.ToList() };
             }
         }
@@ -151,9 +157,17 @@ namespace GameServer
             }
         }
 
+        /// <summary>Renames the account; a name that another account has is refused as "taken".</summary>
         public SetDisplayNameReplySignal SetName(Guid id, string name)
         {
-            Get(id).Info.DisplayName = name;
+            lock (this)
+            {
+                if (accounts.Values.Any(account => account.Info.garvoVoId != id && string.Equals(account.Info.DisplayName, name, StringComparison.OrdinalIgnoreCase)))
+                {
+                    return new SetDisplayNameReplySignal { ErrorCode = "taken" };
+                }
+                Get(id).Info.DisplayName = name;
+            }
             return new SetDisplayNameReplySignal { Done = true, DisplayName = name };
         }
 

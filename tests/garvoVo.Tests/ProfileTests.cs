@@ -1,0 +1,135 @@
+extern alias client;
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using garvoVo.BaseLogic.Profile;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Social;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
+using garvoVo.Logic.INS.Model;
+using Xunit;
+
+namespace garvoVo.Tests
+{
+    /// <summary>The profile screen against the game-server stand-in: statistics, achievements, friends, name, picture and ranking.</summary>
+    [Collection("Engine")]
+    public class ProfileTests : OnlineTestBase
+    {
+        string OtherName => "Player " + otherId.ToString().Substring(0, 4);
+
+        static string MyName => "Player " + MyId.ToString().Substring(0, 4);
+
+        garvoVoAccountInfo Profile(Guid id) => Call<UsersSignal>("Profile", new GuidSignal(id)).Users.Single();
+
+        /// <summary>The other player asks the client for friendship; the client opens that request from its friend list.</summary>
+        void OpenTheOthersRequest()
+        {
+            Call<BoolSignal>("PublishFriendRequest", new FriendInfoSignal(new FriendInfo { garvoVoAccountID = MyId }));
+            Do("click ProfileButton");
+            Until(() => Listed("click").Contains(OtherName + " (Reply needed)"));
+            Do("click " + OtherName + " (Reply needed)");
+        }
+
+        [Fact]
+        public void AFinishedGameShowsInTheStatisticsAndAchievements()
+        {
+            Start();
+            Guid id = RankedGame();
+            Call<GameCommandReplySignal>("SurrenderGame", new GuidSignal(id));
+            Until(() => ((Statistics)Call<StatisticsReplySignal>("Statistics", new GuidSignal(MyId)).GameStatistics).PlayedMatches == 1);
+            Do("click ProfileButton", "click StatisticsTab");
+            Until(() => Show().Contains("Statistics/WonMatchesText: 1"));
+            Assert.Contains("Statistics/PlayedMatchesText: 1", Show());
+            Do("click AchievementsTab");
+            client::AchievementsDisplayManager achievements = client::AchievementsDisplayManager.Instance;
+            Assert.Equal(achievements.UnlockedColor, achievements.AchievementIconsList.Single(a => a.Name == "Noob").Icon.color);
+            Assert.Equal(achievements.LockedColor, achievements.AchievementIconsList.Single(a => a.Name == "Champion").Icon.color);
+        }
+
+        [Fact]
+        public void TheFriendListFollowsTheFriendsAnswerAndRemoval()
+        {
+            Start();
+            Do("click ProfileButton", "type SearchInputField " + OtherName, "click SearchButton");
+            Until(() => Listed("click").Contains(OtherName));
+            Do("click " + OtherName, "click AddButton");
+            Until(() => Listed("click").Contains(OtherName + " (Pending Reply)"));
+            Call<EmptySignal>("AnswerFriendRequest", new AnswerFriendRequestSignal(true, false, MyId));
+            Until(() => Listed("click").Contains(OtherName));
+            Call<EmptySignal>("RemoveFriend", new GuidSignal(MyId));
+            Until(() => !Listed("click").Any(c => c.StartsWith(OtherName)));
+        }
+
+        [Fact]
+        public void ARequestRejectedOnTheProfileLeavesNoFriendship()
+        {
+            Start();
+            OpenTheOthersRequest();
+            Do("click RejectButton");
+            Until(() => Listed("click").Contains("LogOutButton"));
+            Assert.DoesNotContain(Listed("click"), c => c.StartsWith(OtherName));
+            Assert.Empty(Call<FriendInfosSignal>("Friends", new GuidSignal(otherId)).Friends);
+        }
+
+        [Fact]
+        public void AFriendRemovedOnTheirProfileLeavesBothLists()
+        {
+            Start();
+            OpenTheOthersRequest();
+            Do("click AcceptButton");
+            Until(() => Listed("click").Contains(OtherName));
+            Do("click " + OtherName, "click RemoveButton");
+            Until(() => Listed("click").Contains("LogOutButton") && !Listed("click").Contains(OtherName));
+            Assert.Empty(Call<FriendInfosSignal>("Friends", new GuidSignal(otherId)).Friends);
+        }
+
+        [Fact]
+        public void ASearchUnderThreeCharactersIsRefused()
+        {
+            Start();
+            Do("click ProfileButton", "type SearchInputField Pl", "click SearchButton");
+            Assert.Contains("BlockText: Search error", Show());
+            Assert.DoesNotContain(OtherName, Listed("click"));
+        }
+
+        [Fact]
+        public void ANewNameIsSetOnTheServer()
+        {
+            Start();
+            Do("click ProfileButton", "type NameInputField Forest Fox");
+            Until(() => Profile(MyId).DisplayName == "Forest Fox");
+        }
+
+        [Fact]
+        public void ANameThatIsTakenIsRefusedAndPutBack()
+        {
+            Start();
+            Do("click ProfileButton", "type NameInputField " + OtherName);
+            Until(() => Show().Contains("BlockText: NameChangeErrorTaken"));
+            Assert.Equal(MyName, client::ProfileManagerBase.Instance.NameInputField.text);
+            Assert.Equal(MyName, Profile(MyId).DisplayName);
+        }
+
+        [Fact]
+        public void AChosenPictureBecomesTheProfilePicture()
+        {
+            Start();
+            Do("click ProfileButton", "click ChangeProfilePicButton", "click Pic2");
+            Until(() => Profile(MyId).ProfilePicUrl == "ins3");
+            Assert.DoesNotContain("Pic2", Listed("click"));
+        }
+
+        [Fact]
+        public void ARankingRowOpensThatPlayersProfile()
+        {
+            Start();
+            Do("click ProfileButton", "click RankingTab");
+            Until(() => Show().Contains("Top10Ranks1/NameText: Player "));
+            string row = Regex.Match(Show(), "(Top10Ranks\\d)/NameText: " + OtherName).Groups[1].Value;
+            Do("click " + row);
+            Until(() => Listed("click").Contains("AddButton"));
+            Assert.Equal(otherId, client::ProfileManagerBase.Instance.ID);
+        }
+    }
+}
