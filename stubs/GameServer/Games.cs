@@ -186,12 +186,9 @@ namespace GameServer
             record.MessageManager = controller.CreateServerMessageManager(game, game.PlayerGuidsSorted);
             record.MessageManager.MessageForReceiver += (player, message) =>
             {
-                // The game's stream records an end turn as NotifyEndTurnMessage, as reloads read it;
-                // the clients' message feed listens for RequestEndTurnMessage.
-                NotifyEndTurnMessage endTurn = message as NotifyEndTurnMessage;
                 if (player != record.Sender)
                 {
-                    accounts.Push(player, endTurn == null ? message : new RequestEndTurnMessage(endTurn.PlayerId) { GameId = endTurn.GameId, MessageID = endTurn.MessageID });
+                    accounts.Push(player, ForClient(message));
                 }
             };
             lock (accounts)
@@ -209,6 +206,16 @@ namespace GameServer
                 return 0;
             });
             return record;
+        }
+
+        /// <summary>
+        /// The message as the clients' message feed takes it: the game's stream records an end turn
+        /// as NotifyEndTurnMessage, as reloads read it; the feed listens for RequestEndTurnMessage.
+        /// </summary>
+        private static garvoVoMessageBase ForClient(garvoVoMessageBase message)
+        {
+            NotifyEndTurnMessage endTurn = message as NotifyEndTurnMessage;
+            return endTurn == null ? message : new RequestEndTurnMessage(endTurn.PlayerId) { GameId = endTurn.GameId, MessageID = endTurn.MessageID };
         }
 
         /// <summary>
@@ -499,7 +506,7 @@ namespace GameServer
 
         /// <summary>
         /// The replay of an ended game: its players with their ratings after it (-1 unrated) and
-        /// its recorded messages; null while the game runs.
+        /// its recorded messages as the clients' feed plays them; null while the game runs.
         /// </summary>
         public GameReplayData Replay(Guid id, Guid gameId)
         {
@@ -510,7 +517,8 @@ namespace GameServer
                 return !record.Finished ? null : Copy(new GameReplayData
                 {
                     GameId = game.Id, PlayerOrder = game.PlayerGuidsSorted, AdditionalGameData = game.NetworkGameInfos.AdditionalGameData,
-                    GameStartTime = game.MetaGameInfos.GameStartDate, GameEndTime = record.EndTime, Version = game.NetworkGameInfos.Version, TurnSteps = game.TurnSteps,
+                    GameStartTime = game.MetaGameInfos.GameStartDate, GameEndTime = record.EndTime, Version = game.NetworkGameInfos.Version,
+                    TurnSteps = game.TurnSteps.Select(step => new TurnStep { Actions = step.Actions.Select(ForClient).ToList() }).ToList(),
                     PlayerDict = game.PlayerGuidsSorted.ToDictionary(player => player, player => new ReplayPlayerInfo
                     {
                         Name = game.Players[player].Name, ProfilePic = game.Players[player].ImageUrl,

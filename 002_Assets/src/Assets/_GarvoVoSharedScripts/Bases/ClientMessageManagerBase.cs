@@ -230,9 +230,13 @@ namespace Assets._GarvoVoSharedScripts.Bases
             TryDisplay(new DisplayUnlockReloadCommand(displayAction, dueTime));
         }
 
+        /// <summary>
+        /// Queues the replay's next step on the next frame, so that a step that waits for the
+        /// queues to empty lets them run meanwhile.
+        /// </summary>
         public void InteractionAdvanceReplay()
         {
-            TryInteraction(new InteractionAdvanceReplayCommand());
+            Run.After(0f, () => TryInteraction(new InteractionAdvanceReplayCommand()));
         }
     }
 }
