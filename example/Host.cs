@@ -20,12 +20,12 @@ namespace garvoVo.Example
     /// <summary>
     /// Carries out one typed line per action:
     /// click NAME | drag NAME cell X Y | drag NAME X Y | drag NAME ONTO | press INPUT | type NAME TEXT |
-    /// focus true|false | wait SECONDS (of real time, as for the server) | show. A NAME is an object's name, optionally after names of
+    /// focus true|false | notify [GAMEID] | wait SECONDS (of real time, as for the server) | show. A NAME is an object's name, optionally after names of
     /// objects above it (a/b) and with #n for the n-th of that name.
     /// </summary>
     public static class Host
     {
-        public const string Usage = "click NAME | drag NAME cell X Y | drag NAME X Y | drag NAME ONTO | press INPUT | type NAME TEXT | focus true|false | wait SECONDS | show";
+        public const string Usage = "click NAME | drag NAME cell X Y | drag NAME X Y | drag NAME ONTO | press INPUT | type NAME TEXT | focus true|false | notify [GAMEID] | wait SECONDS | show";
 
         private const float Frame = 1f / 30;
 
@@ -60,6 +60,10 @@ namespace garvoVo.Example
                     break;
                 case "focus":
                     PlayerLoop.Broadcast("OnApplicationFocus", bool.Parse(rest));
+                    break;
+                case "notify":
+                    // The user opens a push notification about the game, or about no one game.
+                    OneSignal.OpenNotification(new Dictionary<string, object> { ["Id"] = rest == "" ? Guid.Empty.ToString() : rest });
                     break;
                 case "click":
                 case "type":

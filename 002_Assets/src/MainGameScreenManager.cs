@@ -172,6 +172,7 @@ internal class MainGameScreenManager : IMainGameScreenManagerBase<MainGameScreen
 
         }
 
+        SendMatchStartToAmplitude();
         def.Resolve();
 
         return def.Promise();

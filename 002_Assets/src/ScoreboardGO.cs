@@ -190,6 +190,8 @@ public class ScoreboardGO : MonoBehaviour
 	public void QuitClicked()
 	{
 		Game game = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data;
+		// Leaving reports the end of the current game, so it comes before the game is removed.
+		zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.ToMainMenuClicked();
 		if ((game.MetaGameInfos.GameType == GameType.AI) || (game.MetaGameInfos.GameType == GameType.Casual))
 		{
 			MessageManager.GameHub.ArchiveGame(new GuidSignal(game.Id));
@@ -204,7 +206,6 @@ public class ScoreboardGO : MonoBehaviour
 				}
 			}
 		}
-        zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.ToMainMenuClicked();
 	}
 
 	public void UpdateELO()

@@ -316,6 +316,17 @@ namespace garvoVo.Tests
             Assert.Equal(984, ((Statistics)Call<StatisticsReplySignal>("Statistics", new GuidSignal(otherId)).GameStatistics).CurrentELOScore);
         }
 
+        /// <summary>A push notification about a game, opened in the menu, opens that game.</summary>
+        [Fact]
+        public void APushNotificationOpensItsGame()
+        {
+            Start();
+            Guid id = RankedGame();
+            Do("notify " + id);
+            Until(() => client::GameHolder.Instance.GetCurrentGameData() != null && Show().Contains("board Canvas/Game/P0/Board"));
+            Assert.Equal(id, Game.Id);
+        }
+
         /// <summary>The server's due-time check is the one the other player's claim starts (the timer's is off in these tests).</summary>
         [Fact]
         public void ATurnPastItsDueTimeIsTakenOverByTheAI()

@@ -2,7 +2,7 @@ namespace Assets._GarvoVoSharedScripts.Amplitude
 {
     /// <summary>
     /// Analytics events. The analytics service is not part of this program: each event is written
-    /// to the client's log instead of being sent.
+    /// to the client's log, with the device's id, instead of being sent.
     /// </summary>
     public class AmplitudeManager : zfMonoBehaviourSingleton<AmplitudeManager>
     {
@@ -13,7 +13,7 @@ namespace Assets._GarvoVoSharedScripts.Amplitude
 
         public void SendAmplitudeEvent(AmplitudeEvent amplitudeEvent)
         {
-            global::_GarvoVoLibs.Db.Log("Analytics event " + amplitudeEvent);
+            global::_GarvoVoLibs.Db.Log("Analytics event of device " + Analytics.AnalyticsManager.GetDeviceId() + ": " + amplitudeEvent);
         }
     }
 
