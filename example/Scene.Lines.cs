@@ -92,6 +92,7 @@ namespace garvoVo.Example
             "Canvas/Menu/Profile/StatisticsTab Button >ProfileManagerBase.StatisticsClicked",
             "Canvas/Menu/Profile/AchievementsTab Button >ProfileManagerBase.AchievementsClicked",
             "Canvas/Menu/Profile/RemoveButton Button >ProfileManagerBase.RemoveFriendClicked",
+            "Canvas/Menu/Profile/LogOutButton Button >ProfileManagerBase.LogoutClicked",
             "Canvas/Menu/Profile/NameInputField InputField >ProfileManagerBase.NameChanged",
             "Canvas/Menu/Profile/ChangeProfilePicButton Button >ProfileManagerBase.ShowProfilePicPicker",
             "Canvas/Menu/Profile/ProfilePickerTweener ProfilePicChooserManager out",

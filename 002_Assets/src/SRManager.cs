@@ -23,6 +23,7 @@ public class SRManager : zfMonoBehaviourSingleton<SRManager>
 
     private Assembly modelAssembly;
     private Hub hub;
+    private Guid connectedId;
 
     public bool ShowDebugGui { get; set; }
 
@@ -38,16 +39,20 @@ public class SRManager : zfMonoBehaviourSingleton<SRManager>
         hub.On("StreamMessage", OnStreamMessage);
     }
 
-    /// <summary>Connects once; resolves with the hub's name, or rejects with the reason.</summary>
+    /// <summary>
+    /// Connects once for the signed-in account, again after another account signed in; resolves
+    /// with the hub's name, or rejects with the reason.
+    /// </summary>
     public Promise<string> Connect()
     {
         Deferred<string> def = new Deferred<string>();
-        if (IsOnline)
+        if (IsOnline && connectedId == garvoVoIdentityManager.Instance.garvoVoId)
         {
             def.Resolve(hub.Name);
         }
         else
         {
+            connectedId = garvoVoIdentityManager.Instance.garvoVoId;
             hub.Open(new Uri(ServerAddress + "?garvoVoId=" + garvoVoIdentityManager.Instance.garvoVoId), () => def.Resolve(hub.Name), error => def.Reject(error));
         }
         return def.Promise();

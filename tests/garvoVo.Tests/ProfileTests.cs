@@ -131,5 +131,18 @@ namespace garvoVo.Tests
             Until(() => Listed("click").Contains("AddButton"));
             Assert.Equal(otherId, client::ProfileManagerBase.Instance.ID);
         }
+
+        /// <summary>A logout drops the account on this device; going online again signs in a new one, over its own connection.</summary>
+        [Fact]
+        public void AfterALogoutTheClientSignsInANewAccount()
+        {
+            Start();
+            Guid before = MyId;
+            Do("click ProfileButton", "click LogOutButton", "click OnlineGameButton");
+            Until(() => MyId != Guid.Empty && MyId != before && Show().Contains("NameText: " + MyName));
+            Do("click ProfileButton", "type NameInputField Forest Fox");
+            Until(() => Profile(MyId).DisplayName == "Forest Fox");
+            Assert.Equal("Player " + before.ToString().Substring(0, 4), Profile(before).DisplayName);
+        }
     }
 }

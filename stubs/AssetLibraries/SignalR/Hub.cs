@@ -32,11 +32,12 @@ namespace BestHTTP.SignalR.Hubs
 
         /// <summary>
         /// Connects to this hub on the game-server at serverAddress (its path is the hub's name, its
-        /// query kept);
+        /// query kept), closing an earlier connection;
         /// calls onOpened, or onError with the reason.
         /// </summary>
         public void Open(Uri serverAddress, Action onOpened, Action<string> onError)
         {
+            connection?.DisposeAsync();
             UnityMainThreadDispatcher dispatcher = pushDispatcher = UnityMainThreadDispatcher.Instance;
             UriBuilder address = new UriBuilder(serverAddress) { Path = serverAddress.AbsolutePath.TrimEnd('/') + "/" + Name };
             connection = new HubConnectionBuilder().WithUrl(address.Uri).Build();
