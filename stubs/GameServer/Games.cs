@@ -288,6 +288,8 @@ namespace GameServer
                 if (next != Guid.Empty)
                 {
                     TurnTimeHelper.SetPlayerDueTime(game, next);
+                    // The push notification the player would be sent; the client's start opens it with its notify line.
+                    Console.WriteLine("Push to " + next + ": your turn in game " + game.Id);
                 }
             }
             if (game.MetaGameInfos.GameEnded && !record.Finished)
