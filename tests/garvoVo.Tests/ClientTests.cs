@@ -102,7 +102,19 @@ namespace garvoVo.Tests
             Assert.Fail(tile + " fits nowhere");
         }
 
-        static string OwnTile => Listed("drag").First(d => d.StartsWith("P0/"));
+        /// <summary>The first own bag tile, once the turn (after an AI's, which takes real time) lets it be dragged.</summary>
+        static string OwnTile
+        {
+            get
+            {
+                for (int i = 0; i < 100 && !Listed("drag").Any(d => d.StartsWith("P0/")); i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                    Host.Settle(0.2f);
+                }
+                return Listed("drag").First(d => d.StartsWith("P0/"));
+            }
+        }
 
         static int Pieces(Player player) => Game.AllForestFloors[player.BoardId].PieceTuples.Count;
 

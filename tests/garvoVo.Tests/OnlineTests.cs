@@ -142,6 +142,8 @@ namespace garvoVo.Tests
         /// <summary>Drags the client's first bag tile to a cell where it fits, confirms it and ends the turn.</summary>
         protected static void PlayATile()
         {
+            // The turn that reached the client is shown before its tiles may be dragged.
+            Until(() => Listed("drag").Any(d => d.StartsWith("P0/")));
             string tile = Listed("drag").First(d => d.StartsWith("P0/"));
             foreach ((int x, int y) in new[] { (4, 4), (4, 3), (3, 4), (2, 2), (6, 2) })
             {

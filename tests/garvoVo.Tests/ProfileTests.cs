@@ -140,7 +140,9 @@ namespace garvoVo.Tests
             Guid before = MyId;
             Do("click ProfileButton", "click LogOutButton", "click OnlineGameButton");
             Until(() => MyId != Guid.Empty && MyId != before && Show().Contains("NameText: " + MyName));
-            Do("click ProfileButton", "type NameInputField Forest Fox");
+            Do("click ProfileButton");
+            Until(() => !Show().Contains("LoadingBlocker/BlockText"));
+            Do("type NameInputField Forest Fox");
             Until(() => Profile(MyId).DisplayName == "Forest Fox");
             Assert.Equal("Player " + before.ToString().Substring(0, 4), Profile(before).DisplayName);
         }
