@@ -39,41 +39,24 @@ namespace Assets.Scripts.Commands
                     def.Resolve();
                     return def.Promise();
                 }
-                GameHolderBase<TGame, TPlayer, TStatistics> holder = zfMonoBehaviourSingleton<GameHolderBase<TGame, TPlayer, TStatistics>>.Instance;
-                if (!holder.Games.ContainsKey(game.Id))
-                {
-                    holder.Games[game.Id] = new GameData<TGame, TPlayer, TStatistics> { AiPlayers = new List<Guid>() };
-                }
-                holder.Games[game.Id].Data = game;
-                holder.Games[game.Id].IsLocal = isLocal;
-                holder.CurrentGameGuid = game.Id;
+                HoldAsCurrentGame(game, isLocal);
                 List<garvoVoMessageBase> lastStep = game.TurnSteps != null && game.TurnSteps.Count > 0 ? game.TurnSteps.Last().Actions : new List<garvoVoMessageBase>();
                 bool replay = SetToPreviousState();
 
-                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.Reloading = true;
-                AdditonalSetup();
-                zfMonoBehaviourSingleton<MenuScreenManagerBase<TGame, TPlayer, TStatistics>>.Instance.gameObject.SetActive(false);
-                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.gameObject.SetActive(true);
-                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InitGameScreen(true, false, game.Id).Done(() =>
+                ShowReloading(game.Id, AdditonalSetup, AdditionalStartGameAnimations, () =>
                 {
-                    zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("PlayStart", () =>
+                    // Resolved first: the replayed messages queue their displays behind this
+                    // command.
+                    def.Resolve();
+                    Action unlock = () => zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayUnlockReload(DisplayReloadedGame, game.MetaGameInfos.NextTurnDueTime);
+                    if (replay)
                     {
-                        AdditionalStartGameAnimations().Done(() =>
-                        {
-                            // Resolved first: the replayed messages queue their displays behind
-                            // this command.
-                            def.Resolve();
-                            Action unlock = () => zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayUnlockReload(DisplayReloadedGame, game.MetaGameInfos.NextTurnDueTime);
-                            if (replay)
-                            {
-                                DoReplay(0, lastStep, unlock);
-                            }
-                            else
-                            {
-                                unlock();
-                            }
-                        });
-                    });
+                        DoReplay(0, lastStep, unlock);
+                    }
+                    else
+                    {
+                        unlock();
+                    }
                 });
             }
             catch (Exception ex)
@@ -86,6 +69,37 @@ namespace Assets.Scripts.Commands
         public string MessageAsString()
         {
             return string.Empty;
+        }
+
+        /// <summary>Holds the game as the current game, local or not; returns its data.</summary>
+        internal static GameData<TGame, TPlayer, TStatistics> HoldAsCurrentGame(TGame game, bool isLocal)
+        {
+            GameHolderBase<TGame, TPlayer, TStatistics> holder = zfMonoBehaviourSingleton<GameHolderBase<TGame, TPlayer, TStatistics>>.Instance;
+            if (!holder.Games.ContainsKey(game.Id))
+            {
+                holder.Games[game.Id] = new GameData<TGame, TPlayer, TStatistics> { AiPlayers = new List<Guid>() };
+            }
+            GameData<TGame, TPlayer, TStatistics> data = holder.Games[game.Id];
+            data.Data = game;
+            data.IsLocal = isLocal;
+            holder.CurrentGameGuid = game.Id;
+            return data;
+        }
+
+        /// <summary>
+        /// Shows the held game on the game screen in reload mode: the menu gives way, the screen is
+        /// set up for the game and plays its start with the additional animations; then shown runs.
+        /// </summary>
+        internal static void ShowReloading(Guid gameId, Action additionalSetup, Func<Promise> additionalStartGameAnimations, Action shown)
+        {
+            zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.Reloading = true;
+            additionalSetup();
+            zfMonoBehaviourSingleton<MenuScreenManagerBase<TGame, TPlayer, TStatistics>>.Instance.gameObject.SetActive(false);
+            zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.gameObject.SetActive(true);
+            zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InitGameScreen(true, false, gameId).Done(() =>
+            {
+                zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("PlayStart", () => additionalStartGameAnimations().Done(shown));
+            });
         }
 
         protected abstract void AdditonalSetup();

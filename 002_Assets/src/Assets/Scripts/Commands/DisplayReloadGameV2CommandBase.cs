@@ -55,19 +55,11 @@ namespace Assets.Scripts.Commands
                 game.TurnSteps.AddRange(original.TurnSteps);
                 game.NetworkGameInfos = original.NetworkGameInfos;
 
-                GameHolderBase<TGame, TPlayer, TStatistics> holder = zfMonoBehaviourSingleton<GameHolderBase<TGame, TPlayer, TStatistics>>.Instance;
-                if (!holder.Games.ContainsKey(game.Id))
-                {
-                    holder.Games[game.Id] = new GameData<TGame, TPlayer, TStatistics> { AiPlayers = new List<Guid>() };
-                }
-                GameData<TGame, TPlayer, TStatistics> data = holder.Games[game.Id];
-                data.Data = game;
-                data.IsLocal = isLocal;
+                GameData<TGame, TPlayer, TStatistics> data = DisplayReloadGameCommandBase<TGame, TPlayer, TStatistics>.HoldAsCurrentGame(game, isLocal);
                 if (!isLocal && !data.LocalPlayers.Contains(zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.garvoVoId))
                 {
                     data.LocalPlayers.Add(zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.garvoVoId);
                 }
-                holder.CurrentGameGuid = game.Id;
                 for (int i = 0; i < game.PlayerGuidsSorted.Count; i++)
                 {
                     if (data.AiPlayers.Contains(game.PlayerGuidsSorted[i]))
@@ -76,28 +68,18 @@ namespace Assets.Scripts.Commands
                     }
                 }
 
-                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.Reloading = true;
-                AdditonalSetup();
-                zfMonoBehaviourSingleton<MenuScreenManagerBase<TGame, TPlayer, TStatistics>>.Instance.gameObject.SetActive(false);
-                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.gameObject.SetActive(true);
-                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InitGameScreen(true, false, game.Id).Done(() =>
+                DisplayReloadGameCommandBase<TGame, TPlayer, TStatistics>.ShowReloading(game.Id, AdditonalSetup, AdditionalStartGameAnimations, () =>
                 {
-                    zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("PlayStart", () =>
+                    if (game.MetaGameInfos.GameEnded)
                     {
-                        AdditionalStartGameAnimations().Done(() =>
-                        {
-                            if (game.MetaGameInfos.GameEnded)
-                            {
-                                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.Reloading = false;
-                                DisplayEndGame();
-                            }
-                            else
-                            {
-                                zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayUnlockReload(DisplayReloadedGame, nextturnduetime);
-                            }
-                            def.Resolve();
-                        });
-                    });
+                        zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.Reloading = false;
+                        DisplayEndGame();
+                    }
+                    else
+                    {
+                        zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayUnlockReload(DisplayReloadedGame, nextturnduetime);
+                    }
+                    def.Resolve();
                 });
             }
             catch (Exception ex)
