@@ -20,7 +20,13 @@ public class LoadingBlockerManager : zfMonoBehaviourSingleton<LoadingBlockerMana
     protected override void Awake()
     {
         base.Awake();
-        ActionButton.onClick.AddListener(() => buttonAction?.Invoke());
+        ActionButton.onClick.AddListener(() =>
+        {
+            if (buttonAction != null)
+            {
+                buttonAction();
+            }
+        });
     }
 
     /// <summary>
@@ -29,7 +35,10 @@ public class LoadingBlockerManager : zfMonoBehaviourSingleton<LoadingBlockerMana
     /// </summary>
     public void ShowBlock(string text, string buttonText = null, Action onButton = null, float buttonDelay = 0f, bool animate = false)
     {
-        showButton?.Abort();
+        if (showButton != null)
+        {
+            showButton.Abort();
+        }
         Blocker.SetActive(true);
         BlockText.text = text;
         ActionButton.gameObject.SetActive(false);
@@ -47,7 +56,10 @@ public class LoadingBlockerManager : zfMonoBehaviourSingleton<LoadingBlockerMana
 
     public void HideBlock()
     {
-        showButton?.Abort();
+        if (showButton != null)
+        {
+            showButton.Abort();
+        }
         buttonAction = null;
         Blocker.SetActive(false);
     }

@@ -355,7 +355,7 @@ public class TileGO : MonoBehaviour {
     public bool IsPlaceableAndAllowed(ForestFloor forestFloor, Game game) {
         Player player = MainGameScreenManager.Instance.PlayerInfos[0].GetPlayer(game);
 
-        // Squirrel hit, can place nut supply in any forest floor
+        // In a player's turn
         if (game.GamePhase == GamePhase.PlayerTurnPhase) {
             // Players whose input is awaited follow the per-source limits on Placed, Squirrel,
             // mushroom and treasure; everyone else may place only when the board shown belongs to

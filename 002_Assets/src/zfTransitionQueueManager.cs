@@ -46,7 +46,10 @@ public class zfTransitionQueueManager : zfMonoBehaviourSingleton<zfTransitionQue
         int running = steps.Count;
         Action ended = () =>
         {
-            next.Value?.Invoke();
+            if (next.Value != null)
+            {
+                next.Value();
+            }
             PlayNext();
         };
         if (running == 0)

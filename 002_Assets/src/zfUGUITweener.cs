@@ -30,7 +30,10 @@ public class zfUGUITweener : MonoBehaviour
         TweenState state = States.Find(s => s.Name == name);
         if (state == null)
         {
-            onDone?.Invoke();
+            if (onDone != null)
+            {
+                onDone();
+            }
             return;
         }
         float duration = state.Duration > 0 ? state.Duration : ParameterHolder.Instance.GUIMovementDuration;
@@ -39,7 +42,13 @@ public class zfUGUITweener : MonoBehaviour
         {
             Go.to(group, duration, new GoTweenConfig().floatProp("alpha", state.Alpha));
         }
-        Go.to(transform, duration, new GoTweenConfig().localPosition(state.Position).scale(state.Scale).onComplete(tween => onDone?.Invoke()));
+        Go.to(transform, duration, new GoTweenConfig().localPosition(state.Position).scale(state.Scale).onComplete(tween =>
+        {
+            if (onDone != null)
+            {
+                onDone();
+            }
+        }));
     }
 
     /// <summary>Stops a running transition where it is.</summary>

@@ -16,7 +16,11 @@ namespace garvoVo.BaseLogic.Profile
         /// </summary>
         public IEnumerable<string> GetAllAvailableGamePrefixes()
         {
-            return GamesInfo?.Games ?? new List<string>();
+            if (GamesInfo == null || GamesInfo.Games == null)
+            {
+                return new List<string>();
+            }
+            return GamesInfo.Games;
         }
     }
 }

@@ -68,7 +68,10 @@ namespace Promises
             reason = rejectReason;
             Action run = handlers;
             handlers = null;
-            run?.Invoke();
+            if (run != null)
+            {
+                run();
+            }
         }
     }
 
