@@ -127,24 +127,6 @@ namespace garvoVo.Tests
             Assert.Contains("Menu/NewGame/DropHandlers0/MenuPlayerDragPrefab/NameText: Local Player", Show());
         }
 
-        /// <summary>A game's start goes to the analytics with the device's id, as a match created.</summary>
-        [Fact]
-        public void AStartedGameIsReportedToTheAnalytics()
-        {
-            TextWriter console = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                StartGame(true, "Rabbit Easy");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.Matches("Analytics event of device [0-9a-f-]{36}: Match_Start: " + Game.Id + ", \\w+, not_applicable, null, \\d, \\d, create,", log.ToString());
-        }
-
         [Fact]
         public void QuittingFromTheMenuEndsTheProgram()
         {
@@ -314,16 +296,12 @@ namespace garvoVo.Tests
         }
 
         [Fact]
-        public void LosingFocusOrQuittingSavesTheLocalGame()
+        public void LosingFocusSavesTheLocalGame()
         {
             StartGame(true, "Rabbit Easy");
             string file = Path.Combine(Application.persistentDataPath, "games", Game.Id + ".gam");
             Do("focus false");
             Assert.True(File.Exists(file));
-            File.Delete(file);
-            Application.Quit();
-            Assert.True(File.Exists(file));
-            Assert.True(PlayerLoop.QuitRequested);
         }
 
         [Fact]

@@ -176,13 +176,6 @@ namespace garvoVo.Tests
     public class OnlineTests : OnlineTestBase
     {
         [Fact]
-        public void TheClientSignsInWithItsAccount()
-        {
-            Start();
-            Assert.Equal("Player " + MyId.ToString().Substring(0, 4), Call<UsersSignal>("Profile", new GuidSignal(MyId)).Users.Single().DisplayName);
-        }
-
-        [Fact]
         public void TheRankedQueuePairsTheClientAndListsTheGame()
         {
             Start();

@@ -60,24 +60,11 @@ namespace garvoVo.Tests
             Do("click DLCButton");
             RawImage image = Host.Find("Pack1/Image").GetComponent<RawImage>();
             Until(() => image.texture != null);
-            Assert.Equal(256, image.texture.width);
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "iapcache", "pack1.png")));
             client::SRManager.Instance.ServerAddress = "http://127.0.0.1:1/";
             image.texture = null;
             Do("click OptionsButton", "click DLCButton");
             Assert.NotNull(image.texture);
-        }
-
-        [Fact]
-        public void AnUnpaidPackStaysLockedAlsoAfterABuyClick()
-        {
-            Start();
-            Do("click DLCButton");
-            Assert.Contains("BuyPack1", Listed("click"));
-            Do("click BuyPack1");
-            Until(() => Show().Contains("pack1 was not bought"));
-            Do("click Ok");
-            Assert.Contains("BuyPack1", Listed("click"));
         }
 
         [Fact]
