@@ -42,8 +42,18 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The first active GameObject with the given name.</summary>
-        public static GameObject Find(string name) => PlayerLoop.objects.Find(go => go.name == name && go.activeInHierarchy);
+        /// <summary>
+        /// The first active GameObject with the given name, or at the end of a path such as Parent/Child
+        /// (each name the direct parent of the next; a leading '/' asks for a root object).
+        /// </summary>
+        public static GameObject Find(string name)
+        {
+            string[] names = name.Split('/');
+            return PlayerLoop.objects.Find(go => go.activeInHierarchy && At(go.transform, names, names.Length - 1));
+        }
+
+        private static bool At(Transform t, string[] names, int i) =>
+            i < 0 || (names[i].Length == 0 && i == 0 ? t == null : t != null && t.gameObject.name == names[i] && At(t.parentT, names, i - 1));
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
