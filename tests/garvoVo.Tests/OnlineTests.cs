@@ -311,15 +311,17 @@ namespace garvoVo.Tests
             Assert.Equal(984, ((Statistics)Call<StatisticsReplySignal>("Statistics", new GuidSignal(otherId)).GameStatistics).CurrentELOScore);
         }
 
-        /// <summary>A push notification about a game, opened in the menu, opens that game.</summary>
+        /// <summary>A push notification about a game, opened in the menu, opens that game, and the own seat plays in it; one about a missing game opens nothing and holds up no later request.</summary>
         [Fact]
         public void APushNotificationOpensItsGame()
         {
             Start();
             Guid id = RankedGame();
-            Do("notify " + id);
+            Do("notify " + Guid.NewGuid(), "notify " + id);
             Until(() => client::GameHolder.Instance.GetCurrentGameData() != null && Show().Contains("board Canvas/Game/P0/Board"));
             Assert.Equal(id, Game.Id);
+            PlayATile();
+            Assert.Equal(MyId, Pushed<RequestEndTurnMessage>().PlayerId);
         }
 
         /// <summary>The server's due-time check is the one the other player's claim starts (the timer's is off in these tests).</summary>

@@ -82,6 +82,11 @@ namespace Assets.Scripts.Commands
             GameData<TGame, TPlayer, TStatistics> data = holder.Games[game.Id];
             data.Data = game;
             data.IsLocal = isLocal;
+            // An online game is played by the own seat, also when it was held without it (opened from a push notification).
+            if (!isLocal && !data.LocalPlayers.Contains(zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.garvoVoId))
+            {
+                data.LocalPlayers.Add(zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.garvoVoId);
+            }
             holder.CurrentGameGuid = game.Id;
             return data;
         }

@@ -56,10 +56,6 @@ namespace Assets.Scripts.Commands
                 game.NetworkGameInfos = original.NetworkGameInfos;
 
                 GameData<TGame, TPlayer, TStatistics> data = DisplayReloadGameCommandBase<TGame, TPlayer, TStatistics>.HoldAsCurrentGame(game, isLocal);
-                if (!isLocal && !data.LocalPlayers.Contains(zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.garvoVoId))
-                {
-                    data.LocalPlayers.Add(zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.garvoVoId);
-                }
                 for (int i = 0; i < game.PlayerGuidsSorted.Count; i++)
                 {
                     if (data.AiPlayers.Contains(game.PlayerGuidsSorted[i]))

@@ -22,9 +22,9 @@ namespace Assets.Scripts.Commands.Requests
             try
             {
                 MainGameScreenManager.Instance.SkipAnimations = false;
-                // The promise resolves only in the reply callback; a failed request never resolves
-                // or rejects it.
-                MessageManager.GameHub.Game(new GameSignal { GameId = gameid }).Done(reply =>
+                // The promise resolves in the reply callback; a failed request rejects it with the
+                // reply's error.
+                MessageManager.GameHub.Game(new GameSignal { GameId = gameid }).Fail(reply => def.Reject(new Exception(reply.Error))).Done(reply =>
                 {
                     // Subclass setup runs on the reply before it is stored.
                     AdditionalGameSetupStep(reply.Game);
