@@ -128,7 +128,7 @@ namespace GameServer
         public GuidSignal CustomGame(Guid id, CustomGameDescription description)
         {
             IAdditionalGameData data = description.AdditionalGameData ?? JsonConvert.DeserializeObject<INSAdditionalData>(description.SerializedAdditionalGameData, ServerHost.Json);
-            data = controller.ValidateAndPopulateAdditionalDataForCustomGame(id, data, new List<string>(), true);
+            data = controller.ValidateAndPopulateAdditionalDataForCustomGame(id, data, new List<string>(), false);
             data.TurnTimeInMinutes = data.TurnTimeInMinutes > 0 ? data.TurnTimeInMinutes : turnTimeInMinutes;
             List<Guid> ais = new List<Guid>();
             description.GameId = Guid.NewGuid();
