@@ -22,14 +22,11 @@ namespace Assets.Scripts.AIBehaveRuntime
         private int[] instanceAI = new int[4];
 
         /// <summary>
-        /// The seat's AI object, made from its selected prefab when the seat has none yet.
+        /// The seat's AI object, as InitAI made it. The AI's thread asks for it, so it makes none:
+        /// scene objects are made on the main thread only.
         /// </summary>
         public TAIObject SelectedAI(int seat)
         {
-            if (instances[seat] == null)
-            {
-                Create(seat).Init(seat);
-            }
             return instances[seat].GetComponent<TAIObject>();
         }
 

@@ -39,7 +39,15 @@ namespace Assets.Scripts.Commands
                     def.Resolve();
                     return def.Promise();
                 }
-                HoldAsCurrentGame(game, isLocal);
+                GameData<TGame, TPlayer, TStatistics> data = HoldAsCurrentGame(game, isLocal);
+                // The AI seats get their AI objects here, on the main thread, as at a game's start.
+                for (int i = 0; i < game.PlayerGuidsSorted.Count; i++)
+                {
+                    if (data.AiPlayers.Contains(game.PlayerGuidsSorted[i]))
+                    {
+                        AIHolder.Instance.InitAI(i, (garvoVo.Logic.INS.Model.Game)(object)game, true);
+                    }
+                }
                 List<garvoVoMessageBase> lastStep = game.TurnSteps != null && game.TurnSteps.Count > 0 ? game.TurnSteps.Last().Actions : new List<garvoVoMessageBase>();
                 bool replay = SetToPreviousState();
 
