@@ -236,7 +236,9 @@ namespace garvoVo.Example
             {
                 return Name(go) + " takes no text";
             }
+            // A tap selects the field and focuses it, also when it is still selected from the last text.
             EventSystem.current.SetSelectedGameObject(go);
+            Click(go);
             field.text = text;
             ExecuteEvents.Execute<ISubmitHandler>(go, new BaseEventData(EventSystem.current), (h, d) => h.OnSubmit(d));
             return null;

@@ -187,10 +187,10 @@ namespace UnityEngine.UI
     }
 
     /// <summary>
-    /// A text field. Selecting or activating it focuses it; deselecting or submitting it ends the
-    /// edit and sends onEndEdit with the text, which the host sets while it is focused.
+    /// A text field. Selecting, clicking or activating it focuses it; deselecting or submitting it
+    /// ends the edit and sends onEndEdit with the text, which the host sets while it is focused.
     /// </summary>
-    public class InputField : Selectable, ISubmitHandler
+    public class InputField : Selectable, ISubmitHandler, IPointerClickHandler
     {
         public class SubmitEvent : UnityEvent<string>
         {
@@ -205,6 +205,8 @@ namespace UnityEngine.UI
         public void ActivateInputField() => isFocused = interactable;
 
         public override void OnSelect(BaseEventData eventData) => ActivateInputField();
+
+        public void OnPointerClick(PointerEventData eventData) => ActivateInputField();
 
         public override void OnDeselect(BaseEventData eventData) => EndEdit();
 

@@ -276,8 +276,8 @@ namespace garvoVo.Tests
             Start();
             Guid id = RankedGame();
             Open();
-            Do("type ChatInput hello forest");
-            Until(() => Call<ChatThreadSignal>("RequestChatThreadForGame", new GuidSignal(id)).ChatThread.ChatMessages.Any(m => m.Message == "hello forest" && m.Sender == MyId));
+            Do("type ChatInput hello forest", "type ChatInput and again");
+            Until(() => Call<ChatThreadSignal>("RequestChatThreadForGame", new GuidSignal(id)).ChatThread.ChatMessages.Where(m => m.Sender == MyId).Select(m => m.Message).SequenceEqual(new[] { "hello forest", "and again" }));
             Assert.Contains("MessageText: hello forest", Show());
         }
 
