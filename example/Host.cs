@@ -29,6 +29,13 @@ namespace garvoVo.Example
 
         private const float Frame = 1f / 30;
 
+        /// <summary>The directions and triggers that <c>press</c> takes, with the axis each pushes.</summary>
+        private static readonly Dictionary<string, (string Axis, float Value)> Moves = new Dictionary<string, (string, float)>
+        {
+            ["Left"] = ("Horizontal", -1), ["Right"] = ("Horizontal", 1), ["Up"] = ("Vertical", 1), ["Down"] = ("Vertical", -1),
+            ["Left Trigger"] = ("Left Trigger", 1), ["Right Trigger"] = ("Right Trigger", 1)
+        };
+
         /// <summary>Carries out the line and lets the frames run until the screen is still; returns what it prints.</summary>
         public static string Do(string line)
         {
@@ -49,9 +56,16 @@ namespace garvoVo.Example
                     }
                     break;
                 case "press":
-                    if (Enum.TryParse(rest, out KeyCode key))
+                    if (Moves.TryGetValue(rest, out (string Axis, float Value) move))
                     {
-                        Input.KeysDown.Add(key);
+                        // An axis is pushed for one frame, as a stick or a trigger is pushed and let go.
+                        Input.Axes[move.Axis] = move.Value;
+                        PlayerLoop.Step(Frame);
+                        Input.Axes.Remove(move.Axis);
+                    }
+                    else if (rest.Split('+').All(k => Enum.TryParse(k, out KeyCode _)))
+                    {
+                        Input.KeysDown.UnionWith(rest.Split('+').Select(Enum.Parse<KeyCode>));
                     }
                     else
                     {
@@ -188,8 +202,10 @@ namespace garvoVo.Example
             return n <= found.Count ? found[n - 1] : null;
         }
 
+        /// <summary>The controls whose label (their first text, unless that belongs to a control below them) shows the text.</summary>
         private static List<GameObject> Labelled(string text) =>
-            Objects(Scene.Canvas).Where(go => go.GetComponent<Selectable>() != null && Visible(go) && go.GetComponentInChildren<Text>()?.text == text).ToList();
+            Objects(Scene.Canvas).Where(go => go.GetComponent<Selectable>() != null && Visible(go) && go.GetComponentInChildren<Text>() is Text label
+                && label.text == text && label.GetComponentInParent<Selectable>().gameObject == go).ToList();
 
         /// <summary>The object's name, after the name of the highest object above that makes it name it alone.</summary>
         private static string Handle(GameObject go)
@@ -326,7 +342,7 @@ namespace garvoVo.Example
                 {
                     string caption = go.GetComponentInChildren<Text>()?.text;
                     List<GameObject> same = caption?.Any(char.IsLetter) == true && Matches(caption).Count == 0 ? Labelled(caption) : null;
-                    controls.Add((same == null ? Handle(go) : same.Count > 1 ? caption + "#" + (same.IndexOf(go) + 1) : caption) + (control is Toggle toggle ? (toggle.isOn ? "[on]" : "[off]") : control is Slider slider ? "=" + slider.value : ""));
+                    controls.Add((same == null || !same.Contains(go) ? Handle(go) : same.Count > 1 ? caption + "#" + (same.IndexOf(go) + 1) : caption) + (control is Toggle toggle ? (toggle.isOn ? "[on]" : "[off]") : control is Slider slider ? "=" + slider.value : ""));
                 }
                 Component dragger = Scene.Components(go).FirstOrDefault(b => b is IBeginDragHandler && !(b is ScrollRect));
                 object dragable = dragger?.GetType().GetField("dragable")?.GetValue(dragger);

@@ -35,12 +35,14 @@ namespace garvoVo.Example
 
         /// <summary>
         /// Builds the scene. Two clients on one machine each keep their own data in the folder
-        /// GARVOVO_DATA names; GARVOVO_SERVER names the game-server's address.
+        /// GARVOVO_DATA names; GARVOVO_SERVER names the game-server's address; GARVOVO_CONTROLLER=1
+        /// turns on the keyboard and gamepad input of the menus.
         /// </summary>
         private static void Build()
         {
             Scene.Build();
             SRManager.Instance.ServerAddress = Environment.GetEnvironmentVariable("GARVOVO_SERVER") ?? SRManager.Instance.ServerAddress;
+            InputTypeHelper.Instance.EnableControllerInput = Environment.GetEnvironmentVariable("GARVOVO_CONTROLLER") == "1";
         }
     }
 }

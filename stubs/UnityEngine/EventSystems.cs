@@ -125,8 +125,9 @@ namespace UnityEngine.EventSystems
     }
 
     /// <summary>
-    /// Keeps the selected object and finds what lies under a screen point. The host feeds input
-    /// to objects through ExecuteEvents.
+    /// Keeps the selected object and finds what lies under a screen point. The host feeds pointer
+    /// input to objects through ExecuteEvents; the input buttons Submit and Cancel and the axes
+    /// Horizontal and Vertical reach the selected object as Unity's standalone input module sends them.
     /// </summary>
     public class EventSystem : UIBehaviour
     {
@@ -136,9 +137,30 @@ namespace UnityEngine.EventSystems
 
         public bool alreadySelecting { get; private set; }
 
+        private Vector2 lastMove;
+
         protected override void OnEnable()
         {
             current = this;
+        }
+
+        /// <summary>Sends Submit or Cancel for the button pressed this frame, else Move when the axes leave their rest.</summary>
+        private void Update()
+        {
+            var move = new Vector2(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical"));
+            if (Input.GetButtonDown("Submit"))
+            {
+                ExecuteEvents.Execute<ISubmitHandler>(currentSelectedGameObject, new BaseEventData(this), (h, d) => h.OnSubmit(d));
+            }
+            else if (Input.GetButtonDown("Cancel"))
+            {
+                ExecuteEvents.Execute<ICancelHandler>(currentSelectedGameObject, new BaseEventData(this), (h, d) => h.OnCancel(d));
+            }
+            else if (move != Vector2.zero && lastMove == Vector2.zero)
+            {
+                ExecuteEvents.Execute<IMoveHandler>(currentSelectedGameObject, new AxisEventData(this) { moveVector = move }, (h, d) => h.OnMove((AxisEventData)d));
+            }
+            lastMove = move;
         }
 
         /// <summary>Sends OnDeselect to the old selection and OnSelect to the new one; refused while selecting.</summary>

@@ -84,7 +84,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>A UI element that can be selected; the enabled ones are listed in allSelectables.</summary>
-    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler, IMoveHandler
     {
         public static List<Selectable> allSelectables { get; } = new List<Selectable>();
 
@@ -135,6 +135,19 @@ namespace UnityEngine.UI
                 }
             }
             return best;
+        }
+
+        /// <summary>Selects the Selectable that navigation finds in the direction moved, if any.</summary>
+        public void OnMove(AxisEventData eventData)
+        {
+            Vector2 v = eventData.moveVector;
+            Selectable next = Mathf.Abs(v.x) > Mathf.Abs(v.y)
+                ? (v.x > 0 ? FindSelectableOnRight() : FindSelectableOnLeft())
+                : (v.y > 0 ? FindSelectableOnUp() : FindSelectableOnDown());
+            if (next != null)
+            {
+                next.Select();
+            }
         }
 
         public virtual void OnPointerEnter(PointerEventData eventData)

@@ -127,6 +127,31 @@ namespace garvoVo.Tests
             Assert.Contains("Menu/NewGame/DropHandlers0/MenuPlayerDragPrefab/NameText: Local Player", Show());
         }
 
+        /// <summary>
+        /// With controller input on, the menu is walked by keys alone: the triggers and bumpers switch
+        /// the tab, Tab moves the focus, Submit enters the player list and seats an AI, Cancel goes back
+        /// to the list's panel, and Submit on the play button starts the game.
+        /// </summary>
+        [Fact]
+        public void KeysAloneStartALocalGameAgainstAnAI()
+        {
+            client::InputTypeHelper.Instance.EnableControllerInput = true;
+            Do("press Left Trigger");
+            Assert.Equal(client::MenuManager.MenuTab.MoreGames, client::MenuManager.Instance.Tab);
+            Do("press Right Bumper");
+            Assert.Equal("EnterRankedGameButton", Selected.name);
+            Do("press Tab");
+            Assert.Equal("LocalGameButton", Selected.name);
+            Do("press Submit", "press Submit", "press Down");
+            Assert.Equal("Rabbit Easy", Selected.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            Do("press Submit", "press Cancel");
+            Assert.Equal("PlayerPanel", Selected.name);
+            Do("press Tab", "press Submit");
+            Assert.Equal(new[] { "Local Player", "Rabbit Easy" }, Game.Players.Values.Select(p => p.Name).OrderBy(n => n));
+        }
+
+        static GameObject Selected => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+
         [Fact]
         public void QuittingFromTheMenuEndsTheProgram()
         {
