@@ -27,6 +27,9 @@ namespace garvoVo.Example
     {
         public const string Usage = "click NAME | drag NAME cell X Y | drag NAME X Y | drag NAME ONTO | press INPUT | type NAME TEXT | focus true|false | notify [GAMEID] | wait SECONDS | show";
 
+        /// <summary>The answer to a line whose number or game id can't be read.</summary>
+        private const string Unreadable = "cannot read the line; the actions are: " + Usage;
+
         private const float Frame = 1f / 30;
 
         /// <summary>The directions and triggers that <c>press</c> takes, with the axis each pushes.</summary>
@@ -49,7 +52,11 @@ namespace garvoVo.Example
                 case "show":
                     return Show();
                 case "wait":
-                    for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < float.Parse(rest, CultureInfo.InvariantCulture);)
+                    if (!Number(rest, out float seconds))
+                    {
+                        return Unreadable;
+                    }
+                    for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < seconds;)
                     {
                         PlayerLoop.Step(Frame);
                         Thread.Sleep((int)(Frame * 1000));
@@ -73,19 +80,28 @@ namespace garvoVo.Example
                     }
                     break;
                 case "focus":
-                    PlayerLoop.Broadcast("OnApplicationFocus", bool.Parse(rest));
+                    if (!bool.TryParse(rest, out bool focus))
+                    {
+                        return Unreadable;
+                    }
+                    PlayerLoop.Broadcast("OnApplicationFocus", focus);
                     break;
                 case "notify":
                     // The user opens a push notification about the game, or about no one game.
+                    if (rest != "" && !Guid.TryParse(rest, out _))
+                    {
+                        return Unreadable;
+                    }
                     OneSignal.OpenNotification(new Dictionary<string, object> { ["Id"] = rest == "" ? Guid.Empty.ToString() : rest });
                     break;
                 case "click":
                 case "type":
                 case "drag":
-                    GameObject go = words[0] == "click" ? Find(rest) : args.Length > 0 ? Find(args[0]) : null;
+                    string name = words[0] == "click" ? rest : args.FirstOrDefault() ?? "";
+                    GameObject go = args.Length > 0 ? Find(name) : null;
                     if (go == null)
                     {
-                        return "no " + (args.Length > 0 ? args[0] : "name") + " on the screen";
+                        return name.Contains('#') && !int.TryParse(name.Split('#')[1], out _) ? Unreadable : "no " + (args.Length > 0 ? args[0] : "name") + " on the screen";
                     }
                     string error = words[0] == "click" ? Click(go) : words[0] == "type" ? Type(go, rest.Substring(args[0].Length).Trim()) : Drag(go, args.Skip(1).ToArray());
                     if (error != null)
@@ -198,8 +214,8 @@ namespace garvoVo.Example
             string[] parts = name.Split('#');
             List<GameObject> found = Matches(parts[0]);
             found = found.Count > 0 ? found : Labelled(parts[0]);
-            int n = parts.Length > 1 ? int.Parse(parts[1]) : 1;
-            return n <= found.Count ? found[n - 1] : null;
+            int n = 1;
+            return (parts.Length == 1 || int.TryParse(parts[1], out n)) && n > 0 && n <= found.Count ? found[n - 1] : null;
         }
 
         /// <summary>The controls whose label (their first text, unless that belongs to a control below them) shows the text.</summary>
@@ -244,7 +260,11 @@ namespace garvoVo.Example
             InputField field = go.GetComponent<InputField>();
             if (slider != null)
             {
-                slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+                if (!Number(text, out float value))
+                {
+                    return Unreadable;
+                }
+                slider.value = value;
                 go.GetComponent<Wire>()?.Call(slider.value);
                 return null;
             }
@@ -276,11 +296,19 @@ namespace garvoVo.Example
             }
             if (args.Length == 3 && args[0] == "cell" && board != null)
             {
-                target = board.GetPosition(new Coordinate(int.Parse(args[1]), int.Parse(args[2])));
+                if (!int.TryParse(args[1], out int column) || !int.TryParse(args[2], out int row))
+                {
+                    return Unreadable;
+                }
+                target = board.GetPosition(new Coordinate(column, row));
             }
-            else if (args.Length == 2 && float.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x))
+            else if (args.Length == 2 && Number(args[0], out float x))
             {
-                target = new Vector3(x, float.Parse(args[1], CultureInfo.InvariantCulture));
+                if (!Number(args[1], out float y))
+                {
+                    return Unreadable;
+                }
+                target = new Vector3(x, y);
             }
             else if (args.Length == 1 && Find(args[0]) is GameObject onto && onto != null)
             {
@@ -307,6 +335,8 @@ namespace garvoVo.Example
             Pointer(h, data, target, () => ExecuteEvents.Execute<IPointerUpHandler>(h, data, (x, d) => x.OnPointerUp((PointerEventData)d)));
             return null;
         }
+
+        private static bool Number(string text, out float number) => float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number);
 
         /// <summary>Puts the pointer at the point, sends the event and runs frames for half a second.</summary>
         private static void Pointer(GameObject go, PointerEventData data, Vector3 at, Func<bool> send)

@@ -370,6 +370,14 @@ namespace garvoVo.Tests
         }
 
         [Fact]
+        public void AnUnreadableNumberIsAnsweredWithTheUsageAndChangesNothing()
+        {
+            Do("click OptionsButton");
+            Assert.EndsWith(Host.Usage, Host.Do("type SpeedSlider fast"));
+            Assert.Contains("SpeedSlider=20", Listed("click"));
+        }
+
+        [Fact]
         public void TheOptionsSetLanguageSpeedQualityAndDesktopView()
         {
             Do("click OptionsButton", "click German", "type SpeedSlider 4");
