@@ -156,6 +156,8 @@ public class BoardGO : MonoBehaviour
 		foreach (var pieceCoordinateTuple in forestFloor.PieceTuples) {
 			var newTile = TrashMan.spawn(Prefabholder._.GetTile(pieceCoordinateTuple.PieceId), new Vector3(), new Quaternion());
 			newTile.GetComponent<RectTransform>().pivot = newTile.GetComponent<TileGO>().pivot;
+			// A reused tile keeps the orientation it had; the turns start from the default.
+			newTile.GetComponent<TileGO>().InstantResetOrientation();
 			newTile.GetComponent<TileGO>().DoInstantOrientation(pieceCoordinateTuple.Orientation, pieceCoordinateTuple.Flipped);
 			newTile.transform.SetParent(TilesContent);
 			newTile.transform.localScale = Vector3.one;
@@ -188,6 +190,7 @@ public class BoardGO : MonoBehaviour
 		foreach (var pieceCoordinateTuple in forestFloor.AnimalTuples) {
 			var newTile = TrashMan.spawn(Prefabholder._.GetTile(pieceCoordinateTuple.PieceId), new Vector3(), new Quaternion());
 			newTile.GetComponent<RectTransform>().pivot = newTile.GetComponent<TileGO>().pivot;
+			newTile.GetComponent<TileGO>().InstantResetOrientation();
 			newTile.GetComponent<TileGO>().DoInstantOrientation(pieceCoordinateTuple.Orientation, pieceCoordinateTuple.Flipped);
 			newTile.transform.SetParent(AnimalsContent);
 			newTile.transform.localScale = Vector3.one;
@@ -831,6 +834,7 @@ public class BoardGO : MonoBehaviour
 		}
 		var newTile = TrashMan.spawn(Prefabholder._.GetTile(tileIndex), new Vector3(), new Quaternion());
 		newTile.GetComponent<RectTransform>().pivot = newTile.GetComponent<TileGO>().pivot;
+		newTile.GetComponent<TileGO>().InstantResetOrientation();
 		newTile.GetComponent<TileGO>().DoInstantOrientation(orientation, flipped);
 		newTile.transform.SetParent(TilesContent);
 		newTile.transform.localScale = Vector3.one;
@@ -867,6 +871,7 @@ public class BoardGO : MonoBehaviour
 		}
 		var newTile = TrashMan.spawn(Prefabholder._.GetTile(tileIndex), new Vector3(), new Quaternion());
 		newTile.GetComponent<RectTransform>().pivot = newTile.GetComponent<TileGO>().pivot;
+		newTile.GetComponent<TileGO>().InstantResetOrientation();
 		newTile.GetComponent<TileGO>().DoInstantOrientation(orientation, flipped);
 		newTile.transform.SetParent(AnimalsContent);
 		newTile.transform.localScale = Vector3.one;

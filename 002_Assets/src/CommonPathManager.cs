@@ -87,6 +87,9 @@ public class CommonPathManager : zfMonoBehaviourSingleton<CommonPathManager>
         for (int i = 0; i < game.ForestPath.Count; i++)
         {
             GameObject tile = TrashMan.spawn(zfMonoBehaviourSingleton<Prefabholder>.@_.GetTile(game.ForestPath[i]));
+            // A reused tile may have lain on a board; on the path it is not placed, nor turned.
+            tile.GetComponent<TileGO>().SetPlaced(false);
+            tile.GetComponent<TileGO>().InstantResetOrientation();
 
             // The first bigTiles entries are full-size, draggable tiles. The rest are
             // non-draggable miniatures. With bigTileSize 20, a tile of size (2,1) gets a sizeDelta

@@ -55,8 +55,9 @@ public class PlayerPathGO : MonoBehaviour {
         // 4 pieces, pieces 2 and 3 are shown.
         for (int pieceIndex = startIndex; pieceIndex <= endIndex && pieceIndex < player.PiecesInBag.Count; pieceIndex++) {
             var tile = TrashMan.spawn(Prefabholder._.GetTile(player.PiecesInBag[pieceIndex]), new Vector3(), new Quaternion());
-            // A reused tile may have lain on a board; in the bag it is not placed.
+            // A reused tile may have lain on a board; in the bag it is not placed, nor turned.
             tile.GetComponent<TileGO>().SetPlaced(false);
+            tile.GetComponent<TileGO>().InstantResetOrientation();
             // The position is counted from startIndex. With bigTiles 1, piece startIndex is big
             // and every later piece is small.
             if (pieceIndex - startIndex < bigTiles) {

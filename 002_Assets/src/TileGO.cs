@@ -104,6 +104,15 @@ public class TileGO : MonoBehaviour {
     }
 
     /// <summary>
+    /// Resets the orientation to default without animation
+    /// </summary>
+    public void InstantResetOrientation() {
+        Orientation = 0;
+        Flipped = false;
+        transform.localRotation = Quaternion.Euler(unflippedrotations[0]);
+    }
+
+    /// <summary>
     /// Turns the tile clock-wise without animation
     /// </summary>
     public void InstantTurnClockwise() {

@@ -281,6 +281,20 @@ namespace garvoVo.Tests
             Assert.DoesNotContain("pieces: 3", Show());
         }
 
+        /// <summary>A tile placed turned and flipped, taken back by an undo and placed again unturned, shows as the game holds it.</summary>
+        [Fact]
+        public void AfterAnUndoATileIsShownInItsNewOrientation()
+        {
+            StartGame(true, "Rabbit Easy");
+            string tile = OwnTile;
+            Place(tile, "click TurnRight", "click Flip");
+            Do("click UndoButton");
+            Place(tile);
+            PieceCoordinateTuple placed = Game.AllForestFloors[Me.BoardId].PieceTuples.Single();
+            Assert.Equal((0, false), (placed.Orientation, placed.Flipped));
+            Assert.Matches("pieces: " + placed.PieceId + "@\\d,\\d\n", Show());
+        }
+
         [Fact]
         public void AfterTheEndOfTurnTheAIPlaysItsTurn()
         {
