@@ -166,6 +166,10 @@ public class TileDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, I
         if (CloneOnDrag)
         {
             TileGO newTile = TrashMan.spawn(tile.gameObject, tile.transform.position, tile.transform.rotation).GetComponent<TileGO>();
+            // A reused copy may be one that flew to a board as another player's squirrel (placed,
+            // cloning no more); in the supply it takes this tile's state.
+            newTile.CopyState(tile);
+            newTile.DragHandler.CloneOnDrag = true;
             newTile.transform.SetParent(tile.transform.parent);
             newTile.transform.SetSiblingIndex(tile.transform.GetSiblingIndex());
             newTile.transform.localScale = Vector3.one;

@@ -307,6 +307,22 @@ namespace garvoVo.Tests
             Assert.Contains("P0/", string.Join(",", Listed("drag")));
         }
 
+        /// <summary>A game played on past round 15 with a squirrel from the supply each turn, in the first cell where it fits.</summary>
+        [Fact]
+        public void TheSupplySquirrelCanBeDraggedLateInAGame()
+        {
+            StartGame(true, "Rabbit Easy");
+            while (Game.CurrentRoundIndex <= 15)
+            {
+                _ = OwnTile;
+                ForestFloor floor = Game.AllForestFloors[Me.BoardId];
+                Coordinate cell = Enumerable.Range(0, 72).Select(i => new Coordinate(i % 9, i / 9)).First(c => ForestFloorController.PlacePiece(floor, Game.GetAllPieces()[68], c, true));
+                Do("drag MainSupplySpawnContainer/Squirrel cell " + cell.X + " " + cell.Y);
+                Assert.True(Listed("click").Contains("Confirm"), "no squirrel in round " + Game.CurrentRoundIndex);
+                Do("click Confirm", "click EndTurn");
+            }
+        }
+
         [Fact]
         public void AMoveOutOfTurnIsRefused()
         {
