@@ -1,13 +1,18 @@
 using garvoVo.BaseLogic.BaseModel;
+using Assets._GarvoVoLibs.Net;
 using garvoVo.BaseLogic.garvoVoMessaging;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Matchmaking;
 using garvoVo.BaseLogic.Profile;
+using Promises;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// A game invitation in the messages screen: who invites, and the buttons to accept or reject it
-/// while it waits for an answer. Accepting opens the running games on the new game.
+/// while it waits for an answer. An answered invitation leaves the player's notifications, as one
+/// answered in the running games does; accepting then opens the running games on the new game.
 /// </summary>
 public class GameInviteNotificationBase<TGame, TPlayer, TStatistics> : MonoBehaviour
     where TGame : IBaseGame<TGame, TPlayer, TStatistics>
@@ -34,7 +39,10 @@ public class GameInviteNotificationBase<TGame, TPlayer, TStatistics> : MonoBehav
         Buttons.SetActive(false);
         MessageManager.GameHub.CustomGameReply(new CustomGameReplySignal(true, invitation.GameId)).Done(reply =>
         {
-            MenuScreenManagerBase<TGame, TPlayer, TStatistics>.Instance.RunningClicked(invitation.GameId);
+            RemoveInvitation().Done(removed =>
+            {
+                MenuScreenManagerBase<TGame, TPlayer, TStatistics>.Instance.RunningClicked(invitation.GameId);
+            });
         });
     }
 
@@ -44,6 +52,11 @@ public class GameInviteNotificationBase<TGame, TPlayer, TStatistics> : MonoBehav
     public void Reject()
     {
         Buttons.SetActive(false);
-        MessageManager.GameHub.CustomGameReply(new CustomGameReplySignal(false, invitation.GameId));
+        MessageManager.GameHub.CustomGameReply(new CustomGameReplySignal(false, invitation.GameId)).Done(reply => RemoveInvitation());
+    }
+
+    private Promise<EmptySignal> RemoveInvitation()
+    {
+        return Net.Social.RemovePersistedNotification(new RemovePersistedNotificationSignal(invitation.MessageID, invitation.CreatorID));
     }
 }

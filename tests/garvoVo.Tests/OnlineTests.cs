@@ -133,6 +133,17 @@ namespace garvoVo.Tests
             return id;
         }
 
+        /// <summary>The other seat invites the client to a custom game.</summary>
+        protected Guid InvitedToCustomGame()
+        {
+            CustomGameDescription description = new CustomGameDescription
+            {
+                Invitees = new List<FriendInfo> { new FriendInfo { garvoVoAccountID = otherId }, new FriendInfo { garvoVoAccountID = MyId } },
+                AdditionalGameData = new INSAdditionalData { RandomSeed = 7 },
+            };
+            return Call<GuidSignal>("CustomGame", new CustomGameSignal(description)).Guid;
+        }
+
         protected void Open(int row = 1)
         {
             Do("click RunningGamePrefab#" + row);
@@ -257,17 +268,26 @@ namespace garvoVo.Tests
         public void AnInvitationRejectedInTheRunningGamesLeavesTheSeatToTheAI()
         {
             Start();
-            CustomGameDescription description = new CustomGameDescription
-            {
-                Invitees = new List<FriendInfo> { new FriendInfo { garvoVoAccountID = otherId }, new FriendInfo { garvoVoAccountID = MyId } },
-                AdditionalGameData = new INSAdditionalData { RandomSeed = 7 },
-            };
-            Guid id = Call<GuidSignal>("CustomGame", new CustomGameSignal(description)).Guid;
+            Guid id = InvitedToCustomGame();
             Do("click RunningGameButton");
             Until(() => Listed("click").Contains("RejectButton"));
             Do("click RejectButton");
             Until(() => Call<GameReplySignal<Game>>("Game", new GameSignal { GameId = id }).Game.Players[MyId].IsAI);
             Assert.DoesNotContain("RejectButton", Listed("click"));
+        }
+
+        [Fact]
+        public void AnInvitationAcceptedInTheMessagesOpensTheRunningGamesWithItsGame()
+        {
+            Start();
+            Guid id = InvitedToCustomGame();
+            Do("click MessagesButton");
+            Until(() => Show().Contains("MessagePrefab/CreatorName: Player " + otherId.ToString().Substring(0, 4)));
+            Do("click AcceptButton");
+            Until(() => Show().Contains("RunningGamePrefab/Gametype"));
+            Assert.DoesNotContain("AcceptButton", Listed("click"));
+            Do("click RunningGamePrefab");
+            Until(() => client::GameHolder.Instance.GetCurrentGameData() != null && Game.Id == id);
         }
 
         [Fact]
