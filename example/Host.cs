@@ -99,6 +99,11 @@ namespace garvoVo.Example
                 case "drag":
                     string name = words[0] == "click" ? rest : args.FirstOrDefault() ?? "";
                     GameObject go = args.Length > 0 ? Find(name) : null;
+                    if (go == null && words[0] == "click" && GUI.Buttons.Contains(name))
+                    {
+                        GUI.Click(name);
+                        break;
+                    }
                     if (go == null)
                     {
                         return name.Contains('#') && !int.TryParse(name.Split('#')[1], out _) ? Unreadable : "no " + (args.Length > 0 ? args[0] : "name") + " on the screen";
@@ -386,6 +391,7 @@ namespace garvoVo.Example
                     text.Append(Board(board));
                 }
             }
+            controls.AddRange(GUI.Buttons);
             return text + "click: " + string.Join(", ", controls) + "\ndrag: " + string.Join(", ", drags);
         }
 

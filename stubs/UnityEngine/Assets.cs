@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: assets (sprites, textures, fonts, text) and components that only keep state.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -180,12 +181,40 @@ namespace UnityEngine
         MiddleCenter
     }
 
-    /// <summary>Immediate-mode GUI: nothing is drawn and no button is ever clicked.</summary>
+    /// <summary>
+    /// Immediate-mode GUI: nothing is drawn. The player loop calls OnGUI on the active scripts each
+    /// frame; a button answers true in the pass after the host clicked its text.
+    /// </summary>
     public static class GUI
     {
+        private static string clicked;
+        private static List<string> laid = new List<string>();
+
         public static Color color { get; set; } = Color.white;
 
-        public static bool Button(Rect position, string text) => false;
+        /// <summary>The texts of the buttons of the last OnGUI pass.</summary>
+        public static IReadOnlyList<string> Buttons { get; private set; } = new List<string>();
+
+        /// <summary>The user clicks the button with that text.</summary>
+        public static void Click(string text) => clicked = text;
+
+        public static bool Button(Rect position, string text)
+        {
+            laid.Add(text);
+            return text == clicked;
+        }
+
+        /// <summary>Runs the scripts' OnGUI and keeps the buttons they lay out; a click counts for one pass.</summary>
+        internal static void Pass(IEnumerable<MonoBehaviour> scripts)
+        {
+            laid = new List<string>();
+            foreach (MonoBehaviour script in scripts)
+            {
+                script.Tick("OnGUI");
+            }
+            Buttons = laid;
+            clicked = null;
+        }
 
         public static void DrawTexture(Rect position, Texture image)
         {

@@ -54,7 +54,7 @@ namespace UnityEngine
             PlayerLoop.behaviours.Remove(this);
         }
 
-        /// <summary>Start once, then the given message (Update or LateUpdate), for an enabled script on an active object.</summary>
+        /// <summary>Start once, then the given message (Update, LateUpdate or OnGUI), for an enabled script on an active object.</summary>
         internal void Tick(string message)
         {
             if (!on)
@@ -100,7 +100,7 @@ namespace UnityEngine
 
     /// <summary>
     /// The engine's frame loop, driven by the host: each Step runs the pending Starts, Update, the
-    /// coroutines, LateUpdate, the pending Destroys and a scene load, in that order.
+    /// coroutines, LateUpdate, OnGUI, the pending Destroys and a scene load, in that order.
     /// </summary>
     public static class PlayerLoop
     {
@@ -142,6 +142,7 @@ namespace UnityEngine
             {
                 b.Tick("LateUpdate");
             }
+            GUI.Pass(behaviours.ToArray());
             foreach (Object o in destroyQueue.ToArray())
             {
                 destroyQueue.Remove(o);

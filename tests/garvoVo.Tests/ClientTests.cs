@@ -249,6 +249,26 @@ namespace garvoVo.Tests
         }
 
         [Fact]
+        public void TheHelpOverlayFromTheBagClosesOnAClick()
+        {
+            StartGame(true, "Rabbit Easy");
+            Do("click HelpButton");
+            Assert.Contains("HelpScreen", Listed("click"));
+            Do("click HelpScreen");
+            Assert.DoesNotContain("HelpScreen", Listed("click"));
+        }
+
+        [Fact]
+        public void AnAvatarOpensThatPlayersSmallProfileWhichClosesOnAClick()
+        {
+            StartGame(true, "Rabbit Easy");
+            Do("click P1/avatarLink");
+            Assert.Contains("SmallProfile/NameText: " + Ai.Name, Show());
+            Do("click SmallProfile");
+            Assert.DoesNotContain("SmallProfile/NameText", Show());
+        }
+
+        [Fact]
         public void ATradeOfferConfirmedExchangesTheTreasures()
         {
             StartGame(true, "Rabbit Easy");

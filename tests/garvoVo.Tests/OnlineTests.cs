@@ -331,6 +331,18 @@ namespace garvoVo.Tests
             Assert.Equal(984, ((Statistics)Call<StatisticsReplySignal>("Statistics", new GuidSignal(otherId)).GameStatistics).CurrentELOScore);
         }
 
+        /// <summary>The fast queue's buttons, drawn by OnGUI, pair the client with the next queued player and open the game at once.</summary>
+        [Fact]
+        public void TheFastQueueOpensItsGameAtOnce()
+        {
+            Start();
+            Do("click JoinFastQueue");
+            Call<EmptySignal>("FastQueue", new BoolSignal(true));
+            Guid id = Pushed<MatchMakedGameCreatedStreamMessage>().GameId;
+            Until(() => client::GameHolder.Instance.GetCurrentGameData() != null && Show().Contains("board Canvas/Game/P0/Board"));
+            Assert.Equal(id, Game.Id);
+        }
+
         /// <summary>A push notification about a game, opened in the menu, opens that game, and the own seat plays in it; one about a missing game opens nothing and holds up no later request.</summary>
         [Fact]
         public void APushNotificationOpensItsGame()
