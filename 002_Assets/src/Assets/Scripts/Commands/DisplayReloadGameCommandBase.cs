@@ -90,6 +90,11 @@ namespace Assets.Scripts.Commands
             GameData<TGame, TPlayer, TStatistics> data = holder.Games[game.Id];
             data.Data = game;
             data.IsLocal = isLocal;
+            // A game held by a switch of games or from a notification came without its AI seats; an online game has none, as in the list.
+            if (data.AiPlayers == null)
+            {
+                data.AiPlayers = new List<Guid>();
+            }
             // An online game is played by the own seat, also when it was held without it (opened from a push notification).
             if (!isLocal && !data.LocalPlayers.Contains(zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.garvoVoId))
             {
