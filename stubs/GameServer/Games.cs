@@ -390,6 +390,10 @@ namespace GameServer
                 if (rated)
                 {
                     game.NetworkGameInfos.EloMatchResults = ELOCalculator.Calculate(ranks, ratings);
+                    foreach (Guid player in ranks.Keys)
+                    {
+                        accounts.Push(player, new EloMatchResultsStreamMessage { GameId = game.Id, GamePrefix = Accounts.Prefix, EloMatchResults = game.NetworkGameInfos.EloMatchResults });
+                    }
                     if (ratings.Values.Max() > ratings[winner])
                     {
                         achievements.ExecuteEloQuentAchievement(winner);

@@ -178,6 +178,9 @@ namespace garvoVo.Tests
             Assert.Null(Call<GameCommandReplySignal>("EndTurn", new EndTurnSignal { GameId = gameId, Signals = new List<IddNetSignal> { move } }).Error);
         }
 
+        /// <summary>The live scoreboard of an ended ranked game of two new accounts: the winner's rating rises by 16, the loser's falls by 16.</summary>
+        protected static bool RatingChangesShow() => Show().Contains("Scoreboard/Ranks0/elo: ▲ 16") && Show().Contains("Scoreboard/Ranks1/elo: ▼ 16");
+
         protected static int Pieces(Guid player) => Game.AllForestFloors[Game.Players[player].BoardId].PieceTuples.Count;
 
     }
@@ -310,6 +313,7 @@ namespace garvoVo.Tests
             Do("click MenuButton", "click Surrender", "click Yes");
             Assert.Equal(MyId, Pushed<NotifyAiTakeOverMessage>().PlayerId);
             Until(() => Show().Contains("Scoreboard/Ranks0/playerName: Player " + otherId.ToString().Substring(0, 4)));
+            Until(RatingChangesShow);
             Assert.Equal(otherId, Call<GameReplySignal<Game>>("Game", new GameSignal { GameId = id }).Game.MetaGameInfos.WinnerId);
         }
 
@@ -322,6 +326,7 @@ namespace garvoVo.Tests
             Call<GameCommandReplySignal>("SurrenderGame", new GuidSignal(id));
             string me = "Scoreboard/Ranks0/playerName: Player " + MyId.ToString().Substring(0, 4);
             Until(() => Show().Contains(me));
+            Until(RatingChangesShow);
             Do("click MenuButton", "click ToRunningGames");
             Until(() => Show().Contains("RunningGamePrefab/ActionPending: Game Ended"));
             Do("click RunningGamePrefab");

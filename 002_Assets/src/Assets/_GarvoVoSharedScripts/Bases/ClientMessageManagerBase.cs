@@ -11,6 +11,7 @@ using Assets.Scripts.Commands.Displays;
 using Assets.Scripts.Commands.Requests;
 
 using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.Mechanics.ELO_Rating;
 
@@ -58,6 +59,15 @@ namespace Assets._GarvoVoSharedScripts.Bases
         {
             SetSpecificGameReferences();
             RegisterListeners();
+            // The ratings of an ended game reach its scoreboard when it is on screen.
+            zfMonoBehaviourSingleton<LPManager>.Instance.AddListener(typeof(EloMatchResultsStreamMessage), (sender, args) =>
+            {
+                EloMatchResultsStreamMessage message = (EloMatchResultsStreamMessage)args.Message;
+                if (message.GameId == zfMonoBehaviourSingleton<GameHolderBase<TGame, TPlayer, TStatistics>>.Instance.CurrentGameGuid)
+                {
+                    DisplayEndOfGameRanking(message.EloMatchResults, message.GameId);
+                }
+            });
         }
 
         protected void TryRequest(ICommand command)
