@@ -268,6 +268,19 @@ namespace garvoVo.Tests
             Assert.DoesNotContain("SmallProfile/NameText", Show());
         }
 
+        /// <summary>A placement effect goes back to its pool after its life time, also when its pooled copy is spawned again.</summary>
+        [Fact]
+        public void APlacementEffectGoesBackToItsPoolEachTime()
+        {
+            GameObject prefab = client::Prefabholder.Instance.GetGreenLeafParticleEffect();
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject effect = TrashMan.spawn(prefab);
+                Host.Settle(2);
+                Assert.False(effect.activeSelf);
+            }
+        }
+
         [Fact]
         public void ATradeOfferConfirmedExchangesTheTreasures()
         {
