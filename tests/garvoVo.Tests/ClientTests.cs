@@ -107,13 +107,30 @@ namespace garvoVo.Tests
         {
             get
             {
-                for (int i = 0; i < 100 && !Listed("drag").Any(d => d.StartsWith("P0/")); i++)
+                for (int i = 0; i < 100 && !Listed("drag").Any(Own); i++)
                 {
                     System.Threading.Thread.Sleep(100);
                     Host.Settle(0.2f);
                 }
-                return Listed("drag").First(d => d.StartsWith("P0/"));
+                return Listed("drag").First(Own);
             }
+        }
+
+        /// <summary>
+        /// True for the name of an object on the own seat's panel (P0). The start prints P0/ before a
+        /// name only where that tells it from the others, so two like tiles in the bag print as
+        /// Tile33#1 and Tile33#2 and a tile found nowhere else as Tile33.
+        /// </summary>
+        internal static bool Own(string name)
+        {
+            for (Transform t = Host.Find(name)?.transform; t != null; t = t.parent)
+            {
+                if (t.name == "P0")
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         static int Pieces(Player player) => Game.AllForestFloors[player.BoardId].PieceTuples.Count;
@@ -337,7 +354,7 @@ namespace garvoVo.Tests
             Assert.Equal(1, Game.CurrentRoundIndex);
             Assert.Equal(Me.Id, Game.AwaitingInputFromPlayers.Single());
             Assert.NotEqual(0, Pieces(Ai));
-            Assert.Contains("P0/", string.Join(",", Listed("drag")));
+            Assert.Contains(Listed("drag"), Own);
         }
 
         /// <summary>A game played on past round 15 with a squirrel from the supply each turn, in the first cell where it fits.</summary>

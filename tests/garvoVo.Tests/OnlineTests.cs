@@ -154,8 +154,8 @@ namespace garvoVo.Tests
         protected static void PlayATile()
         {
             // The turn that reached the client is shown before its tiles may be dragged.
-            Until(() => Listed("drag").Any(d => d.StartsWith("P0/")));
-            string tile = Listed("drag").First(d => d.StartsWith("P0/"));
+            Until(() => Listed("drag").Any(ClientTests.Own));
+            string tile = Listed("drag").First(ClientTests.Own);
             foreach ((int x, int y) in new[] { (4, 4), (4, 3), (3, 4), (2, 2), (6, 2) })
             {
                 Do("drag " + tile + " cell " + x + " " + y);
