@@ -246,6 +246,7 @@ namespace garvoVo.Example
             "!Canvas/Game/Tutorial/exchangeCheckButton",
             "Canvas/Game/Tutorial TutorialHelper endTurnButton=@Canvas/Game/EndTurn chatButton=@Canvas/Game/ChatButton undoButton=@Canvas/Game/UndoButton animalsButton=@Canvas/Game/AnimalsButton settingsButton=@Canvas/Game/MenuButton rotateButtons=@Canvas/Game/TileControl/Right/TurnLeft|@Canvas/Game/TileControl/Right/TurnRight flipButtons=@Canvas/Game/TileControl/Right/Flip confirmButtons=@Canvas/Game/TileControl/Right/Confirm",
             "Canvas/Game/Tutorial Button >TutorialHelper.ClickAdvanceTutorial",
+            "Canvas/Game/Tutorial topLeftText=@~/topLeftTween/topLeftText botLeftText=@~/botLeftTween/botLeftText topRightText=@~/topRightTween/topRightText botRightText=@~/botRightTween/botRightText",
             "Canvas/Game/Tutorial/exitButton Button >TutorialHelper.ExitTutorialClicked",
             "Canvas/Game/ChatTweener out",
             "Canvas/Game/ChatTweener/Chat INSChatManager",
