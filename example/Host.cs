@@ -124,7 +124,8 @@ namespace garvoVo.Example
         /// <summary>
         /// Runs frames for at least the given seconds, then until the screen (its objects, their
         /// places in the tree and their texts) has stayed the same for three seconds while no command
-        /// waits or runs and no AI player thinks, or for thirty seconds with no AI player thinking.
+        /// waits or runs, no action the client set for later waits and no AI player thinks, or for
+        /// thirty seconds with no AI player thinking.
         /// </summary>
         public static void Settle(float seconds)
         {
@@ -141,7 +142,7 @@ namespace garvoVo.Example
                 bool thinking = Objects(Scene.Canvas).Any(go => go.name == "AIThinking");
                 int now = Objects(Scene.Canvas).Aggregate(0, (h, go) => HashCode.Combine(h, go.name, go.transform.GetSiblingIndex(), go.GetComponent<Text>()?.text));
                 same = now == last && !thinking ? same + 6 * Frame : 0;
-                still = Idle() ? same : 0;
+                still = Idle() && !Run.Waiting ? same : 0;
                 last = now;
                 if (thinking)
                 {

@@ -2,6 +2,7 @@
 // on the engine's player loop.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -11,16 +12,34 @@ public class Run
 {
     private static RunHost host;
 
+    private static readonly List<Run> waiting = new List<Run>();
+
     private bool aborted;
+
+    private RunHost by;
 
     /// <summary>
     /// Runs the action once, the given seconds from now.
     /// </summary>
     public static Run After(float delay, Action action)
     {
-        Run run = new Run();
+        Run run = new Run { by = Host };
+        waiting.Add(run);
         Host.StartCoroutine(run.Repeat(delay, -1f, action));
         return run;
+    }
+
+    /// <summary>
+    /// True while an action that After set has yet to run (and is neither aborted nor gone with
+    /// the scene): a host lets the frames run on until it has.
+    /// </summary>
+    public static bool Waiting
+    {
+        get
+        {
+            waiting.RemoveAll(run => run.aborted || run.by == null);
+            return waiting.Count > 0;
+        }
     }
 
     /// <summary>
@@ -56,6 +75,7 @@ public class Run
     private IEnumerator Repeat(float delay, float interval, Action action)
     {
         yield return new WaitForSeconds(delay);
+        waiting.Remove(this);
         while (!aborted)
         {
             action();
