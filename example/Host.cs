@@ -358,14 +358,16 @@ namespace garvoVo.Example
 
         /// <summary>
         /// What the screen shows: its texts, the controls that take a click or text, the objects
-        /// that can be dragged, and each board: the pieces at their cells, and the treasure squares
-        /// (b n m f) and tokens (B N M F) of the cells they leave free.
+        /// that can be dragged, the control that has the focus, and each board: the pieces at their
+        /// cells, and the treasure squares (b n m f) and tokens (B N M F) of the cells they leave free.
         /// </summary>
         public static string Show()
         {
             var text = new StringBuilder();
             var controls = new List<string>();
             var drags = new List<string>();
+            GameObject focus = EventSystem.current.currentSelectedGameObject;
+            string focused = focus != null ? Handle(focus) : null;
             foreach (GameObject go in Objects(Scene.Canvas).Where(Visible))
             {
                 Text label = go.GetComponent<Text>();
@@ -378,7 +380,9 @@ namespace garvoVo.Example
                 {
                     string caption = go.GetComponentInChildren<Text>()?.text;
                     List<GameObject> same = caption?.Any(char.IsLetter) == true && Matches(caption).Count == 0 ? Labelled(caption) : null;
-                    controls.Add((same == null || !same.Contains(go) ? Handle(go) : same.Count > 1 ? caption + "#" + (same.IndexOf(go) + 1) : caption) + (control is Toggle toggle ? (toggle.isOn ? "[on]" : "[off]") : control is Slider slider ? "=" + slider.value : ""));
+                    string name = same == null || !same.Contains(go) ? Handle(go) : same.Count > 1 ? caption + "#" + (same.IndexOf(go) + 1) : caption;
+                    focused = go == focus ? name : focused;
+                    controls.Add(name + (control is Toggle toggle ? (toggle.isOn ? "[on]" : "[off]") : control is Slider slider ? "=" + slider.value : ""));
                 }
                 Component dragger = Scene.Components(go).FirstOrDefault(b => b is IBeginDragHandler && !(b is ScrollRect));
                 object dragable = dragger?.GetType().GetField("dragable")?.GetValue(dragger);
@@ -393,7 +397,7 @@ namespace garvoVo.Example
                 }
             }
             controls.AddRange(GUI.Buttons);
-            return text + "click: " + string.Join(", ", controls) + "\ndrag: " + string.Join(", ", drags);
+            return text + "click: " + string.Join(", ", controls) + "\ndrag: " + string.Join(", ", drags) + (focused != null ? "\nfocus: " + focused : "");
         }
 
         private static string Board(BoardGO board)
