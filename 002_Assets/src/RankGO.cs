@@ -229,7 +229,7 @@ public class RankGO : MonoBehaviour {
         // Only the winner's butterfly plays, every 72d, starting at (15+18·index)d.
         runs.Add(Run.Every(zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration * (15 + 18 * index), zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration * 72, () => {
             if(place == 0)
-                Butterfly.GetComponentInChildren<Animator>().Play("Butterfly_Animation_Score");
+                Butterfly.GetComponentInChildren<Animator>(true).Play("Butterfly_Animation_Score");
         }));
     }
 
