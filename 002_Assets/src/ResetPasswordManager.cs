@@ -118,8 +118,9 @@ public class ResetPasswordManager : zfMonoBehaviourSingleton<ResetPasswordManage
             {
                 LoadingBlockerManager.Instance.ShowBlock(reply.Reply.ResetPasswordError, ScriptLocalization.Get("Ok"), delegate
                 {
-                    // A server-side refusal abandons the reset entirely rather than returning to
-                    // the e-mail step.
+                    // A server-side refusal closes the notice and abandons the reset entirely
+                    // rather than returning to the e-mail step.
+                    zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock();
                     CancelAction();
                     if (InputTypeHelper.Controller)
                     {
@@ -139,6 +140,7 @@ public class ResetPasswordManager : zfMonoBehaviourSingleton<ResetPasswordManage
             // A transport failure leaves both reset panels closed and does not call CancelAction.
             zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.ShowBlock(err.ClientError, ScriptLocalization.Get("Ok"), delegate
             {
+                zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock();
                 if (InputTypeHelper.Controller)
                 {
                     InputTypeHelper.Instance.SetNextSelectedGameObject(lastSelected);
@@ -210,8 +212,9 @@ public class ResetPasswordManager : zfMonoBehaviourSingleton<ResetPasswordManage
                     SoundManager.Instance.Play("Error");
                     LoadingBlockerManager.Instance.ShowBlock(reply.Reply.ResetPasswordError, ScriptLocalization.Get("Ok"), delegate
                     {
-                        // A refused code or password returns to the code step with the entered
-                        // values kept.
+                        // A refused code or password closes the notice and returns to the code
+                        // step with the entered values kept.
+                        zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock();
                         Step2Tweener.StartTransition("Enter");
                         if (InputTypeHelper.Controller)
                         {

@@ -50,6 +50,7 @@ namespace garvoVo.Tests
             Until(() => Show().Contains("The code is wrong."));
             Do("click Ok");
             Until(() => Listed("click").Contains("ResetPasswordButton"));
+            Assert.DoesNotContain("The code is wrong.", Show());
             Assert.Empty(Api.Passwords);
         }
 
