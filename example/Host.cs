@@ -357,9 +357,10 @@ namespace garvoVo.Example
         }
 
         /// <summary>
-        /// What the screen shows: its texts, the controls that take a click or text, the objects
-        /// that can be dragged, the control that has the focus, and each board: the pieces at their
-        /// cells, and the treasure squares (b n m f) and tokens (B N M F) of the cells they leave free.
+        /// What the screen shows: its texts, each achievement icon as unlocked (lit) or locked, the
+        /// controls that take a click or text, the objects that can be dragged, the control that has
+        /// the focus, and each board: the pieces at their cells, and the treasure squares (b n m f)
+        /// and tokens (B N M F) of the cells they leave free.
         /// </summary>
         public static string Show()
         {
@@ -375,6 +376,11 @@ namespace garvoVo.Example
                 if (label != null && label.enabled && label.text.Length > 0)
                 {
                     text.AppendLine(string.Join("/", Path(go).Skip(1)) + ": " + label.text.Replace("\n", " "));
+                }
+                AchievementHolder achievement = go.GetComponent<AchievementHolder>();
+                if (achievement != null)
+                {
+                    text.AppendLine(string.Join("/", Path(go).Skip(1)) + ": " + (achievement.Icon.color == AchievementsDisplayManager.Instance.UnlockedColor ? "unlocked" : "locked"));
                 }
                 if (control != null && control.interactable && (control is Button || control is Toggle || control is InputField || control is Slider))
                 {

@@ -42,9 +42,8 @@ namespace garvoVo.Tests
             Until(() => Show().Contains("Statistics/WonMatchesText: 1"));
             Assert.Contains("Statistics/PlayedMatchesText: 1", Show());
             Do("click AchievementsTab");
-            client::AchievementsDisplayManager achievements = client::AchievementsDisplayManager.Instance;
-            Assert.Equal(achievements.UnlockedColor, achievements.AchievementIconsList.Single(a => a.Name == "Noob").Icon.color);
-            Assert.Equal(achievements.LockedColor, achievements.AchievementIconsList.Single(a => a.Name == "Champion").Icon.color);
+            Assert.Contains("Achievements/Noob: unlocked", Show());
+            Assert.Contains("Achievements/Champion: locked", Show());
         }
 
         [Fact]
