@@ -22,13 +22,14 @@ public class DisplayStartGameCommand : DisplayStartGameCommandBase<Game, Player,
 
     /// <summary>
     /// The AI and local player lists start empty here. The game keeps its AI seats as its pure AI
-    /// players, so a saved local game is seated again when it is resumed.
+    /// players, and the AI chosen for each seat, so a saved local game is seated again when it is
+    /// resumed.
     /// </summary>
     protected override GameData<Game, Player, Statistics> CreateGameData()
     {
         var additionalData = (INSAdditionalData)this.additionalGameData;
         var instance = GameLogicController.CreateNewGame(this.gameType, this.gameId, this.turntimeminutes, this.PlayerIdNamePics, additionalData.CustomGameTimeoutMode, additionalData.RandomSeed);
-        instance.NetworkGameInfos = new NetworkGameInfos { PureAIPlayers = new List<Guid>(this.aiplayers) };
+        instance.NetworkGameInfos = new NetworkGameInfos { PureAIPlayers = new List<Guid>(this.aiplayers), SelectedAIIndex = (int[])AIHolder.Instance.SelectedAIIndex.Clone() };
         return new GameData<Game, Player, Statistics>()
         {
             Data = instance,

@@ -14,6 +14,13 @@ namespace garvoVo.BaseLogic.BaseModel
         /// Seats run by the computer from the start, not taken over from a player.
         /// </summary>
         public List<Guid> PureAIPlayers { get; set; } = new List<Guid>();
+
+        /// <summary>
+        /// The AI chosen for each seat of a local game at its start, by seat index, so a resumed
+        /// game seats the same AIs.
+        /// </summary>
+        public int[] SelectedAIIndex { get; set; }
+
         public IAdditionalGameData AdditionalGameData { get; set; }
         public List<Guid> PlayerIds { get; set; }
 

@@ -416,7 +416,7 @@ namespace garvoVo.Tests
             await server.StartAsync();
             try
             {
-                StartGame(true, "Rabbit Easy");
+                StartGame(true, "Fox Medium");
                 Place(OwnTile);
                 Do("click EndTurn", "focus false");
                 Guid id = Game.Id;
@@ -434,6 +434,7 @@ namespace garvoVo.Tests
                 Assert.Equal(id, Game.Id);
                 Assert.Equal(1, Pieces(Me));
                 Assert.Contains(board, Show());
+                Assert.IsType<client::TreeSearchAI>(client::AIHolder.Instance.SelectedAI(Game.PlayerGuidsSorted.IndexOf(Ai.Id)));
                 Place(OwnTile);
                 Do("click EndTurn");
                 Assert.Equal(2, Pieces(Me));

@@ -40,11 +40,16 @@ namespace Assets.Scripts.Commands
                     return def.Promise();
                 }
                 GameData<TGame, TPlayer, TStatistics> data = HoldAsCurrentGame(game, isLocal);
-                // The AI seats get their AI objects here, on the main thread, as at a game's start.
+                // The AI seats get their AI objects here, on the main thread, as at a game's start,
+                // each the AI the game kept for it (else the AI selected last would play it).
                 for (int i = 0; i < game.PlayerGuidsSorted.Count; i++)
                 {
                     if (data.AiPlayers.Contains(game.PlayerGuidsSorted[i]))
                     {
+                        if (game.NetworkGameInfos.SelectedAIIndex != null)
+                        {
+                            AIHolder.Instance.SelectedAIIndex[i] = game.NetworkGameInfos.SelectedAIIndex[i];
+                        }
                         AIHolder.Instance.InitAI(i, (garvoVo.Logic.INS.Model.Game)(object)game, true);
                     }
                 }
