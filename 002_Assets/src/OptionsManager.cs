@@ -3,11 +3,13 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The options screen's animation speed. The GUI movement duration is the one set in the scene
-/// divided by the speed; a game keeps the speed chosen on the slider where it likes.
+/// divided by the speed; a game keeps the speed chosen on the slider where it likes. The screen's
+/// slider and toggles show the settings as they are kept.
 /// </summary>
 public abstract class OptionsManager : zfMonoBehaviourSingleton<OptionsManager>
 {
     public Slider SpeedSlider;
+    public Toggle QualityToggle;
 
     private float baseDuration = -1f;
 
@@ -18,6 +20,14 @@ public abstract class OptionsManager : zfMonoBehaviourSingleton<OptionsManager>
         if (SpeedSlider != null)
         {
             SpeedSlider.value = speedSlider;
+        }
+        if (QualityToggle != null)
+        {
+            QualityToggle.isOn = QualityManager.Instance.QualitySetting;
+        }
+        foreach (SetLanguage language in GetComponentsInChildren<SetLanguage>())
+        {
+            language.Init();
         }
     }
 

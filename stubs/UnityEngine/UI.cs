@@ -183,10 +183,38 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Switches isOn when clicked or submitted while interactable.</summary>
+    /// <summary>
+    /// Switches isOn when clicked or submitted while interactable. In a group, one switched on
+    /// switches the others off, and the one on stays on.
+    /// </summary>
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public bool isOn { get; set; }
+        private bool on;
+        private ToggleGroup inGroup;
+
+        public bool isOn
+        {
+            get { return on; }
+            set
+            {
+                on = value || (inGroup != null && !inGroup.toggles.Exists(t => t != this && t.on));
+                if (on && inGroup != null)
+                {
+                    inGroup.toggles.ForEach(t => t.on = t == this);
+                }
+            }
+        }
+
+        public ToggleGroup group
+        {
+            get { return inGroup; }
+            set
+            {
+                inGroup?.toggles.Remove(this);
+                inGroup = value;
+                inGroup?.toggles.Add(this);
+            }
+        }
 
         public void OnPointerClick(PointerEventData eventData) => OnSubmit(eventData);
 
@@ -197,6 +225,12 @@ namespace UnityEngine.UI
                 isOn = !isOn;
             }
         }
+    }
+
+    /// <summary>The toggles of which one is on.</summary>
+    public class ToggleGroup : UIBehaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
     }
 
     /// <summary>

@@ -469,5 +469,21 @@ namespace garvoVo.Tests
             Assert.NotEqual(quality, client::QualityManager.Instance.QualitySetting);
             Assert.NotEqual(desktop, client::DesktopViewManager.Instance.DesktopViewEnabled);
         }
+
+        [Fact]
+        public void AfterARestartTheOptionsShowTheKeptQualityAndLanguage()
+        {
+            Do("click OptionsButton", "click German");
+            bool quality = client::QualityManager.Instance.QualitySetting;
+            Do("click Quality");
+            SceneManager.LoadScene(0);
+            PlayerLoop.Step(0.1f);
+            Host.Settle(1);
+            Do("click OptionsButton");
+            List<string> controls = Listed("click");
+            Assert.Contains(quality ? "Quality[off]" : "Quality[on]", controls);
+            Assert.Contains("German[on]", controls);
+            Assert.Contains("English[off]", controls);
+        }
     }
 }

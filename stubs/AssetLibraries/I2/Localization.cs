@@ -13,8 +13,10 @@ namespace I2.Loc
         private static Dictionary<string, string[]> terms;
         private static string currentLanguage;
 
+        private const string LanguageKey = "I2 Language";
+
         /// <summary>
-        /// The language texts are given in; at first the file's first language.
+        /// The language texts are given in, kept in the settings; at first the file's first language.
         /// </summary>
         public static string CurrentLanguage
         {
@@ -27,6 +29,7 @@ namespace I2.Loc
             {
                 Load();
                 currentLanguage = value;
+                PlayerPrefs.SetString(LanguageKey, value);
             }
         }
 
@@ -62,7 +65,8 @@ namespace I2.Loc
                 string[] texts = lines[i].Split('\t');
                 terms[texts[0]] = texts;
             }
-            currentLanguage = languages.Count > 0 ? languages[0] : "English";
+            string kept = PlayerPrefs.GetString(LanguageKey, null);
+            currentLanguage = languages.Contains(kept) ? kept : languages.Count > 0 ? languages[0] : "English";
         }
     }
 
