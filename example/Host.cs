@@ -293,7 +293,7 @@ namespace garvoVo.Example
         /// </summary>
         private static string Drag(GameObject go, string[] args)
         {
-            var handler = go.GetComponentsInChildren<IBeginDragHandler>().OfType<MonoBehaviour>().FirstOrDefault(h => !(h is ScrollRect));
+            var handler = go.GetComponentsInChildren<IBeginDragHandler>().OfType<MonoBehaviour>().FirstOrDefault(h => !(h is ScrollRect) && Hit(h));
             BoardGO board = Objects(Scene.Canvas).Select(o => o.GetComponent<BoardGO>()).FirstOrDefault(b => b != null && !b.Minimap && Visible(b.gameObject));
             Vector3 target;
             if (handler == null)
@@ -341,6 +341,12 @@ namespace garvoVo.Example
             Pointer(h, data, target, () => ExecuteEvents.Execute<IPointerUpHandler>(h, data, (x, d) => x.OnPointerUp((PointerEventData)d)));
             return null;
         }
+
+        /// <summary>
+        /// True when Unity's event system would hit the drag handler: a graphic at or below it (a hit
+        /// goes up to the handler) is active, enabled and a raycast target.
+        /// </summary>
+        private static bool Hit(Component handler) => handler.GetComponentsInChildren<Graphic>().Any(g => g.enabled && g.raycastTarget);
 
         private static bool Number(string text, out float number) => float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number);
 
@@ -392,7 +398,7 @@ namespace garvoVo.Example
                 }
                 Component dragger = Scene.Components(go).FirstOrDefault(b => b is IBeginDragHandler && !(b is ScrollRect));
                 object dragable = dragger?.GetType().GetField("dragable")?.GetValue(dragger);
-                if (dragger != null && !false.Equals(dragable))
+                if (dragger != null && !false.Equals(dragable) && Hit(dragger))
                 {
                     drags.Add(Handle(go.transform.parent.gameObject));
                 }
