@@ -192,11 +192,11 @@ namespace garvoVo.Tests
         {
             StartGame(true, "Rabbit Easy");
             int bag = Me.PiecesInBag.Count;
-            string tile = OwnTile;
+            string tile = OwnTile, piece = Regex.Match(Host.Find(tile).name, "\\d+").Value;
             Place(tile);
             Assert.Equal(1, Pieces(Me));
             Assert.Equal(bag - 1, Me.PiecesInBag.Count);
-            Assert.Matches("pieces: " + tile.Substring(7) + "@", Show());
+            Assert.Matches("pieces: " + piece + "@", Show());
             Assert.Contains("EndTurn", Listed("click"));
         }
 
