@@ -90,12 +90,12 @@ namespace Assets.Scripts.Commands
             GameHolderBase<TGame, TPlayer, TStatistics> holder = zfMonoBehaviourSingleton<GameHolderBase<TGame, TPlayer, TStatistics>>.Instance;
             if (!holder.Games.ContainsKey(game.Id))
             {
-                holder.Games[game.Id] = new GameData<TGame, TPlayer, TStatistics> { AiPlayers = new List<Guid>() };
+                holder.Games[game.Id] = new GameData<TGame, TPlayer, TStatistics>();
             }
             GameData<TGame, TPlayer, TStatistics> data = holder.Games[game.Id];
             data.Data = game;
             data.IsLocal = isLocal;
-            // A game held by a switch of games or from a notification came without its AI seats; an online game has none, as in the list.
+            // A game held afresh here, or by a switch of games or from a notification, comes without its AI seats; an online game has none, as in the list.
             if (data.AiPlayers == null)
             {
                 data.AiPlayers = new List<Guid>();
