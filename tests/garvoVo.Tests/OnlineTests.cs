@@ -179,7 +179,11 @@ namespace garvoVo.Tests
         }
 
         /// <summary>The live scoreboard of an ended ranked game of two new accounts: the winner's rating rises by 16, the loser's falls by 16.</summary>
-        protected static bool RatingChangesShow() => Show().Contains("Scoreboard/Ranks0/elo: ▲ 16") && Show().Contains("Scoreboard/Ranks1/elo: ▼ 16");
+        protected static bool RatingChangesShow()
+        {
+            string screen = Show();
+            return screen.Contains("Scoreboard/Ranks0/elo: ▲ 16") && screen.Contains("Scoreboard/Ranks1/elo: ▼ 16");
+        }
 
         protected static int Pieces(Guid player) => Game.AllForestFloors[Game.Players[player].BoardId].PieceTuples.Count;
 
