@@ -247,6 +247,8 @@ namespace garvoVo.Example
 
         private static string Click(GameObject go)
         {
+            // A mouse click moves the pointer onto the control first.
+            Input.mousePosition = go.transform.position;
             var data = new PointerEventData(EventSystem.current) { position = go.transform.position };
             if (!ExecuteEvents.Execute<IPointerClickHandler>(go, data, (h, d) => h.OnPointerClick((PointerEventData)d)))
             {

@@ -91,7 +91,7 @@ namespace garvoVo.Example
             "Prefabs/RunningGamePrefab/AcceptButton Button >RunningGame.AcceptInvite",
             "Prefabs/RunningGamePrefab/RejectButton Button >RunningGame.RejectInvite",
             "Canvas/Menu/Profile ProfileManager tab:MenuToProfile NewFriendsContent=@~/NewFriends/Content",
-            "Canvas/Menu/Profile/NewFriends ScrollRect",
+            "Canvas/Menu/Profile/NewFriends ScrollRect content=@~/Content",
             "Canvas/Menu/Profile/SearchInputField InputField SelectOnExitInputField",
             "Canvas/Menu/Profile/ProfilePanel ControllerPanel SelectOnSubmit navigation=Explicit",
             "Canvas/Menu/Profile/FriendsPanel ControllerPanel SelectOnSubmit navigation=Explicit",

@@ -240,7 +240,7 @@ namespace UnityEngine.EventSystems
     {
         /// <summary>
         /// Calls the handler on each enabled component of an active object that implements T;
-        /// true when one did.
+        /// true when one did. A handler's exception is logged and the others still run.
         /// </summary>
         public static bool Execute<T>(GameObject target, BaseEventData eventData, Action<T, BaseEventData> functor) where T : IEventSystemHandler
         {
@@ -251,7 +251,14 @@ namespace UnityEngine.EventSystems
             T[] handlers = Array.FindAll(target.GetComponents<T>(), h => !(h is Behaviour b) || b.enabled);
             foreach (T handler in handlers)
             {
-                functor(handler, eventData);
+                try
+                {
+                    functor(handler, eventData);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError(e);
+                }
             }
             return handlers.Length > 0;
         }
