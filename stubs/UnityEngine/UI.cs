@@ -41,7 +41,7 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        public string text { get; set; } = "";
+        public string text { get; set => field = value ?? ""; } = "";
 
         public Font font { get; set; }
 

@@ -287,9 +287,11 @@ namespace garvoVo.Tests
         public void AnInvitationAcceptedInTheMessagesOpensTheRunningGamesWithItsGame()
         {
             Start();
+            Call<EmptySignal>("AnswerFriendRequest", new AnswerFriendRequestSignal(true, false, MyId));
             Guid id = InvitedToCustomGame();
             Do("click MessagesButton");
             Until(() => Show().Contains("MessagePrefab/CreatorName: Player " + otherId.ToString().Substring(0, 4)));
+            Assert.Equal(2, client::ChatThreadsManager.Instance.Content.childCount);
             Do("click AcceptButton");
             Until(() => Show().Contains("RunningGamePrefab/Gametype"));
             Assert.DoesNotContain("AcceptButton", Listed("click"));
