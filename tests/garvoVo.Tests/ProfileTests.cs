@@ -119,6 +119,24 @@ namespace garvoVo.Tests
             Assert.DoesNotContain("Pic2", Listed("click"));
         }
 
+        /// <summary>
+        /// With controller input on, keys alone go from the play tab to the profile's panel (Tab past
+        /// the play tab's buttons), Submit to the picture button and into the chooser, Tab to its
+        /// cancel button and its first picture, a push to the next, and Submit chooses it.
+        /// </summary>
+        [Fact]
+        public void KeysAloneChooseAProfilePicture()
+        {
+            Start();
+            client::InputTypeHelper.Instance.EnableControllerInput = true;
+            Do("press Left Trigger", "press Right Bumper", "press Left Bumper", "press Tab", "press Tab", "press Tab");
+            Assert.Contains("focus: ProfilePanel", Show());
+            Do("press Submit", "press Submit", "press Tab", "press Tab", "press Right", "press Submit");
+            Until(() => Profile(MyId).ProfilePicUrl == "ins2");
+            Assert.Contains("focus: ChangeProfilePicButton", Show());
+            Assert.DoesNotContain("Pic1", Listed("click"));
+        }
+
         [Fact]
         public void ARankingRowOpensThatPlayersProfile()
         {
