@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using Assets.Scripts;
+using BestHTTP.SignalR.Hubs;
 using garvoVo.Logic.INS.Model;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -67,7 +68,7 @@ namespace garvoVo.Example
                     {
                         // An axis is pushed for one frame, as a stick or a trigger is pushed and let go.
                         Input.Axes[move.Axis] = move.Value;
-                        PlayerLoop.Step(Frame);
+                        Step();
                         Input.Axes.Remove(move.Axis);
                     }
                     else if (rest.Split('+').All(k => Enum.TryParse(k, out KeyCode _)))
@@ -125,7 +126,8 @@ namespace garvoVo.Example
         /// Runs frames for at least the given seconds, then until the screen (its objects, their
         /// places in the tree and their texts) has stayed the same for three seconds while no command
         /// waits or runs, no action the client set for later waits and no AI player thinks, or for
-        /// thirty seconds with no AI player thinking.
+        /// thirty seconds with no AI player thinking; while a call to the server waits for its reply,
+        /// its frames keep to the clock.
         /// </summary>
         public static void Settle(float seconds)
         {
@@ -136,7 +138,7 @@ namespace garvoVo.Example
             {
                 for (int i = 0; i < 6; i++)
                 {
-                    PlayerLoop.Step(Frame);
+                    Step();
                 }
                 time += 6 * Frame;
                 bool thinking = Objects(Scene.Canvas).Any(go => go.name == "AIThinking");
@@ -360,8 +362,19 @@ namespace garvoVo.Example
             send();
             for (int i = 0; i < 15; i++)
             {
-                PlayerLoop.Step(Frame);
+                Step();
             }
+        }
+
+        /// <summary>
+        /// Runs a frame; while a call to the server waits for its reply, only once the reply has come
+        /// or a frame's time has passed on the clock, so that game time does not run ahead of the
+        /// clock and a call the client times out in game time gets the server's time to answer.
+        /// </summary>
+        private static void Step()
+        {
+            SpinWait.SpinUntil(() => !Hub.Awaiting, (int)(Frame * 1000));
+            PlayerLoop.Step(Frame);
         }
 
         /// <summary>

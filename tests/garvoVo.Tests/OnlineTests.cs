@@ -261,7 +261,15 @@ namespace garvoVo.Tests
             Call<EmptySignal>("AnswerFriendRequest", new AnswerFriendRequestSignal(true, false, MyId));
             Do("click NewGameButton", "click OnlineGameButton");
             Until(() => Listed("click").Contains(friend));
-            Do("click " + friend, "click PlayButton");
+            Do("click " + friend);
+            // The server takes three seconds of the clock to make the game (its accounts are held),
+            // within the fifteen that the client waits for the reply.
+            object accounts = server.Services.GetService(typeof(Accounts));
+            var held = new ManualResetEventSlim();
+            new Thread(() => { lock (accounts) { held.Set(); Thread.Sleep(3000); } }).Start();
+            held.Wait();
+            Do("click PlayButton");
+            Assert.DoesNotContain("garvoVoGameError", Show());
             Guid id = Pushed<NotifyCustomTwoPlayerGameCreated>().GameId;
             Call<EmptySignal>("CustomGameReply", new CustomGameReplySignal(true, id));
             Until(() => Show().Contains("RunningGamePrefab/Gametype"));

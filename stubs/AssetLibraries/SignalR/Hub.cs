@@ -4,6 +4,7 @@
 // reach the handlers registered with On. Callbacks run on the engine's player loop.
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.SignalR.Client;
 
@@ -14,6 +15,7 @@ namespace BestHTTP.SignalR.Hubs
     /// </summary>
     public class Hub
     {
+        private static int awaited;
         private readonly Dictionary<string, Action<string>> handlers = new Dictionary<string, Action<string>>();
         private HubConnection connection;
         private UnityMainThreadDispatcher pushDispatcher;
@@ -24,6 +26,16 @@ namespace BestHTTP.SignalR.Hubs
         }
 
         public string Name { get; private set; }
+
+        /// <summary>
+        /// True while a call waits for the server's reply (until the reply is queued for the player
+        /// loop): a host keeps the frames to the clock meanwhile, as a client times its calls out in
+        /// game time.
+        /// </summary>
+        public static bool Awaiting
+        {
+            get { return Volatile.Read(ref awaited) > 0; }
+        }
 
         public bool IsConnected
         {
@@ -70,6 +82,7 @@ namespace BestHTTP.SignalR.Hubs
                 dispatcher.Enqueue(() => onError("No game-server is connected to hub " + Name + "."));
                 return;
             }
+            Interlocked.Increment(ref awaited);
             connection.InvokeAsync<string>(method, signalJson).ContinueWith(reply => dispatcher.Enqueue(() =>
             {
                 if (reply.IsCompletedSuccessfully)
@@ -80,7 +93,7 @@ namespace BestHTTP.SignalR.Hubs
                 {
                     onError(Reason(reply));
                 }
-            }));
+            })).ContinueWith(queued => Interlocked.Decrement(ref awaited));
         }
 
         /// <summary>
