@@ -41,8 +41,8 @@ namespace garvoVo.Tests
         protected readonly Guid otherId = Guid.NewGuid();
         readonly List<garvoVoMessageBase> pushed = new List<garvoVoMessageBase>();
 
-        /// <summary>Starts the server with the turn time of matchmade games, the other seat's connection and the client's scene.</summary>
-        protected void Start(int turnTimeInMinutes = 1440)
+        /// <summary>Starts the server with the turn time of matchmade games, the other seat's connection and the client's scene; online, the client signs in through the online game.</summary>
+        protected void Start(int turnTimeInMinutes = 1440, bool online = true)
         {
             server = ServerHost.Build(new[] { "--urls", "http://127.0.0.1:0", "--TurnTimeInMinutes", turnTimeInMinutes.ToString(), "--DueTimeCheckSeconds", "3600" });
             server.StartAsync().Wait();
@@ -62,8 +62,12 @@ namespace garvoVo.Tests
             PlayerLoop.Step(0.1f);
             client::SRManager.Instance.ServerAddress = server.Urls.First() + "/";
             Host.Settle(1);
-            Do("click OptionsButton", "type SpeedSlider 20", "click NewGameButton", "click OnlineGameButton");
-            Until(() => Show().Contains("NameText: Player " + MyId.ToString().Substring(0, 4)));
+            Do("click OptionsButton", "type SpeedSlider 20");
+            if (online)
+            {
+                Do("click NewGameButton", "click OnlineGameButton");
+                Until(() => Show().Contains("NameText: Player " + MyId.ToString().Substring(0, 4)));
+            }
         }
 
         /// <summary>Stops the server; the settings outlive the data folder in this process, so the profile's name goes back to none.</summary>
@@ -289,6 +293,15 @@ namespace garvoVo.Tests
             Do("click RejectButton");
             Until(() => Call<GameReplySignal<Game>>("Game", new GameSignal { GameId = id }).Game.Players[MyId].IsAI);
             Assert.DoesNotContain("RejectButton", Listed("click"));
+        }
+
+        [Fact]
+        public void MessagesAsAFreshAccountsFirstOnlineStepOpenTheMessages()
+        {
+            Start(online: false);
+            Do("click MessagesButton");
+            Until(() => client::MenuManager.Instance.Tab == client::MenuManager.MenuTab.Messages && !Show().Contains("LoadingBlocker"));
+            Assert.Equal(0, client::ChatThreadsManager.Instance.Content.childCount);
         }
 
         [Fact]

@@ -10,13 +10,14 @@ namespace Assets._GarvoVoLibs.Net
 {
     /// <summary>
     /// The server's calls beyond a single game: friends, profile, replays and notifications,
-    /// achievements and the matchmaking queue. Each is the hub method of the same name.
+    /// achievements and the matchmaking queue. Each is the hub method of the same name, and
+    /// connects the hub first when it is not connected yet.
     /// </summary>
     public static class Net
     {
         private static Promise<TReply> Call<TReply, TSignal>(string method, TSignal signal) where TReply : IddNetSignal, new()
         {
-            return garvoVoSignalRHubRunner.Execute<TReply, TSignal>(MessageManager.GameHub, method, signal, Guid.NewGuid());
+            return garvoVoSignalRHubRunner.Execute<TReply, TSignal>(MessageManager.GameHub, method, signal, Guid.NewGuid(), false, true);
         }
 
         public static class Social
