@@ -356,11 +356,11 @@ namespace garvoVo.Logic.INS.AI
                                         toRemove[j] = true;
                                         continue;
                                     }
-                                    int fromIndex2 = j % 3;
-                                    int toIndex2 = j / 3;
-                                    if (fromIndex2 >= toIndex2)
+                                    int fromIndex2 = j / 3;
+                                    int toIndex2 = j % 3;
+                                    if (toIndex2 >= fromIndex2)
                                     {
-                                        fromIndex2 += 1;
+                                        toIndex2 += 1;
                                     }
                                     if (toIndex != fromIndex2)
                                     { // Different piece if being converted to
