@@ -1,3 +1,4 @@
+using System.Globalization;
 using garvoVo.Logic.INS;
 using garvoVo.Logic.INS.AI;
 using garvoVo.Logic.INS.Messages;
@@ -30,6 +31,25 @@ namespace garvoVo.Tests
 
             Assert.Equal(TestGames.Ids[1], game.CurrentPlayer);
             Assert.NotEqual(0, BB9x8.bitcount(game.AllForestFloors[game.Players[a].BoardId].OccupiedBB));
+        }
+
+        /// <summary>The AI's weights are read alike where the machine's culture writes a decimal comma.</summary>
+        [Fact]
+        public void AI_ReadsItsWeightsAlikeUnderADecimalCommaCulture()
+        {
+            new INSTreeSearchAI(false, true, 0.1, 0);
+            double[] weights = (double[])INSTreeSearchAI.aiParameterEarly.Clone();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                new INSTreeSearchAI(false, true, 0.1, 0);
+                Assert.Equal(weights, INSTreeSearchAI.aiParameterEarly);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -7,6 +7,7 @@ using garvoVo.Logic.INS.Controller;
 using garvovo.Logic.INS.AI;
 using System.IO;
 using System.Reflection;
+using System.Globalization;
 using garvoVo.BaseLogic.Helpers;
 
 namespace garvoVo.Logic.INS.AI
@@ -169,7 +170,7 @@ namespace garvoVo.Logic.INS.AI
                     string[] values = line.Split(',');
                     foreach (string value in values)
                     {
-                        parameters.Add(Double.Parse(value));
+                        parameters.Add(Double.Parse(value, CultureInfo.InvariantCulture));
                     }
                 }
             }
@@ -181,7 +182,7 @@ namespace garvoVo.Logic.INS.AI
                     string[] values = line.Split(',');
                     foreach (string value in values)
                     {
-                        parameters.Add((double)float.Parse(value));
+                        parameters.Add((double)float.Parse(value, CultureInfo.InvariantCulture));
                     }
                 }
             }
@@ -196,23 +197,23 @@ namespace garvoVo.Logic.INS.AI
         }
 
         /// <summary>
-        /// Writes one line per set in the order loadParameters reads. ToString uses the current
-        /// culture, which loadParameters must parse back.
+        /// Writes one line per set in the order loadParameters reads. ToString uses the invariant
+        /// culture, which loadParameters parses back.
         /// </summary>
         public void saveParameters(string path)
         {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
 
             for (int i = (int)AI_PARAMETER.INTERCEPT; i < (int)AI_PARAMETER.NUM_AI_PARAMETERS; i++)
-                builder.Append(string.Format("{0},", aiParameterEarly[i].ToString()));
+                builder.Append(string.Format("{0},", aiParameterEarly[i].ToString(CultureInfo.InvariantCulture)));
             builder.Remove(builder.Length - 1, 1);
             builder.AppendLine();
             for (int i = (int)AI_PARAMETER.INTERCEPT; i < (int)AI_PARAMETER.NUM_AI_PARAMETERS; i++)
-                builder.Append(string.Format("{0},", aiParameterLate[i].ToString()));
+                builder.Append(string.Format("{0},", aiParameterLate[i].ToString(CultureInfo.InvariantCulture)));
             builder.Remove(builder.Length - 1, 1);
             builder.AppendLine();
             for (int i = (int)AI_PARAMETER.INTERCEPT; i < (int)AI_PARAMETER.NUM_AI_PARAMETERS; i++)
-                builder.Append(string.Format("{0},", aiParameterTight[i].ToString()));
+                builder.Append(string.Format("{0},", aiParameterTight[i].ToString(CultureInfo.InvariantCulture)));
             builder.Remove(builder.Length - 1, 1);
             File.WriteAllText(path, builder.ToString());
         }
