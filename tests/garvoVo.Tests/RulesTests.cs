@@ -58,6 +58,7 @@ namespace garvoVo.Tests
             Assert.All(first.Players.Values, p => Assert.Equal("33445", string.Concat(p.PiecesInBag.Select(id => id.ToString()[0]))));
             // Bags and path hold the three piles, each piece once.
             var piles = GameComponentsCreator.AllGreenPieces().Concat(GameComponentsCreator.AllYellowPieces()).Concat(GameComponentsCreator.AllRedPieces());
+            Assert.Equal((17, 28, 29), (GameComponentsCreator.AllGreenPieces().Count, GameComponentsCreator.AllYellowPieces().Count, GameComponentsCreator.AllRedPieces().Count));
             Assert.Equal(piles.OrderBy(id => id), first.ForestPath.Concat(first.Players.Values.SelectMany(p => p.PiecesInBag)).OrderBy(id => id));
         }
 

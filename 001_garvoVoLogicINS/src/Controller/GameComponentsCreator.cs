@@ -122,7 +122,7 @@ namespace garvoVo.Logic.INS.Controller
                                     45, 45, //2 times
                                     46, 46, //2 times
                                     47, 47, //2 times
-                                    48, 48, 48, 48, 48, //4 times
+                                    48, 48, 48, 48, //4 times
                                     49, 49, //2 times
                                     410, 410, //2 times
                                     411, //1 times
