@@ -37,7 +37,7 @@ namespace garvoVo.Logic.INS.Model
 
         /// <summary>
         /// Both arguments must be Statistics, otherwise the cast throws. Match counts and nuts are
-        /// added together. The current ELO score comes from the second's highest, feathers come
+        /// added together. The current ELO score comes from the second's current, feathers come
         /// from the second only, and the highest ELO score is the larger of the two.
         /// </summary>
         public IGameStatistics Combine(IGameStatistics first, IGameStatistics second)
@@ -47,7 +47,7 @@ namespace garvoVo.Logic.INS.Model
 
             Statistics combinedS = new Statistics
             {
-                CurrentELOScore = secondS.HighestELOScore,
+                CurrentELOScore = secondS.CurrentELOScore,
                 HighestELOScore = firstS.HighestELOScore > secondS.HighestELOScore ? firstS.HighestELOScore : secondS.HighestELOScore,
                 LostMatches = firstS.LostMatches + secondS.LostMatches,
                 PlayedMatches = firstS.PlayedMatches + secondS.PlayedMatches,
