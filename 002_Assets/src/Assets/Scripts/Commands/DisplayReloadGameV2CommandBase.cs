@@ -1,6 +1,7 @@
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.Base.garvoVoMessaging;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Promises;
 using System.Linq;
@@ -104,9 +105,8 @@ namespace Assets.Scripts.Commands
         protected abstract void DisplayEndGame();
 
         /// <summary>
-        /// Unlike the first reload base this does not wait between tries: while the queues are not
-        /// empty it calls itself again straight away on the same thread, so the queues cannot drain
-        /// in between and the recursion can overflow the stack.
+        /// While the queues are not empty it waits a frame and tries again, so the queues can drain
+        /// in between.
         /// </summary>
         public void DoReplay(int index, List<garvoVoMessageBase> messages, Action oncomplete, Action onEndGame, TGame game)
         {
@@ -125,9 +125,15 @@ namespace Assets.Scripts.Commands
                 }
                 else
                 {
-                    DoReplay(index, messages, oncomplete, onEndGame, game);
+                    zfMonoBehaviourSingleton<MessageManager>._.StartCoroutine(ReplayNextFrame(index, messages, oncomplete, onEndGame, game));
                 }
             }
+        }
+
+        private IEnumerator ReplayNextFrame(int index, List<garvoVoMessageBase> messages, Action oncomplete, Action onEndGame, TGame game)
+        {
+            yield return null;
+            DoReplay(index, messages, oncomplete, onEndGame, game);
         }
         
     }
