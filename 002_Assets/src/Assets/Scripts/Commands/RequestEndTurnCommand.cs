@@ -35,8 +35,9 @@ namespace Assets.Scripts.Commands
                 {
                     //copy all messages to the signal
                     signal = new garvoVo.BaseLogic.garvoVoMessaging.Signals.EndTurnSignal() {GameId = GameHolderBase<Game, Player, Statistics>.Instance.CurrentGameGuid, Signals = new List<garvoVo.BaseLogic.garvoVoMessaging.Signals.IddNetSignal>(MessageManager._.QueuedServerMessages)};
-                    // Cleared before the server answers; on failure the queued requests are not
-                    // put back.
+                    // Cleared before the server answers; on failure the queued requests are
+                    // put back in front of any queued since.
+                    var sentSignals = signal.Signals;
                     MessageManager._.QueuedServerMessages.Clear();
                     MessageManager.GameHub.RequestEndTurn(signal)
                     .Done(() =>
@@ -45,6 +46,7 @@ namespace Assets.Scripts.Commands
                     })
                     .Fail(() =>
                     {
+                        MessageManager._.QueuedServerMessages.InsertRange(0, sentSignals);
                         def.Reject();
                     });
                 }
