@@ -31,9 +31,9 @@ namespace Assets.Scripts.Commands
             try
             {
                 var gameData = GameHolder.Instance.GetCurrentGameData();
-                // Online games always forward the request; local games forward it only when the
-                // requesting player is one of the local players.
-                if (!gameData.IsLocal || gameData.LocalPlayers.Contains(this.PlayerId))
+                // Only online games forward the request, and only when the requesting player is
+                // one of the local players.
+                if (!gameData.IsLocal && gameData.LocalPlayers.Contains(this.PlayerId))
                 {
                     MessageManager.Instance.QueuedServerMessages.Add(this.signal);
                 }
