@@ -99,7 +99,10 @@ namespace Assets._GarvoVoLibs.Net.SignalRHubs
                             // A decode failure becomes a rejected reply whose Error holds the
                             // exception message, so callers see one failure shape for both
                             // transport and decode errors.
-                            deffered.Reject(new GameReplySignal<TGame>() { Error = e.Message});
+                            UnityMainThreadDispatcher.Instance.Enqueue(() =>
+                                {
+                                    deffered.Reject(new GameReplySignal<TGame>() { Error = e.Message});
+                                });
                         }
                     });
                 }).Fail(server =>
@@ -223,7 +226,10 @@ namespace Assets._GarvoVoLibs.Net.SignalRHubs
                         {
                             // Decode errors reject with a new reply carrying only the exception
                             // message; ServerTime and the game lists are left empty.
-                            deffered.Reject(new MyGamesReplySignal<TGame>() { Error = e.Message });
+                            UnityMainThreadDispatcher.Instance.Enqueue(() =>
+                                {
+                                    deffered.Reject(new MyGamesReplySignal<TGame>() { Error = e.Message });
+                                });
                         }
                     });
                 }).Fail(server =>
@@ -304,7 +310,10 @@ namespace Assets._GarvoVoLibs.Net.SignalRHubs
                             // On decode failure the same reply object is rejected with the
                             // exception message written into its Error.
                             replySignal.Error = e.Message;
-                            deffered.Reject(replySignal);
+                            UnityMainThreadDispatcher.Instance.Enqueue(() =>
+                            {
+                                deffered.Reject(replySignal);
+                            });
                         }
                     });
                 }).Fail(replySignal =>
