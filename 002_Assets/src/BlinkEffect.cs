@@ -24,6 +24,7 @@ public class BlinkEffect : MonoBehaviour
 		{
 			// The flag keeps a second call from starting a second coroutine.
 			isActive = true;
+			breakCycle = false;
 			StartCoroutine(BlinkRoutine());
 		}
 		else if (!activate && isActive)
@@ -35,9 +36,15 @@ public class BlinkEffect : MonoBehaviour
 
 	public void Break()
 	{
+		if (image == null)
+		{
+			image = GetComponent<Image>();
+		}
 		image.color = restColor;
-		// breakCycle is never cleared, so after Break the coroutine ends at once on every later
-		// blink.
+		// Break stops the running blink; the next Blink(true) clears breakCycle and starts
+		// again.
+		StopAllCoroutines();
+		isActive = false;
 		breakCycle = true;
 	}
 

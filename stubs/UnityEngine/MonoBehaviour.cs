@@ -22,6 +22,12 @@ namespace UnityEngine
             PlayerLoop.Resume(this, new Routine { body = routine });
         }
 
+        /// <summary>Ends every coroutine this script runs.</summary>
+        public void StopAllCoroutines()
+        {
+            coroutines.Clear();
+        }
+
         /// <summary>Awakes the script once its object is active, and enables or disables it to match.</summary>
         internal void Refresh()
         {
