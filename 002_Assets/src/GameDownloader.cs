@@ -165,7 +165,7 @@ public class GameDownloader : MonoBehaviour
                                 {
                                     GameId = game.Id,
                                     PlayerDict = PlayerInfos,
-                                    PlayerOrder = game.PlayerGuidsSorted,
+                                    PlayerOrder = new System.Collections.Generic.List<Guid>(),
                                     AdditionalGameData = game.NetworkGameInfos.AdditionalGameData,
                                     GameEndTime = DateTime.UtcNow,
                                     GameStartTime = game.MetaGameInfos.GameStartDate,
@@ -177,9 +177,8 @@ public class GameDownloader : MonoBehaviour
                                     replayinfo.PlayerOrder = new System.Collections.Generic.List<Guid>();
                                 }
 
-                                // The first two sorted players are added to PlayerOrder, which
-                                // already holds the same list unless it was null, so they may
-                                // appear twice. Throws with fewer than two entries.
+                                // The first two sorted players are added to PlayerOrder.
+                                // Throws with fewer than two entries.
                                 if (game.PlayerGuidsSorted[0] != Guid.Empty)
                                 {
                                     replayinfo.PlayerOrder.Add(game.PlayerGuidsSorted[0]);
