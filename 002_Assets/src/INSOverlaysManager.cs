@@ -128,12 +128,12 @@ public class INSOverlaysManager : GameOverlaysManager
 		}
 		else
 		{
-			OverlayPromise.Done(() =>
+			// Set before waiting so the next overlay waits for this one and not for the earlier
+			// one.
+			Promise previous = OverlayPromise;
+			OverlayPromise = def.Promise();
+			previous.Done(() =>
 			{
-				// Set again inside the callback so the next overlay waits for this one and not for
-				// the earlier one.
-				OverlayPromise = def.Promise();
-
 				action();
 			});
 		}
@@ -173,10 +173,10 @@ public class INSOverlaysManager : GameOverlaysManager
         }
         else
         {
-            OverlayPromise.Done(() =>
+            Promise previous = OverlayPromise;
+            OverlayPromise = def.Promise();
+            previous.Done(() =>
             {
-                OverlayPromise = def.Promise();
-
                 action();
             });
         }
