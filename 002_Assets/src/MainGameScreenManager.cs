@@ -403,6 +403,12 @@ internal class MainGameScreenManager : IMainGameScreenManagerBase<MainGameScreen
                 {
                     if (animate)
                         OpenLeafs();
+                    else
+                    {
+                        TopLeafs.localPosition = new Vector3(0, (TopLeafs.parent.GetComponent<RectTransform>().rect.size.y) / 2f);
+                        BottomLeafs.localPosition = new Vector3(0, -(BottomLeafs.parent.GetComponent<RectTransform>().rect.size.y) / 2f);
+                        LeafsOpen = true;
+                    }
                 }
 
                 if (setup)
