@@ -22,7 +22,7 @@ namespace MultiPromises {
                 });
                 promise.Fail(() =>
                 {
-                    if (promises.All(p => p.IsRejected))
+                    if (promises.Any(p => p.IsRejected))
                         def.Reject();
                 });
             }
