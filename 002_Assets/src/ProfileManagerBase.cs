@@ -134,11 +134,11 @@ public abstract class ProfileManagerBase : zfMonoBehaviourSingleton<ProfileManag
 
     public void Init(garvoVoAccountInfo profile, bool isOwn, bool canAddFriend = true, bool acceptrejectfriend = false)
     {
-        // An empty or missing profile triggers logout, but execution does not return here, so the
-        // following lines still dereference profile and throw when it is null.
+        // An empty or missing profile triggers logout and ends the method here.
         if (profile == null || profile.garvoVoId == Guid.Empty)
         {
             LogoutClicked();
+            return;
         }
         Resources.UnloadUnusedAssets();
         // Needed for badge behavior
