@@ -4,14 +4,14 @@ using System;
 public static class RectTransformUtils
 {
     /// <summary>
-    /// Compares the point in the rect's local space against a box centred on anchoredPosition, so
-    /// the result assumes a centred pivot.
+    /// Compares the point in the rect's local space against the rect's bounds in that space, so
+    /// the result accounts for the pivot.
     /// </summary>
     public static bool ContainsPoint(Vector3 point, RectTransform trans)
     {
         point = trans.InverseTransformPoint(point);
-        return (point.x >= trans.anchoredPosition.x - trans.rect.width / 2 && point.x <= trans.anchoredPosition.x + trans.rect.width / 2) &&
-                (point.y >= trans.anchoredPosition.y - trans.rect.height / 2 && point.y <= trans.anchoredPosition.y + trans.rect.height / 2);
+        return (point.x >= trans.rect.xMin && point.x <= trans.rect.xMax) &&
+                (point.y >= trans.rect.yMin && point.y <= trans.rect.yMax);
     }
 
     /// <summary>

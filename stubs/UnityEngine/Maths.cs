@@ -249,6 +249,14 @@ namespace UnityEngine
 
         public Vector2 max => new Vector2(Math.Max(x, x + width), Math.Max(y, y + height));
 
+        public float xMin => min.x;
+
+        public float xMax => max.x;
+
+        public float yMin => min.y;
+
+        public float yMax => max.y;
+
         public bool Contains(Vector3 point) => point.x >= min.x && point.x < max.x && point.y >= min.y && point.y < max.y;
 
         public static bool operator ==(Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
