@@ -133,7 +133,7 @@ public class RunningGame : RunningGameBase<Game, Player, Statistics>
 			// A victory claim is offered only if an awaited player other than the local one has
 			// run out of time.
 			Guid opponent = game.AwaitingInputFromPlayers.FirstOrDefault(other=>other!= garvoVoIdentityManager.@_.garvoVoId);
-			if (opponent!=Guid.Empty)
+			if (opponent!=Guid.Empty && game.MetaGameInfos.PlayerDueTimes[opponent].ToUniversalTime() < ServerTimeHolder.Instance.Time)
 			{
 				SurrenderButton.gameObject.SetActive(false);
 				VictoryButton.gameObject.SetActive(true);
