@@ -226,7 +226,7 @@ public class TileDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, I
             Go.to(DraggedObject.transform.parent, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration / 2, new GoTweenConfig().rotation(Vector3.zero));
         }
 
-        if (tile.container.IsChildOf(zfMonoBehaviourSingleton<CommonPathManager>.Instance.Content) && tile.transform.parent == tile.container)
+        if (tile.container != null && tile.container.IsChildOf(zfMonoBehaviourSingleton<CommonPathManager>.Instance.Content) && tile.transform.parent == tile.container)
         {
             Go.to(zfMonoBehaviourSingleton<CommonPathManager>.Instance.Content.transform.GetChild(0),
                 zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration,
@@ -262,6 +262,7 @@ public class TileDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, I
         // The drag never passed the trigger distance, so nothing was moved.
         if (DragState == DragState.TriggerDist)
         {
+            DraggedObject = null;
             DragState = DragState.Waiting;
             return;
         }
