@@ -296,7 +296,8 @@ public class TopPanelManager : zfMonoBehaviourSingleton<TopPanelManager>
                 // The skip button appears only 2 seconds into the calculation.
                 Run.After(2f, () =>
                 {
-                    SetSkipState(true);
+                    if (State == GameState.Calculation)
+                        SetSkipState(true);
                 });
                 break;
         }
