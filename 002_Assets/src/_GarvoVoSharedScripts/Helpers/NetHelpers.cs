@@ -75,15 +75,17 @@ namespace _GarvoVoSharedScripts.Helpers{
 		/// </summary>
 		public static Promise CheckForOpenGamesWhereItIsMyTurn() {
 			var def = new Deferred();
-			// This promise is only rejected on failure and is never resolved, so Done handlers on
-			// it do not run.
+			// This promise is rejected if the running-games count fails and resolved once the
+			// open game count has been set.
 			MessageManager.GameHub.MyRunningGamesWithMyTurnCount( new EmptySignal() ).Done( (signal) => {
 				Net.Social.RequestNotificationsThreadForUser(new StringSignal( garvoVoIdentityManager._.GamePrefix ) ).Done( (ct) => {
 					// Counts only custom two-player game notifications for this game's prefix.
 					var openCustomGameInvitationCount = ct.ChatThread.ChatMessages.Count(msg => msg.Notification != null && msg.Notification.GamePrefix == garvoVoIdentityManager._.GamePrefix && msg.Notification.MessageType == "garvoVo.BaseLogic.garvoVoMessaging.NotifyCustomTwoPlayerGameCreated");
 					BaseManagerHolder.OnlinePlayManager.SetOpenOnlineGames( signal.Integer + openCustomGameInvitationCount );
+					def.Resolve();
 				}).Fail(()=>{
 					BaseManagerHolder.OnlinePlayManager.SetOpenOnlineGames( signal.Integer );
+					def.Resolve();
 				});
 				
 			}).Fail(()=>{
