@@ -298,6 +298,7 @@ public class TreasureDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandle
         
         if (DragState == DragState.TriggerDist)
         {
+            DraggedObject = null;
             DragState = DragState.Waiting;
             return;
         }
