@@ -153,7 +153,7 @@ public class CommonPathManager : zfMonoBehaviourSingleton<CommonPathManager>
                 TileGO nextTile = Content.GetComponentsInChildren<TileGO>()[count];
                 nextTile.GetComponent<RectTransform>().sizeDelta = nextTile.GetComponent<TileGO>().size * bigTileSize;
                 Vector2 finalParentSize = nextTile.container.GetComponent<TileContainer>().GetRequiredSize(nextTile);
-                Vector2 finalLocalScale = nextTile.container.GetComponent<TileContainer>().GetOffsetPosition(nextTile);
+                Vector2 finalLocalPosition = nextTile.container.GetComponent<TileContainer>().GetOffsetPosition(nextTile);
 
                 nextTile.transform.localScale = new Vector3(smallTileSize / bigTileSize, smallTileSize / bigTileSize, 1f);
                 nextTile.transform.GetComponentInChildren<Image>().color = bigTileColor;
@@ -164,7 +164,7 @@ public class CommonPathManager : zfMonoBehaviourSingleton<CommonPathManager>
                     .onUpdate(delegate { LayoutRebuilder.ForceRebuildLayoutImmediate(nextTile.container.transform.parent.gameObject.GetComponent<RectTransform>()); }));
                 Go.to(nextTile.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration * 2f, new GoTweenConfig()
                     .scale(Vector3.one)
-                    .localPosition(finalLocalScale));
+                    .localPosition(finalLocalPosition));
             }
 
             for (int i = 0; i < count; i++)
@@ -224,7 +224,7 @@ public class CommonPathManager : zfMonoBehaviourSingleton<CommonPathManager>
 
                     // The final position and size are read after Add lays the tile out. The
                     // container then starts at zero size and tweens up to that size.
-                    Vector3 finalLocalScale = tile.transform.localPosition;
+                    Vector3 finalLocalPosition = tile.transform.localPosition;
                     Vector3 finalParentSize = newContainer.GetComponent<RectTransform>().sizeDelta;
                     newContainer.GetComponent<RectTransform>().sizeDelta = Vector2.zero;
 
@@ -249,7 +249,7 @@ public class CommonPathManager : zfMonoBehaviourSingleton<CommonPathManager>
                         .onComplete(delegate { TrashMan.despawn(oldContainer.gameObject); }));
 
                     GoTweenConfig tileConfig = new GoTweenConfig();
-                    FollowTransformPositionTweenProperty followProperty = new FollowTransformPositionTweenProperty(newContainer.transform, finalLocalScale, false, false);
+                    FollowTransformPositionTweenProperty followProperty = new FollowTransformPositionTweenProperty(newContainer.transform, finalLocalPosition, false, false);
                     followProperty.setEaseType(GoEaseType.QuadInOut);
                     tileConfig.addTweenProperty(followProperty);
                     Go.to(tile.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration * 2f, tileConfig

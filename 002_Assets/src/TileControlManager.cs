@@ -153,18 +153,18 @@ public class TileControlManager : zfMonoBehaviourSingleton<TileControlManager>
         {
             // Stays empty unless the tile's container sits in a player's path shelf; in that case
             // the container's sibling index is sent as the slot, otherwise the slot is 0.
-            Guid wishCardPlayerShelf = Guid.Empty;
+            Guid fromPlayer = Guid.Empty;
             foreach (var pInfo in zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos)
             {
                 foreach (var shelf in pInfo.playerPaths)
                 {
                     if (CurrentTile.container.parent == shelf.Content)
                     {
-                        wishCardPlayerShelf = pInfo.PlayerId;
+                        fromPlayer = pInfo.PlayerId;
                     }
                 }
             }
-            zfMonoBehaviourSingleton<MessageManager>.Instance.RequestPlacePiece(game.AwaitingInputFromPlayers[0], CurrentTile.TileIndex, wishCardPlayerShelf == Guid.Empty ? 0 : CurrentTile.container.GetSiblingIndex(), CurrentTile.Orientation, CurrentTile.Flipped, CurrentCoordinate, wishCardPlayerShelf);
+            zfMonoBehaviourSingleton<MessageManager>.Instance.RequestPlacePiece(game.AwaitingInputFromPlayers[0], CurrentTile.TileIndex, fromPlayer == Guid.Empty ? 0 : CurrentTile.container.GetSiblingIndex(), CurrentTile.Orientation, CurrentTile.Flipped, CurrentCoordinate, fromPlayer);
         }
 
         zfMonoBehaviourSingleton<EndTurnButton>.Instance.SetAnimationActive(true);

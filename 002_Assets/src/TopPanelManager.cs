@@ -137,7 +137,7 @@ public class TopPanelManager : zfMonoBehaviourSingleton<TopPanelManager>
                         }
                         else
                         {
-                            DateTime latestDueTime = DateTime.MaxValue;
+                            DateTime earliestDueTime = DateTime.MaxValue;
 
                             // Nobody is awaited, so there is no deadline to show and no one can
                             // have run out of time.
@@ -154,10 +154,10 @@ public class TopPanelManager : zfMonoBehaviourSingleton<TopPanelManager>
                             {
                                 // Keeps the earliest due time, e.g. due times of 10:05 and 10:02
                                 // select the player due at 10:02.
-                                if (game.Data.MetaGameInfos.PlayerDueTimes[guid] < latestDueTime)
+                                if (game.Data.MetaGameInfos.PlayerDueTimes[guid] < earliestDueTime)
                                 {
                                     playerId = guid;
-                                    latestDueTime = game.Data.MetaGameInfos.PlayerDueTimes[guid];
+                                    earliestDueTime = game.Data.MetaGameInfos.PlayerDueTimes[guid];
                                 }
                             }
                         }

@@ -53,16 +53,13 @@ namespace Assets.Scripts.Commands.Displays
                     // checks do not throw again themselves.
                     bool ghgamenull = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._ != null && zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._.Games[_gameId] == null;
                     bool ghgamedatanull = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._ != null && zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._.Games[_gameId] != null && zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._.Games[_gameId].Data == null;
-                    string serdueTimes = "null";
-                    string sernetworkinfo = JsonHelper.SerializePrettyCatchException(_duetimes);
+                    string sernetworkinfo = "null";
+                    string serdueTimes = JsonHelper.SerializePrettyCatchException(_duetimes);
                     if (zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._ != null && !ghgamenull && !ghgamedatanull)
                     {
-                        serdueTimes = JsonHelper.SerializePrettyCatchException(zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._.Games[_gameId].Data.NetworkGameInfos);
+                        sernetworkinfo = JsonHelper.SerializePrettyCatchException(zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._.Games[_gameId].Data.NetworkGameInfos);
                     }
-                    // The last two arguments are passed in swapped order, so the line labelled
-                    // serduetimes shows the network infos and the line labelled sernetworkinfos
-                    // shows the incoming deadlines.
-                    UnityEngine.Debug.LogError(string.Format("NullReferenceException in DisplaySetDueTimeCommand\nghnull: {0}\nghgamenull: {1}\nghgamedatanull: {2}\nserduetimes: {3}\nsernetworkinfos: {4}", ghnull, ghgamenull, ghgamedatanull, sernetworkinfo, serdueTimes));
+                    UnityEngine.Debug.LogError(string.Format("NullReferenceException in DisplaySetDueTimeCommand\nghnull: {0}\nghgamenull: {1}\nghgamedatanull: {2}\nserduetimes: {3}\nsernetworkinfos: {4}", ghnull, ghgamenull, ghgamedatanull, serdueTimes, sernetworkinfo));
                 }
 
                 def.Resolve();
