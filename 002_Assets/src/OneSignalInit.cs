@@ -78,10 +78,10 @@ public class OneSignalInit : MonoBehaviour
                         cancel = true;
                         LoadingBlockerManager.Instance.HideBlock();
                     });
-                    var gamegethub = MessageManager.GameHub;
+                    var gameHub = MessageManager.GameHub;
                     // The reply can arrive after the player pressed Cancel, which is why the flag
                     // is checked before touching any state.
-                    gamegethub.Game(new GameSignal { GameId = gameid }).Done((GameReplySignal<Game> reply2) =>
+                    gameHub.Game(new GameSignal { GameId = gameid }).Done((GameReplySignal<Game> reply2) =>
                     {
                         if (cancel)
                             return;

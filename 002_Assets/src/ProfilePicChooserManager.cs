@@ -47,20 +47,20 @@ public class ProfilePicChooserManager : zfMonoBehaviourSingleton<ProfilePicChoos
 				for (int j = 0; j < 4; j++)
 				{
 					GameObject gameObject = newRow.transform.GetChild(j).gameObject;
-					// num is captured per cell, so each click listener selects its own picture
-					// rather than the last index of the loop.
-					int num = i + j;
-					if (num >= list.Count)
+					// pictureIndex is captured per cell, so each click listener selects its own
+					// picture rather than the last index of the loop.
+					int pictureIndex = i + j;
+					if (pictureIndex >= list.Count)
 					{
 						// Cells past the end of the list are removed, so the final row may hold
 						// fewer than four children.
 						UnityEngine.Object.Destroy(gameObject);
 						continue;
 					}
-					gameObject.GetComponent<RawImage>().texture = list[num].Item2;
+					gameObject.GetComponent<RawImage>().texture = list[pictureIndex].Item2;
 					gameObject.GetComponent<Button>().onClick.AddListener(delegate
 					{
-						zfMonoBehaviourSingleton<ProfileManagerBase>.Instance.ImageChosen(list[num].Item1);
+						zfMonoBehaviourSingleton<ProfileManagerBase>.Instance.ImageChosen(list[pictureIndex].Item1);
 					});
 					if (!InputTypeHelper.Controller)
 					{
@@ -70,26 +70,26 @@ public class ProfilePicChooserManager : zfMonoBehaviourSingleton<ProfilePicChoos
 					// still the row above.
 					if (this.PicContent.childCount > 0)
 					{
-						Transform child = this.PicContent.GetChild(this.PicContent.childCount - 1);
+						Transform rowAbove = this.PicContent.GetChild(this.PicContent.childCount - 1);
 						// Checked because the row above may be shorter after its surplus cells
 						// were destroyed.
-						if (child.childCount > j)
+						if (rowAbove.childCount > j)
 						{
-							Transform child2 = child.GetChild(j);
-							if ((bool)gameObject.GetComponent<Selectable>() && (bool)child2.GetComponent<Selectable>())
+							Transform cellAbove = rowAbove.GetChild(j);
+							if ((bool)gameObject.GetComponent<Selectable>() && (bool)cellAbove.GetComponent<Selectable>())
 							{
-								NavigationHelper.Set(child2.GetComponent<Selectable>(), null, gameObject.GetComponent<Selectable>(), null, null);
-								NavigationHelper.Set(gameObject.GetComponent<Selectable>(), child2.GetComponent<Selectable>(), null, null, null);
+								NavigationHelper.Set(cellAbove.GetComponent<Selectable>(), null, gameObject.GetComponent<Selectable>(), null, null);
+								NavigationHelper.Set(gameObject.GetComponent<Selectable>(), cellAbove.GetComponent<Selectable>(), null, null, null);
 							}
 						}
 					}
 					if (j > 0)
 					{
-						Transform child3 = newRow.transform.GetChild(j - 1);
-						if ((bool)gameObject.GetComponent<Selectable>() && (bool)child3.GetComponent<Selectable>())
+						Transform cellLeft = newRow.transform.GetChild(j - 1);
+						if ((bool)gameObject.GetComponent<Selectable>() && (bool)cellLeft.GetComponent<Selectable>())
 						{
-							NavigationHelper.Set(child3.GetComponent<Selectable>(), null, null, null, gameObject.GetComponent<Selectable>());
-							NavigationHelper.Set(gameObject.GetComponent<Selectable>(), null, null, child3.GetComponent<Selectable>(), null);
+							NavigationHelper.Set(cellLeft.GetComponent<Selectable>(), null, null, null, gameObject.GetComponent<Selectable>());
+							NavigationHelper.Set(gameObject.GetComponent<Selectable>(), null, null, cellLeft.GetComponent<Selectable>(), null);
 						}
 					}
 					if ((bool)gameObject.GetComponent<SelectOnCancel>())
@@ -118,15 +118,15 @@ public class ProfilePicChooserManager : zfMonoBehaviourSingleton<ProfilePicChoos
 			{
 				if (this.PicContent.childCount > 0)
 				{
-					Transform child4 = this.PicContent.GetChild(0);
-					if (child4.childCount > 0)
+					Transform firstRow = this.PicContent.GetChild(0);
+					if (firstRow.childCount > 0)
 					{
-						Transform child5 = child4.GetChild(0);
-						if ((bool)child5.GetComponent<Selectable>() && (bool)this.CancelButton)
+						Transform firstCell = firstRow.GetChild(0);
+						if ((bool)firstCell.GetComponent<Selectable>() && (bool)this.CancelButton)
 						{
 							// Every direction from the cancel button leads to the first picture,
 							// so a controller can always enter the grid.
-							NavigationHelper.Set(this.CancelButton, child5.GetComponent<Selectable>(), child5.GetComponent<Selectable>(), child5.GetComponent<Selectable>(), child5.GetComponent<Selectable>());
+							NavigationHelper.Set(this.CancelButton, firstCell.GetComponent<Selectable>(), firstCell.GetComponent<Selectable>(), firstCell.GetComponent<Selectable>(), firstCell.GetComponent<Selectable>());
 						}
 					}
 				}

@@ -159,26 +159,26 @@ public class ResetPasswordManager : zfMonoBehaviourSingleton<ResetPasswordManage
         string token = CodeTextField.text;
         string newPassword = PasswordTextField.text;
         string repeatPassword = RepeatTextField.text;
-        bool flag = true;
+        bool valid = true;
         // All three checks run so every faulty field is highlighted at once, not only the first.
         if (token == string.Empty)
         {
             CodeLabel.color = Color.red;
-            flag = false;
+            valid = false;
         }
         if (newPassword == string.Empty)
         {
             PasswordLabel.color = Color.red;
-            flag = false;
+            valid = false;
         }
         // An empty password also marks the repeat field, even when both are empty and therefore
         // equal.
         if (newPassword == string.Empty || repeatPassword != newPassword)
         {
             RepeatLabel.color = Color.red;
-            flag = false;
+            valid = false;
         }
-        if (flag)
+        if (valid)
         {
             Step2Tweener.StartTransition("Exit");
             zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.ShowBlock(ScriptLocalization.Get("Resetting password..."));

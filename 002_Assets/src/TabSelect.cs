@@ -19,33 +19,33 @@ public class TabSelect : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Tab))
         {
-            Selectable selectable = null;
-            Selectable selectable2 = null;
+            Selectable next = null;
+            Selectable current = null;
             // An inactive selected object is treated as no selection, so focus restarts at the
             // first selectable.
             if (eventSystem.currentSelectedGameObject != null && eventSystem.currentSelectedGameObject.activeInHierarchy)
             {
-                selectable2 = eventSystem.currentSelectedGameObject.GetComponent<Selectable>();
+                current = eventSystem.currentSelectedGameObject.GetComponent<Selectable>();
             }
 
-            if (selectable2 != null)
+            if (current != null)
             {
                 if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
                 {
                     // Backward prefers the left neighbour, then the one above; forward prefers
                     // right, then below.
-                    selectable = selectable2.FindSelectableOnLeft();
-                    if (selectable == null)
+                    next = current.FindSelectableOnLeft();
+                    if (next == null)
                     {
-                        selectable = selectable2.FindSelectableOnUp();
+                        next = current.FindSelectableOnUp();
                     }
                 }
                 else
                 {
-                    selectable = selectable2.FindSelectableOnRight();
-                    if (selectable == null)
+                    next = current.FindSelectableOnRight();
+                    if (next == null)
                     {
-                        selectable = selectable2.FindSelectableOnDown();
+                        next = current.FindSelectableOnDown();
                     }
                 }
             }
@@ -53,13 +53,13 @@ public class TabSelect : MonoBehaviour
             {
                 // Falls back to the first registered selectable, whose order is not tied to screen
                 // position.
-                selectable = Selectable.allSelectables[0];
+                next = Selectable.allSelectables[0];
             }
 
             // At the end of a navigation chain nothing is found and focus stays where it is.
-            if (selectable != null)
+            if (next != null)
             {
-                selectable.Select();
+                next.Select();
             }
         }
     }

@@ -347,20 +347,20 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 		clickToContinue.gameObject.SetActive(false);
 		placeableTiles = new List<TileGO>();
 		ghostTiles = new List<TileGO>();
-		List<GameObject> list = new List<GameObject>();
+		List<GameObject> ghosts = new List<GameObject>();
 		foreach (Transform item in ghostTilePlane)
 		{
-			list.Add(item.gameObject);
+			ghosts.Add(item.gameObject);
 		}
-		foreach (Transform item2 in ghostAnimalPlane)
+		foreach (Transform item in ghostAnimalPlane)
 		{
-			list.Add(item2.gameObject);
+			ghosts.Add(item.gameObject);
 		}
 		// Children are collected first because despawning while iterating the plane's transforms
 		// would change the collection being walked.
-		for (int num = 0; num < list.Count; num++)
+		for (int i = 0; i < ghosts.Count; i++)
 		{
-			TrashMan.despawn(list[num]);
+			TrashMan.despawn(ghosts[i]);
 		}
 		onCommandActions.Clear();
 		onEventActions.Clear();
@@ -529,23 +529,23 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 		});
 		string text = I2.Loc.ScriptLocalization.Get(textId);
 		// Falls back to 4 words when the localization lookup gives null.
-		int num = 4;
+		int wordCount = 4;
 		if (text != null)
 		{
 			// Split() with no arguments splits on whitespace, so runs of spaces add empty entries
 			// and lengthen the delay slightly.
-			num = text.Split().Length;
+			wordCount = text.Split().Length;
 		}
 		// Bubble lifetime grows with word count. Example: with GUIMovementDuration 0.5, a 20-word
 		// text and readSpeed 1, it is 0.5 × (20 × 0.25 / 1 + 1) + 0.25 / 1 = 3.25 s. A higher
 		// readSpeed shortens only the word-dependent parts.
-		float num2 = zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration * ((float)num * 0.25f / readSpeed + 1f) + 0.25f / readSpeed;
+		float readingTime = zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration * ((float)wordCount * 0.25f / readSpeed + 1f) + 0.25f / readSpeed;
 		// With advance, the continue prompt and input block are enabled only after the reading
 		// time. Without it, the block is applied at once and advance is cleared, so an earlier
 		// pending tap cannot skip this bubble.
 		if (advance)
 		{
-			Run.After(num2, delegate
+			Run.After(readingTime, delegate
 			{
 				this.advance = true;
 				blockImage.raycastTarget = block;
@@ -574,7 +574,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 		}
 		// The returned promise resolves after the reading time whether or not advance is set.
 		// Callers chain the next bubble on it.
-		Run.After(num2, delegate
+		Run.After(readingTime, delegate
 		{
 			def.Resolve();
 		});
@@ -1070,31 +1070,31 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 
 	public TileGO SpawnGhostTile(TileGO tile, int orientation, bool flipped, Coordinate coordinate)
 	{
-		TileGO component = TrashMan.spawn(tile.gameObject).GetComponent<TileGO>();
-		component.container = tile.container;
-		component.transform.SetParent(component.IsAnimal() ? ghostAnimalPlane : ghostTilePlane);
-		component.GetComponent<RectTransform>().pivot = component.pivot;
-		component.transform.localScale = Vector3.one;
+		TileGO ghostTile = TrashMan.spawn(tile.gameObject).GetComponent<TileGO>();
+		ghostTile.container = tile.container;
+		ghostTile.transform.SetParent(ghostTile.IsAnimal() ? ghostAnimalPlane : ghostTilePlane);
+		ghostTile.GetComponent<RectTransform>().pivot = ghostTile.pivot;
+		ghostTile.transform.localScale = Vector3.one;
 		Vector2 size = ghostTilePlane.rect.size;
 		// The plane is split into a 9 × 8 grid to match BB9x8. Example: a 900 × 800 plane gives
 		// 100 × 100 cells, so coordinate (3,5) is centred at (350, 550) − (450, 400) = (−100,
 		// 150).
 		Vector2 vector = new Vector2(size.x / 9f, size.y / 8f);
-		component.GetComponent<RectTransform>().sizeDelta = new Vector2((float)component.size.x * vector.x, (float)component.size.y * vector.y);
-		component.transform.localPosition = new Vector2(vector.x / 2f + (float)coordinate.X * vector.x, vector.y / 2f + (float)coordinate.Y * vector.y) - size / 2f;
-		component.DoInstantOrientation(orientation, flipped, delegate
+		ghostTile.GetComponent<RectTransform>().sizeDelta = new Vector2((float)ghostTile.size.x * vector.x, (float)ghostTile.size.y * vector.y);
+		ghostTile.transform.localPosition = new Vector2(vector.x / 2f + (float)coordinate.X * vector.x, vector.y / 2f + (float)coordinate.Y * vector.y) - size / 2f;
+		ghostTile.DoInstantOrientation(orientation, flipped, delegate
 		{
 		});
 		// Set after the instant orientation so CanConfirm compares against this position,
 		// orientation and flip.
-		component.Position = coordinate;
-		component.TileImage.enabled = true;
-		component.SetGhost(ghost: true);
-		component.DragHandler.SetDragable(dragable: false);
-		component.gameObject.AddComponent<Animator>().runtimeAnimatorController = ghostAnimatorController;
-		ghostTiles.Add(component);
+		ghostTile.Position = coordinate;
+		ghostTile.TileImage.enabled = true;
+		ghostTile.SetGhost(ghost: true);
+		ghostTile.DragHandler.SetDragable(dragable: false);
+		ghostTile.gameObject.AddComponent<Animator>().runtimeAnimatorController = ghostAnimatorController;
+		ghostTiles.Add(ghostTile);
 		isEndTurnAllowed = false;
-		return component;
+		return ghostTile;
 	}
 
 	public void DespawnGhostTile(TileGO ghost)
@@ -1110,18 +1110,18 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 			// A copy is iterated because a handler's Done callbacks can register new handlers.
 			// These run only from the next command on. A handler returning true has fired once and
 			// is removed.
-			List<Func<ICommand, bool>> list = new List<Func<ICommand, bool>>(onCommandActions);
-			List<Func<ICommand, bool>> list2 = new List<Func<ICommand, bool>>();
-			foreach (Func<ICommand, bool> item in list)
+			List<Func<ICommand, bool>> handlers = new List<Func<ICommand, bool>>(onCommandActions);
+			List<Func<ICommand, bool>> fired = new List<Func<ICommand, bool>>();
+			foreach (Func<ICommand, bool> item in handlers)
 			{
 				if (item(command))
 				{
-					list2.Add(item);
+					fired.Add(item);
 				}
 			}
-			foreach (Func<ICommand, bool> item2 in list2)
+			foreach (Func<ICommand, bool> handler in fired)
 			{
-				onCommandActions.Remove(item2);
+				onCommandActions.Remove(handler);
 			}
 		}
 		return command;
@@ -1288,18 +1288,18 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 		{
 			// Same one-shot scheme as OnCommand: a copy is iterated and matched handlers are
 			// removed afterwards.
-			List<Func<EventType, bool>> list = new List<Func<EventType, bool>>(onEventActions);
-			List<Func<EventType, bool>> list2 = new List<Func<EventType, bool>>();
-			foreach (Func<EventType, bool> item in list)
+			List<Func<EventType, bool>> handlers = new List<Func<EventType, bool>>(onEventActions);
+			List<Func<EventType, bool>> fired = new List<Func<EventType, bool>>();
+			foreach (Func<EventType, bool> item in handlers)
 			{
 				if (item(type))
 				{
-					list2.Add(item);
+					fired.Add(item);
 				}
 			}
-			foreach (Func<EventType, bool> item2 in list2)
+			foreach (Func<EventType, bool> handler in fired)
 			{
-				onEventActions.Remove(item2);
+				onEventActions.Remove(handler);
 			}
 		}
 	}
@@ -2198,8 +2198,8 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 				{
 					zfMonoBehaviourSingleton<AnimalsManager>.Instance.Toggle();
 				}
-				TileGO component2 = zfMonoBehaviourSingleton<AnimalsManager>.Instance.TilePositions[2].GetChild(1).GetComponentInChildren<TileGO>();
-				DoPlaceAnimal(component2, 3, flipped: false, new Coordinate(3, 5)).Done(delegate
+				TileGO animalTile = zfMonoBehaviourSingleton<AnimalsManager>.Instance.TilePositions[2].GetChild(1).GetComponentInChildren<TileGO>();
+				DoPlaceAnimal(animalTile, 3, flipped: false, new Coordinate(3, 5)).Done(delegate
 				{
 					OnInteraction().Done(delegate
 					{
