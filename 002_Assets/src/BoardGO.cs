@@ -166,7 +166,7 @@ public class BoardGO : MonoBehaviour
 			// Tile size is in cells and scaled by cell width only, which assumes square cells.
 			newTile.GetComponent<RectTransform>().sizeDelta = newTile.GetComponent<TileGO>().size * container.x / 9;
 			newTile.GetComponent<TileGO>().DragHandler.SetDragable(false);
-			if (newTile.GetComponent<TileGO>().TileIndex == 68) { // Squirrel
+			if (newTile.GetComponent<TileGO>().TileIndex == (int)AnimalType.Squirrel1) {
 				newTile.GetComponentInChildren<SpriteRandomizer>(true).SetSprite(new int[3]{ game.Id.GetHashCode(), playerId.GetHashCode(), forestFloor.PieceTuples.IndexOf(pieceCoordinateTuple) } );
 			}
 			newTile.GetComponent<TileGO>().SetPlaced();
@@ -502,12 +502,12 @@ public class BoardGO : MonoBehaviour
 		
 		Run.After(moveTile ? ParameterHolder.Instance.GUIMovementDuration * 2 : 0, () =>
 		{
-			AddTile(68, 0, false, startCoordinate, game);
+			AddTile((int)AnimalType.Squirrel1, 0, false, startCoordinate, game);
 			MainGameScreenManager.Instance.ClearAnimationPlane();
 			MainGameScreenManager.Instance.ClearDragPlane();
 			MainGameScreenManager.Instance.ClearFloatingBoardPlane();
 			
-			SpawnParticleEffect(68, 0, false, startCoordinate, game).Done( () =>
+			SpawnParticleEffect((int)AnimalType.Squirrel1, 0, false, startCoordinate, game).Done( () =>
 			{
 				def.Resolve();
 			});
@@ -842,7 +842,7 @@ public class BoardGO : MonoBehaviour
 		newTile.transform.localPosition = new Vector3(container.x / 18 + container.x / 9 * startCoordinate.X - container.x / 2, container.y / 16 + container.y / 8 * startCoordinate.Y - container.y / 2);
 		newTile.GetComponent<RectTransform>().sizeDelta = newTile.GetComponent<TileGO>().size * container.x / 9;
 		newTile.GetComponent<TileGO>().DragHandler.SetDragable(false);
-		if (newTile.GetComponent<TileGO>().TileIndex == 68) { // Squirrel
+		if (newTile.GetComponent<TileGO>().TileIndex == (int)AnimalType.Squirrel1) {
 			newTile.transform.GetComponentInChildren<SpriteRandomizer>().SetSprite(new int[3]{ game.Id.GetHashCode(), PlayerId.GetHashCode(), TilesContent.childCount - 1 } );
 		}
 		newTile.GetComponent<TileGO>().SetPlaced();

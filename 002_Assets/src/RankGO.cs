@@ -123,14 +123,14 @@ public class RankGO : MonoBehaviour {
         });
         minimap.UpdateContent(playerId, game);
 
-        // Treasures[1] feeds the nuts count and picks the short or long arrow. Treasures[0] only
-        // toggles the berry.
-        nuts.GetComponentInChildren<Text>(true).text = player.Treasures[1] + "";
-        nuts.SetActive(player.Treasures[1] > 0);
-        berry.SetActive(player.Treasures[0] > 0);
-        shortArrow.SetActive(player.Treasures[1] > 0);
-        longArrow.SetActive(player.Treasures[1] == 0);
-        plus.SetActive(player.Treasures[1] > 0);
+        // The nut count feeds the nuts text and picks the short or long arrow. The berry count
+        // only toggles the berry.
+        nuts.GetComponentInChildren<Text>(true).text = player.Treasures[(int)TreasureType.Nut] + "";
+        nuts.SetActive(player.Treasures[(int)TreasureType.Nut] > 0);
+        berry.SetActive(player.Treasures[(int)TreasureType.Berry] > 0);
+        shortArrow.SetActive(player.Treasures[(int)TreasureType.Nut] > 0);
+        longArrow.SetActive(player.Treasures[(int)TreasureType.Nut] == 0);
+        plus.SetActive(player.Treasures[(int)TreasureType.Nut] > 0);
         
 
         Butterfly.SetColor(game.PlayerGuidsSorted.IndexOf(PlayerId));

@@ -141,7 +141,7 @@ public class TileControlManager : zfMonoBehaviourSingleton<TileControlManager>
         // Index 68 is handled as the squirrel here and in PlaceBack and StartDragging; the last
         // argument is true when the squirrel came from somewhere other than the main squirrel
         // supply.
-        if (CurrentTile.TileIndex == 68)
+        if (CurrentTile.TileIndex == (int)AnimalType.Squirrel1)
         {
             zfMonoBehaviourSingleton<MessageManager>.Instance.RequestPlaceSquirrel(game.AwaitingInputFromPlayers[0], CurrentCoordinate, CurrentTile.container != zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.SquirrelSupplyManager.MainSupplySpawnContainer.transform);
         }
@@ -228,7 +228,7 @@ public class TileControlManager : zfMonoBehaviourSingleton<TileControlManager>
             scaledSize = tile.size * 22.5f;
         }
 
-        if (tile.TileIndex == 68)
+        if (tile.TileIndex == (int)AnimalType.Squirrel1)
         {
             scaledSize = new Vector2(20, 20);
         }

@@ -392,9 +392,8 @@ public class TileGO : MonoBehaviour {
                     if (game.Squirrel) return false;
                     if (game.MushroomUsed) return false;
 
-                    // A second tile from the own path needs a Treasures[3] entry and
-                    // FeatherUsable.
-                    if (game.Placed == 0 || (game.Placed == 1 && player.Treasures[3] > 0 && game.FeatherUsable)) {
+                    // A second tile from the own path needs a feather and FeatherUsable.
+                    if (game.Placed == 0 || (game.Placed == 1 && player.Treasures[(int)TreasureType.Feather] > 0 && game.FeatherUsable)) {
                         return IsPlaceable(forestFloor, game);
                     } else {
                         return false;
@@ -406,9 +405,9 @@ public class TileGO : MonoBehaviour {
                     if (game.Players.Count != 2) return false;
                     if (game.Squirrel) return false;
 
-                    // && binds before ||, so this reads (Placed 0 and Treasures[2] > 0) or (Placed
+                    // && binds before ||, so this reads (Placed 0 and mushrooms > 0) or (Placed
                     // 1, mushroom used, exactly one mushroom player).
-                    if (game.Placed == 0 && player.Treasures[2] > 0 || (game.Placed == 1 && game.MushroomUsed && game.MushroomPlayers.Count == 1)) {
+                    if (game.Placed == 0 && player.Treasures[(int)TreasureType.Mushroom] > 0 || (game.Placed == 1 && game.MushroomUsed && game.MushroomPlayers.Count == 1)) {
                         return IsPlaceable(forestFloor, game);
                     } else {
                         return false;
@@ -417,7 +416,7 @@ public class TileGO : MonoBehaviour {
 
                 foreach (PlayerInfo info in MainGameScreenManager.Instance.PlayerInfos) {
                     if (container.IsChildOf(info.playerPaths[0].Content) && !game.MushroomPlayers.Contains(info.PlayerId) && !game.Squirrel) {
-                        if (game.Placed == 0 && player.Treasures[2] > 0 || (game.Placed == 1 && game.MushroomUsed)) {
+                        if (game.Placed == 0 && player.Treasures[(int)TreasureType.Mushroom] > 0 || (game.Placed == 1 && game.MushroomUsed)) {
                             return IsPlaceable(forestFloor, game);
                         }
 
@@ -448,7 +447,7 @@ public class TileGO : MonoBehaviour {
                     // Common path
                     if (container.IsChildOf(CommonPathManager.Instance.Content)) {
                         if (game.Players.Count != 2) return false;
-                        if (player.Treasures[2] <= 0) return false;
+                        if (player.Treasures[(int)TreasureType.Mushroom] <= 0) return false;
 
                         return IsPlaceable(forestFloor, game);
                     }
@@ -456,7 +455,7 @@ public class TileGO : MonoBehaviour {
                     // Other players paths
                     foreach (PlayerInfo info in MainGameScreenManager.Instance.PlayerInfos) {
                         if (container.IsChildOf(info.playerPaths[0].Content)) {
-                            if (player.Treasures[2] <= 0) return false;
+                            if (player.Treasures[(int)TreasureType.Mushroom] <= 0) return false;
 
                             return IsPlaceable(forestFloor, game);
                         }

@@ -180,7 +180,7 @@ public class TreasureDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandle
                     // Over the board the token hides and the linked tile shows and follows, so the
                     // nut looks like it turns into the tile it will place. This is skipped while
                     // overlay 1 is active.
-                    if (!zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[1].activeSelf)
+                    if (!zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[(int)TreasureType.Nut].activeSelf)
                     {
                         transform.parent.GetComponentInChildren<Image>().enabled = false;
                         
@@ -199,7 +199,7 @@ public class TreasureDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandle
                     }
                 }
 
-                else if (!zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[1].activeSelf)
+                else if (!zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[(int)TreasureType.Nut].activeSelf)
                 {
                     transform.parent.GetComponentInChildren<Image>().enabled = true;
 
@@ -233,7 +233,7 @@ public class TreasureDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandle
 
 
             transform.parent.position = touchPosition;
-            if (squirrelDragHandler && !zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[1].activeSelf)
+            if (squirrelDragHandler && !zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[(int)TreasureType.Nut].activeSelf)
                 squirrelDragHandler.OnDrag(eventData);
         }
     }
@@ -253,18 +253,18 @@ public class TreasureDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandle
         zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.Bag.HideFullInfo();
         zfMonoBehaviourSingleton<VisitorsManager>.Instance.ResetSquirrelTimer(false);
 
-        if (Type == TreasureType.Berry && !zfMonoBehaviourSingleton <TreasureCounterManager>.Instance.ForbiddenOverlays[0].activeSelf)
+        if (Type == TreasureType.Berry && !zfMonoBehaviourSingleton <TreasureCounterManager>.Instance.ForbiddenOverlays[(int)TreasureType.Berry].activeSelf)
             zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.Bag.SetOpen(true);
 
         // Only berries and nuts set this. When Placed is 1 and overlay 3 is off, the overlay
         // pulses until the drag ends.
         if (Type == TreasureType.Berry || Type == TreasureType.Nut)
-            disablesFeather = !zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[3].activeSelf && g.Placed == 1;
+            disablesFeather = !zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[(int)TreasureType.Feather].activeSelf && g.Placed == 1;
 
         if (disablesFeather)
         {
-            zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[3].SetActive(true);
-            disablesFeatherTween = Go.to(zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[3].transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration, new GoTweenConfig()
+            zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[(int)TreasureType.Feather].SetActive(true);
+            disablesFeatherTween = Go.to(zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[(int)TreasureType.Feather].transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration, new GoTweenConfig()
                 .setEaseType(GoEaseType.QuadInOut)
                 .setIterations(-1, GoLoopType.PingPong)
                 .scale(1.2f));
@@ -330,8 +330,8 @@ public class TreasureDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandle
         {
             disablesFeatherTween.destroy();
             disablesFeatherTween = null;
-            zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[3].SetActive(false);
-            zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[3].transform.localScale = Vector3.one;
+            zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[(int)TreasureType.Feather].SetActive(false);
+            zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[(int)TreasureType.Feather].transform.localScale = Vector3.one;
         }
 
         //Not over a target. --> spawn new token from nut supply as it has been dragged too early...
@@ -364,7 +364,7 @@ public class TreasureDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandle
         }
         else if (target == Target.Board)
         {
-            if (!zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[1].activeSelf)
+            if (!zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[(int)TreasureType.Nut].activeSelf)
             {
                 squirrelDragHandler.OnEndDrag(eventData);
 
@@ -383,7 +383,7 @@ public class TreasureDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandle
         }
         else if (target == Target.Bag)
         {
-            if (!zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[0].activeSelf)
+            if (!zfMonoBehaviourSingleton<TreasureCounterManager>.Instance.ForbiddenOverlays[(int)TreasureType.Berry].activeSelf)
             {
                 zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.AllowDragging(false);
 

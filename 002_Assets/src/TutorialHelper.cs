@@ -2136,7 +2136,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 				ShowTutorial(Corner.BotLeft, "Tutorial_202", Actor.Lucy, advance: true, block: true);
 				break;
 			case C3Step.HedgehogDemo:
-				zfMonoBehaviourSingleton<MessageManager>.Instance.RequestPlaceAnimal(guid, 64, 1, flipped: false, new Coordinate(8, 5));
+				zfMonoBehaviourSingleton<MessageManager>.Instance.RequestPlaceAnimal(guid, (int)AnimalType.Hedgehog4, 1, flipped: false, new Coordinate(8, 5));
 				OnInteraction().Done(delegate
 				{
 					DoAdvanceTutorial();
@@ -2176,7 +2176,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 				ShowTutorial(Corner.BotLeft, "Tutorial_205", Actor.Lucy, advance: true, block: true);
 				break;
 			case C3Step.BirdDemo:
-				zfMonoBehaviourSingleton<MessageManager>.Instance.RequestPlaceAnimal(guid, 61, 3, flipped: false, new Coordinate(4, 0));
+				zfMonoBehaviourSingleton<MessageManager>.Instance.RequestPlaceAnimal(guid, (int)AnimalType.Bird3, 3, flipped: false, new Coordinate(4, 0));
 				zfMonoBehaviourSingleton<MessageManager>.Instance.RequestEndTurn(guid);
 				break;
 			case C3Step.FoxIntro:
@@ -2185,7 +2185,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 			case C3Step.FoxDemo:
 				zfMonoBehaviourSingleton<MessageManager>.Instance.RequestPlacePiece(guid2, data.Players[guid2].PiecesInBag[4], 4, 2, flipped: false, new Coordinate(4, 7), guid2);
 				zfMonoBehaviourSingleton<MessageManager>.Instance.RequestPlaceSquirrel(guid2, new Coordinate(3, 5), true);
-				zfMonoBehaviourSingleton<MessageManager>.Instance.RequestPlaceAnimal(guid2, 66, 2, flipped: false, new Coordinate(4, 3));
+				zfMonoBehaviourSingleton<MessageManager>.Instance.RequestPlaceAnimal(guid2, (int)AnimalType.Fox4, 2, flipped: false, new Coordinate(4, 3));
 				zfMonoBehaviourSingleton<MessageManager>.Instance.RequestEndTurn(guid2);
 				break;
 			case C3Step.PlaceSalamander:
