@@ -31,7 +31,7 @@ public class InputTypeHelper : zfMonoBehaviourSingleton<InputTypeHelper>
 	{
 		get
 		{
-			if ((bool)zfMonoBehaviourSingleton<InputTypeHelper>.Instance)
+			if (zfMonoBehaviourSingleton<InputTypeHelper>.Instance)
 			{
 				return zfMonoBehaviourSingleton<InputTypeHelper>.Instance.EnableControllerInput;
 			}
@@ -43,8 +43,7 @@ public class InputTypeHelper : zfMonoBehaviourSingleton<InputTypeHelper>
 	{
 		// Snapshot of the mode before this frame's input, so a switch can be detected below.
 		bool pointerActive = PointerActive;
-		string[] array = Axes;
-		foreach (string axisName in array)
+		foreach (string axisName in Axes)
 		{
 			// Any configured axis past 0.1 in either direction counts as gamepad use; a mouse move
 			// on the same frame wins because it is checked after.
@@ -66,7 +65,7 @@ public class InputTypeHelper : zfMonoBehaviourSingleton<InputTypeHelper>
 		}
 		// Scrolls only when the selection changes, so a held selection is not re-tweened every
 		// frame.
-		if ((bool)EventSystem.current.currentSelectedGameObject)
+		if (EventSystem.current.currentSelectedGameObject)
 		{
 			if (LastSelectedGameObject != EventSystem.current.currentSelectedGameObject)
 			{
@@ -101,7 +100,7 @@ public class InputTypeHelper : zfMonoBehaviourSingleton<InputTypeHelper>
 		}
 		// In mouse mode, buttons and toggles keep no selection after a click, so no highlight
 		// lingers on them; other selectables such as input fields keep focus.
-		if (PointerActive && (bool)EventSystem.current.currentSelectedGameObject && ((bool)EventSystem.current.currentSelectedGameObject.GetComponent<Button>() || (bool)EventSystem.current.currentSelectedGameObject.GetComponent<Toggle>()))
+		if (PointerActive && EventSystem.current.currentSelectedGameObject && (EventSystem.current.currentSelectedGameObject.GetComponent<Button>() || EventSystem.current.currentSelectedGameObject.GetComponent<Toggle>()))
 		{
 			SetSelectedGameObject(null);
 		}
@@ -153,7 +152,7 @@ public class InputTypeHelper : zfMonoBehaviourSingleton<InputTypeHelper>
 		}
 		foreach (RaycastResult item in list)
 		{
-			if ((bool)item.gameObject.GetComponent<Selectable>())
+			if (item.gameObject.GetComponent<Selectable>())
 			{
 				item.gameObject.GetComponent<Selectable>().OnPointerExit(pointerEventData);
 			}
@@ -176,7 +175,7 @@ public class InputTypeHelper : zfMonoBehaviourSingleton<InputTypeHelper>
 		}
 		foreach (RaycastResult item in list)
 		{
-			if ((bool)item.gameObject.GetComponent<Selectable>())
+			if (item.gameObject.GetComponent<Selectable>())
 			{
 				item.gameObject.GetComponent<Selectable>().OnPointerEnter(pointerEventData);
 			}
@@ -211,7 +210,7 @@ public class InputTypeHelper : zfMonoBehaviourSingleton<InputTypeHelper>
 		{
 			return;
 		}
-		if ((bool)gameObject.GetComponentInParent<ScrollRect>())
+		if (gameObject.GetComponentInParent<ScrollRect>())
 		{
 			ScrollToElement(scrollRect: gameObject.GetComponentInParent<ScrollRect>(), target: gameObject.GetComponent<RectTransform>());
 		}

@@ -384,7 +384,7 @@ public abstract partial class OnlinePlayManagerBase<T, Q, R> : zfMonoBehaviourSi
     }
     else
     {
-      if (!(bool) ((UnityEngine.Object) this.ReloadOnlineGamesButton))
+      if (!this.ReloadOnlineGamesButton)
         return;
       InputTypeHelper.Instance.SetNextSelectedGameObject(this.ReloadOnlineGamesButton.gameObject);
     }

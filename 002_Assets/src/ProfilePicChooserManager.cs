@@ -76,7 +76,7 @@ public class ProfilePicChooserManager : zfMonoBehaviourSingleton<ProfilePicChoos
 						if (rowAbove.childCount > j)
 						{
 							Transform cellAbove = rowAbove.GetChild(j);
-							if ((bool)gameObject.GetComponent<Selectable>() && (bool)cellAbove.GetComponent<Selectable>())
+							if (gameObject.GetComponent<Selectable>() && cellAbove.GetComponent<Selectable>())
 							{
 								NavigationHelper.Set(cellAbove.GetComponent<Selectable>(), null, gameObject.GetComponent<Selectable>(), null, null);
 								NavigationHelper.Set(gameObject.GetComponent<Selectable>(), cellAbove.GetComponent<Selectable>(), null, null, null);
@@ -86,21 +86,21 @@ public class ProfilePicChooserManager : zfMonoBehaviourSingleton<ProfilePicChoos
 					if (j > 0)
 					{
 						Transform cellLeft = newRow.transform.GetChild(j - 1);
-						if ((bool)gameObject.GetComponent<Selectable>() && (bool)cellLeft.GetComponent<Selectable>())
+						if (gameObject.GetComponent<Selectable>() && cellLeft.GetComponent<Selectable>())
 						{
 							NavigationHelper.Set(cellLeft.GetComponent<Selectable>(), null, null, null, gameObject.GetComponent<Selectable>());
 							NavigationHelper.Set(gameObject.GetComponent<Selectable>(), null, null, cellLeft.GetComponent<Selectable>(), null);
 						}
 					}
-					if ((bool)gameObject.GetComponent<SelectOnCancel>())
+					if (gameObject.GetComponent<SelectOnCancel>())
 					{
 						gameObject.GetComponent<SelectOnCancel>().Selectable = zfMonoBehaviourSingleton<ProfileManagerBase>.Instance.ChangeProfilePicButton;
 					}
-					if ((bool)gameObject.GetComponent<SelectOnSubmit>())
+					if (gameObject.GetComponent<SelectOnSubmit>())
 					{
 						gameObject.GetComponent<SelectOnSubmit>().Selectable = zfMonoBehaviourSingleton<ProfileManagerBase>.Instance.ChangeProfilePicButton;
 					}
-					if ((bool)gameObject.GetComponent<ActionOnCancel>())
+					if (gameObject.GetComponent<ActionOnCancel>())
 					{
 						gameObject.GetComponent<ActionOnCancel>().Action = delegate
 						{
@@ -122,7 +122,7 @@ public class ProfilePicChooserManager : zfMonoBehaviourSingleton<ProfilePicChoos
 					if (firstRow.childCount > 0)
 					{
 						Transform firstCell = firstRow.GetChild(0);
-						if ((bool)firstCell.GetComponent<Selectable>() && (bool)this.CancelButton)
+						if (firstCell.GetComponent<Selectable>() && this.CancelButton)
 						{
 							// Every direction from the cancel button leads to the first picture,
 							// so a controller can always enter the grid.
@@ -130,7 +130,7 @@ public class ProfilePicChooserManager : zfMonoBehaviourSingleton<ProfilePicChoos
 						}
 					}
 				}
-				else if ((bool)this.CancelButton)
+				else if (this.CancelButton)
 				{
 					NavigationHelper.Reset(this.CancelButton, true, true, true, true);
 				}

@@ -66,8 +66,7 @@ public class ProfileSmallButton : MonoBehaviour
 					this.LastOnline.text = string.Empty;
 				}
 			}
-			BadgeTuple[] badges = this.Badges;
-			foreach (BadgeTuple badgeTuple in badges)
+			foreach (BadgeTuple badgeTuple in this.Badges)
 			{
 				badgeTuple.Image.gameObject.SetActive(true);
 				if (friend.GamesInfo.Games.Contains(badgeTuple.Prefix))

@@ -18,10 +18,8 @@ public class QualityManager : zfMonoBehaviourSingleton<QualityManager>
 		}
 		set
 		{
-			int num = (value ? 1 : 0);
-			PPrefs.SetInt("QualitySetting", num);
-			GameObject[] qualityObjects = QualityObjects;
-			foreach (GameObject gameObject in qualityObjects)
+			PPrefs.SetInt("QualitySetting", value ? 1 : 0);
+			foreach (GameObject gameObject in QualityObjects)
 			{
 				gameObject.SetActive(value);
 			}
@@ -33,8 +31,7 @@ public class QualityManager : zfMonoBehaviourSingleton<QualityManager>
 		// Reapplies the stored setting on load, since the setter only runs when the value is
 		// changed.
 		bool qualitySetting = QualitySetting;
-		GameObject[] qualityObjects = QualityObjects;
-		foreach (GameObject gameObject in qualityObjects)
+		foreach (GameObject gameObject in QualityObjects)
 		{
 			gameObject.SetActive(qualitySetting);
 		}

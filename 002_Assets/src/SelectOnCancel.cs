@@ -12,7 +12,7 @@ public class SelectOnCancel : MonoBehaviour, ICancelHandler, IEventSystemHandler
 
 	public void OnCancel(BaseEventData eventData)
 	{
-		if ((bool)Selectable)
+		if (Selectable)
 		{
 			zfMonoBehaviourSingleton<InputTypeHelper>.Instance.SetNextSelectedGameObject(Selectable.gameObject);
 		}

@@ -13,7 +13,7 @@ public class SelectOnSubmit : MonoBehaviour, ISubmitHandler, IEventSystemHandler
 
 	public void OnSubmit(BaseEventData eventData)
 	{
-		if ((bool)Selectable)
+		if (Selectable)
 		{
 			zfMonoBehaviourSingleton<InputTypeHelper>.Instance.SetNextSelectedGameObject(Selectable.gameObject);
 		}
@@ -21,7 +21,7 @@ public class SelectOnSubmit : MonoBehaviour, ISubmitHandler, IEventSystemHandler
 
 	public void Awake()
 	{
-		if (OnClick && (bool)GetComponent<Button>())
+		if (OnClick && GetComponent<Button>())
 		{
 			GetComponent<Button>().onClick.AddListener(delegate
 			{

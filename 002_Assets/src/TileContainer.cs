@@ -63,9 +63,7 @@ public class TileContainer : MonoBehaviour
 	{
 		if (tile.TileIcon)
 		{
-			var netto = tile.TileIcon.rectTransform.rect.size + new Vector2(padding * 2, padding * 2);
-
-			return netto;
+			return tile.TileIcon.rectTransform.rect.size + new Vector2(padding * 2, padding * 2);
 		}
 		else
 		{

@@ -250,7 +250,6 @@ public class TileControlManager : zfMonoBehaviourSingleton<TileControlManager>
         container.GetComponent<TileContainer>().Add(tile, false);
         Vector3 positionInContainer = tile.transform.localPosition;
 
-        var myPos = tile.transform.localPosition;
         var contentSize = (Vector3)container.GetComponent<RectTransform>().sizeDelta;
 
         Quaternion correctedContentRotation = Quaternion.Euler(-tile.transform.localRotation.eulerAngles);

@@ -384,15 +384,13 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 		// and exits on its next frame, restoring the normal scale.
 		stopHighlightForTransform.AddRange(highlightedGameObjects);
 		highlightedGameObjects.Clear();
-		CanvasGroup[] array = exchangeUpInfos;
-		foreach (CanvasGroup canvasGroup in array)
+		foreach (CanvasGroup canvasGroup in exchangeUpInfos)
 		{
 			canvasGroup.alpha = 1f;
 		}
-		array = exchangeDownInfos;
-		foreach (CanvasGroup canvasGroup2 in array)
+		foreach (CanvasGroup canvasGroup in exchangeDownInfos)
 		{
-			canvasGroup2.alpha = 1f;
+			canvasGroup.alpha = 1f;
 		}
 	}
 
@@ -797,8 +795,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 
 	public void ShowExchangeUpInfos()
 	{
-		CanvasGroup[] array = exchangeUpInfos;
-		foreach (CanvasGroup canvasGroup in array)
+		foreach (CanvasGroup canvasGroup in exchangeUpInfos)
 		{
 			canvasGroup.alpha = 1f;
 		}
@@ -806,8 +803,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 
 	public void HideExchangeUpInfos()
 	{
-		CanvasGroup[] array = exchangeUpInfos;
-		foreach (CanvasGroup canvasGroup in array)
+		foreach (CanvasGroup canvasGroup in exchangeUpInfos)
 		{
 			canvasGroup.alpha = 0f;
 		}
@@ -815,8 +811,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 
 	public void ShowExchangeDownInfos()
 	{
-		CanvasGroup[] array = exchangeDownInfos;
-		foreach (CanvasGroup canvasGroup in array)
+		foreach (CanvasGroup canvasGroup in exchangeDownInfos)
 		{
 			canvasGroup.alpha = 1f;
 		}
@@ -824,8 +819,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 
 	public void HideExchangeDownInfos()
 	{
-		CanvasGroup[] array = exchangeDownInfos;
-		foreach (CanvasGroup canvasGroup in array)
+		foreach (CanvasGroup canvasGroup in exchangeDownInfos)
 		{
 			canvasGroup.alpha = 0f;
 		}
@@ -1080,7 +1074,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 		// 100 × 100 cells, so coordinate (3,5) is centred at (350, 550) − (450, 400) = (−100,
 		// 150).
 		Vector2 vector = new Vector2(size.x / 9f, size.y / 8f);
-		ghostTile.GetComponent<RectTransform>().sizeDelta = new Vector2((float)ghostTile.size.x * vector.x, (float)ghostTile.size.y * vector.y);
+		ghostTile.GetComponent<RectTransform>().sizeDelta = new Vector2(ghostTile.size.x * vector.x, ghostTile.size.y * vector.y);
 		ghostTile.transform.localPosition = new Vector2(vector.x / 2f + (float)coordinate.X * vector.x, vector.y / 2f + (float)coordinate.Y * vector.y) - size / 2f;
 		ghostTile.DoInstantOrientation(orientation, flipped, delegate
 		{
