@@ -733,7 +733,7 @@ internal class MainGameScreenManager : IMainGameScreenManagerBase<MainGameScreen
             return;
         }
 
-        // Any index other than 0 reports the Player 2 focus event.
+        // Any index other than 0 reports ForeignMinimap.
         TutorialHelper.Instance.EventTriggered(index == 0 ? TutorialHelper.EventType.OwnMinimap : TutorialHelper.EventType.ForeignMinimap);
         MessageManager.Instance.DisplayFocusPlayer(PlayerInfos[index].PlayerId, false);
     }
