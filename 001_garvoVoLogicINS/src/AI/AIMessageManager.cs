@@ -175,7 +175,7 @@ namespace garvovo.Logic.INS.AI
                     int block = floor.BlockNumber(x, y);
                     if (BB9x8.SquareOn(floor.OccupiedBB, x, y))
                     {
-                        // True only when every square of this square's 3x3 block is covered.
+                        // True only when every square of this square's block is covered.
                         bool occupied = (floor.OccupiedBB & BB9x8.ALL3x6BLOCKS[block]) == BB9x8.ALL3x6BLOCKS[block];
                         if (BB9x8.SquareOn(floor.VisibleTreasuresBB, x, y))
                         {

@@ -105,12 +105,12 @@ namespace garvoVo.Logic.INS.AI
                     break;
                 case 3: // treasure conversion
                     anyPriorConversions = true;
-                    int getTreasure = (int)((move >> 3) & 0x03);
-                    int exchangeTreasure = (int)((move >> 5) & 0x03);
-                    // This maps a (get, give) pair onto the 12-slot priorConversions layout,
-                    // skipping the diagonal. For example get N(1) and give M(2) gives 1*3 + 2 - 1
+                    int fromTreasure = (int)((move >> 3) & 0x03);
+                    int toTreasure = (int)((move >> 5) & 0x03);
+                    // This maps a (from, to) pair onto the 12-slot priorConversions layout,
+                    // skipping the diagonal. For example from N(1) to M(2) gives 1*3 + 2 - 1
                     // = 4, which is slot N2M.
-                    int converter = getTreasure * 3 + exchangeTreasure - (exchangeTreasure > getTreasure ? 1 : 0);
+                    int converter = fromTreasure * 3 + toTreasure - (toTreasure > fromTreasure ? 1 : 0);
                     priorConversions[converter] = true; // any possible actions that include this treasure conversion will be squat with
                     break;
                 case 5: 

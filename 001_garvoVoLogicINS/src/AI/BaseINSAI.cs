@@ -479,8 +479,8 @@ namespace garvoVo.Logic.INS.AI
 
                     if (player.Treasures[3] > 0)
                     {// Conversions from feather are valid actions
-                        // Exchange codes are 3 | get<<3 | give<<5. For example 91 = 3 + 3*8 + 2*32
-                        // means get a mushroom and give a feather.
+                        // Exchange codes are 3 | give<<3 | get<<5. For example 91 = 3 + 3*8 + 2*32
+                        // means give a feather and get a mushroom.
                         if (!toRemove[11]) { actions.Add(91); } // F to M
                         if (!toRemove[10]) { actions.Add(59); } // F to N
                         if (!toRemove[9]) { actions.Add(27); } // F to B
@@ -642,21 +642,21 @@ namespace garvoVo.Logic.INS.AI
                     messageManager.RequestRefillBag(playerId);
                     break;
                 case 3: // convert treasures, action 3
-                    // For an exchange, bits 3-4 give the treasure to get and bits 5-6 the treasure
-                    // to give. For example 35 = 3 | 0<<3 | 1<<5 asks for a berry by giving a nut.
+                    // For an exchange, bits 3-4 give the treasure to give and bits 5-6 the treasure
+                    // to get. For example 35 = 3 | 0<<3 | 1<<5 asks for a nut by giving a berry.
                     messageManager.RequestExchangeTreasure(playerId, (TreasureType)((move >> 3) & 0x03), (TreasureType)((move >> 5) & 0x03));
                     break;
                 case 4: // place animal, action 4
                     {
                         bool flipped = (((move >> 11) & 0x01) == 1);
-                        int pieceId = (int)((move >> 3) & 0x3F);
+                        int pieceIndex = (int)((move >> 3) & 0x3F);
                         // The 6-bit field is a compact index, not a piece id, so it has to be
                         // mapped back through the zobrist table before the request is sent.
-                        int realPieceIndex = game.GetZobrist().indexToPieceId[pieceId];
+                        int pieceId = game.GetZobrist().indexToPieceId[pieceIndex];
                         int orientation = (int)((move >> 9) & 0x03);
                         int location = (int)((move >> 12) & 0x7F);
                         messageManager.RequestPlaceAnimal(playerId,
-                            realPieceIndex, orientation, flipped, BB9x8.coordinateFromIndex(location));
+                            pieceId, orientation, flipped, BB9x8.coordinateFromIndex(location));
                     }
                     break;
                 case 5: // place squirrel, action 5
@@ -669,8 +669,8 @@ namespace garvoVo.Logic.INS.AI
                 case 6: // place piece, action 6
                     {
                         bool flipped = (((move >> 11) & 0x01) == 1);
-                        int pieceId = (int)((move >> 3) & 0x3F);
-                        int realPieceIndex = game.GetZobrist().indexToPieceId[pieceId];
+                        int pieceIndex = (int)((move >> 3) & 0x3F);
+                        int pieceId = game.GetZobrist().indexToPieceId[pieceIndex];
                         // The bag index is only 3 bits wide (0-7), so a bag index of 8 or more
                         // would be cut off when it is packed at bit 19.
                         int bagIndex = (int)((move >> 19) & 0x07);
@@ -681,7 +681,7 @@ namespace garvoVo.Logic.INS.AI
                         int pieceGetOwnerIndex = (int)((move >> 22) & 0x07);
                         Guid pieceGetOwner = (pieceGetOwnerIndex == 7 ? Guid.Empty : game.PlayerGuidsSorted[pieceGetOwnerIndex]);
                         messageManager.RequestPlacePiece(playerId,
-                           realPieceIndex, bagIndex, orientation, flipped, BB9x8.coordinateFromIndex(location), pieceGetOwner);
+                           pieceId, bagIndex, orientation, flipped, BB9x8.coordinateFromIndex(location), pieceGetOwner);
                     }
                     break;
                 default:
