@@ -37,9 +37,9 @@ namespace garvoVo.Logic.INS.AI
         /// static, so every instance shares one parameter set, and loading or training changes it
         /// for all of them.
         /// </summary>
-        public static double[] aiParameterEarly = new double[38];
-        public static double[] aiParameterLate = new double[38];
-        public static double[] aiParameterTight= new double[38];
+        public static double[] aiParameterEarly = new double[(int)AI_PARAMETER.NUM_AI_PARAMETERS];
+        public static double[] aiParameterLate = new double[(int)AI_PARAMETER.NUM_AI_PARAMETERS];
+        public static double[] aiParameterTight= new double[(int)AI_PARAMETER.NUM_AI_PARAMETERS];
         /// <summary>
         /// One step divisor per parameter for TreeStrap, in AI_PARAMETER order.
         /// </summary>
@@ -51,7 +51,7 @@ namespace garvoVo.Logic.INS.AI
                                                       0.490331555, 0.567540024, 0.661108901, 0.792189922, 1.16125763e99, 1.549897893e99,
                                                       0.269833136, 0.292854757, 0.002307856, 0.016185357};
 
-        private double[] aiParameterMixed = new double[38];
+        private double[] aiParameterMixed = new double[(int)AI_PARAMETER.NUM_AI_PARAMETERS];
         public bool display = false;
         public bool debugMode = false;
         public bool superDebug = false;
@@ -283,12 +283,12 @@ namespace garvoVo.Logic.INS.AI
         {
             ForestFloor ff = gameCopy.AllForestFloors[player.BoardId];
 
-            int smallHoles = BB9x8.bitcount(ff.OccupiedBB);
+            int coveredSquares = BB9x8.bitcount(ff.OccupiedBB);
             // Final scoring counts 100 per covered square and per nut, plus 50 per berry. A full
             // 72-square board scores like a finished game.
-            if (gameCopy.MetaGameInfos.GameEnded || smallHoles == 72)
+            if (gameCopy.MetaGameInfos.GameEnded || coveredSquares == 72)
             {
-                return (smallHoles + player.Treasures[(int)TreasureType.Nut]) * 100 + player.Treasures[(int)TreasureType.Berry] * 50;
+                return (coveredSquares + player.Treasures[(int)TreasureType.Nut]) * 100 + player.Treasures[(int)TreasureType.Berry] * 50;
             }
             // The blend factor runs from 0 to 1 over the first ten rounds. At round 4 the weights
             // are 60% early and 40% late.
@@ -304,10 +304,10 @@ namespace garvoVo.Logic.INS.AI
 
             // Above 62 covered squares the weights move linearly to the tight set. At 67 squares
             // it is an even mix, and at 72 the tight set alone.
-            if (smallHoles > 62) //tight
+            if (coveredSquares > 62) //tight
             {
                 for (int i = 0; i < (int)AI_PARAMETER.NUM_AI_PARAMETERS; i++)
-                    aiParameterMixed[i] = ((72.0 - smallHoles) * aiParameterMixed[i] + (smallHoles - 62.0) * aiParameterTight[i]) * 0.1;
+                    aiParameterMixed[i] = ((72.0 - coveredSquares) * aiParameterMixed[i] + (coveredSquares - 62.0) * aiParameterTight[i]) * 0.1;
             }
             // Player count shifts the mushroom weights: +80 with four players and -25 with three.
             // createSortScores applies only the four-player shift.
@@ -322,7 +322,7 @@ namespace garvoVo.Logic.INS.AI
                 aiParameterMixed[(int)AI_PARAMETER.ON_BOARD_MUSHROOM] -= 25;
             }
             double value = aiParameterMixed[(int)AI_PARAMETER.INTERCEPT];
-            value += aiParameterMixed[(int)AI_PARAMETER.SQUARE_VAL] * smallHoles;
+            value += aiParameterMixed[(int)AI_PARAMETER.SQUARE_VAL] * coveredSquares;
             value += aiParameterMixed[(int)AI_PARAMETER.EDGE_PENALTY] * ff.CountSpaceEdges();
             value += aiParameterMixed[(int)AI_PARAMETER.SMALL_SPACE_PENALTY] * BB9x8.bitcount(smallGroups);
             // Per treasure type: a linear term for each one held, plus a fixed term for holding
@@ -561,15 +561,15 @@ namespace garvoVo.Logic.INS.AI
         {
             ForestFloor ff = gameCopy.AllForestFloors[player.BoardId];
 
-            int smallHoles = BB9x8.bitcount(ff.OccupiedBB);
+            int coveredSquares = BB9x8.bitcount(ff.OccupiedBB);
             double intermediateValue = Math.Min(10, game.CurrentRoundIndex) / 10.0;
             int currentSmallHoles = 0;
             for (int i = 0; i < (int)AI_PARAMETER.NUM_AI_PARAMETERS; i++)
                 aiParameterMixed[i] = (1.0 - intermediateValue) * aiParameterEarly[i] + intermediateValue * aiParameterLate[i];
-            if (smallHoles > 62) //tight
+            if (coveredSquares > 62) //tight
             {
                 for (int i = 0; i < (int)AI_PARAMETER.NUM_AI_PARAMETERS; i++)
-                    aiParameterMixed[i] = ((72.0 - smallHoles) * aiParameterMixed[i] + (smallHoles - 62.0) * aiParameterTight[i]) * 0.1;
+                    aiParameterMixed[i] = ((72.0 - coveredSquares) * aiParameterMixed[i] + (coveredSquares - 62.0) * aiParameterTight[i]) * 0.1;
             }
             if (game.PlayerGuidsSorted.Count == 4)
             {
@@ -600,11 +600,11 @@ namespace garvoVo.Logic.INS.AI
             }
             else if (code == killerMove[0, currDepth])
             {
-                return SORT_KILLER + (int)killerCounter[0, currDepth];
+                return SORT_KILLER + killerCounter[0, currDepth];
             }
             else if (code == killerMove[1, currDepth])
             {
-                return SORT_KILLER + (int)killerCounter[1, currDepth];
+                return SORT_KILLER + killerCounter[1, currDepth];
             }
 
             uint type = code & 7;
@@ -647,25 +647,25 @@ namespace garvoVo.Logic.INS.AI
                     }
                 case 5:
                     {
-                        bool isSquirrel = (code >> 11 & 1) == 1;
-                        if (isSquirrel)
+                        bool useNut = (code >> 11 & 1) == 1;
+                        if (useNut)
                             sortValue = 100 - aiParameterMixed[(int)AI_PARAMETER.IN_HAND_NUT] - aiParameterMixed[(int)AI_PARAMETER.HAVENT_TAKEN_MAIN];
                         break;
                     }
                 case 6:
                     {
                         ForestFloor ff = game.AllForestFloors[player.BoardId];
-                        // Placement code layout: bits 3-8 piece position key, bits 9-10
+                        // Placement code layout: bits 3-8 piece index, bits 9-10
                         // orientation, bit 11 flip, bits 12-18 board square, bits 22-24 board
                         // owner index.
-                        int positionKey = (int)(code >> 3) & 0x3F;
-                        Piece p = game.GetAllPieces()[game.GetZobrist().indexToPieceId[positionKey]];
+                        int pieceIndex = (int)(code >> 3) & 0x3F;
+                        Piece p = game.GetAllPieces()[game.GetZobrist().indexToPieceId[pieceIndex]];
                         // This sets orientation and flip on the shared piece object while it is
                         // being scored.
                         p.Orientation = (int)(code >> 9) & 3;
                         p.Flipped = (code >> 11 & 1) == 1;
-                        int p_BoardId = (int)(code >> 22) & 7;
-                        bool isMushroom = (game.MushroomUsed == false && game.PlayerGuidsSorted[p_BoardId] != player.Id);
+                        int ownerIndex = (int)(code >> 22) & 7;
+                        bool isMushroom = (game.MushroomUsed == false && game.PlayerGuidsSorted[ownerIndex] != player.Id);
                         bool isFeather = (game.Squirrel == false && !game.MushroomUsed && game.Placed == 1);
                         BB9x8 currently = p.currentBB(BB9x8.coordinateFromIndex((int)(code >> 12) & 0x7F));
                         BB9x8 currentHole = p.currentHoleBB(BB9x8.coordinateFromIndex((int)(code >> 12) & 0x7F));
@@ -812,7 +812,7 @@ namespace garvoVo.Logic.INS.AI
         /// <summary>
         /// Two killer slots per ply, the newest in slot 1. A repeat only increments its counter. A
         /// new move shifts slot 1 into slot 0 and restarts at count 1, and slot 0 keeps its old
-        /// count. End turn (7) is never stored.
+        /// count. The no-action marker (7) is never stored.
         /// </summary>
         private void updateKillers(uint move)
         {
@@ -856,9 +856,9 @@ namespace garvoVo.Logic.INS.AI
             }
             // The PV table has 32768 entries, separate from the main table. Its lock must match
             // the whole key before the move is trusted.
-            if (hash.PV_lock[gameCopy.GetZobrist().zobristKey % 32768] == gameCopy.GetZobrist().zobristKey)
+            if (hash.PV_lock[gameCopy.GetZobrist().zobristKey % Hash.PV_size] == gameCopy.GetZobrist().zobristKey)
             {
-                sortPVMove = hash.PV_move[gameCopy.GetZobrist().zobristKey % 32768];
+                sortPVMove = hash.PV_move[gameCopy.GetZobrist().zobristKey % Hash.PV_size];
             }
             List<uint> moveList = BaseINSAI.GetAllPlayerTurnActions(playerId, gameCopy, this.depthLeft, limiter);
             // With a single move no scoring is done, and a dummy -99 keeps sortList the same
@@ -916,11 +916,11 @@ namespace garvoVo.Logic.INS.AI
             {
                 ForestFloor ff = gameCopy.AllForestFloors[player.BoardId];
 
-                int smallHoles = BB9x8.bitcount(ff.OccupiedBB);
+                int coveredSquares = BB9x8.bitcount(ff.OccupiedBB);
                 int playerIndex = gameCopy.PlayerGuidsSorted.IndexOf(player.Id);
                 int currentIndex = gameCopy.PlayerGuidsSorted.IndexOf(gameCopy.CurrentPlayer);
                 BB9x8 smallGroups = BB9x8.SmallGroups(ff.OccupiedBB);
-                data.Add(smallHoles);
+                data.Add(coveredSquares);
                 data.Add(ff.CountSpaceEdges());
                 data.Add(BB9x8.bitcount(smallGroups));
                 for (int i = (int)TreasureType.Berry; i < (int)TreasureType.COUNT; i++)
@@ -1062,12 +1062,12 @@ namespace garvoVo.Logic.INS.AI
             foreach (Player player in gameCopy.Players.Values)
             {
                 ForestFloor ff = gameCopy.AllForestFloors[player.BoardId];
-                int smallHoles = BB9x8.bitcount(ff.OccupiedBB);
+                int coveredSquares = BB9x8.bitcount(ff.OccupiedBB);
                 int playerIndex = gameCopy.PlayerGuidsSorted.IndexOf(player.Id);
                 int currentIndex = gameCopy.PlayerGuidsSorted.IndexOf(gameCopy.CurrentPlayer);
                 BB9x8 smallGroups = BB9x8.SmallGroups(ff.OccupiedBB);
                 values[playerIndex][(int)AI_PARAMETER.INTERCEPT]= 1;
-                values[playerIndex][(int)AI_PARAMETER.SQUARE_VAL] += smallHoles;
+                values[playerIndex][(int)AI_PARAMETER.SQUARE_VAL] += coveredSquares;
                 values[playerIndex][(int)AI_PARAMETER.EDGE_PENALTY] += ff.CountSpaceEdges();
                 values[playerIndex][(int)AI_PARAMETER.SMALL_SPACE_PENALTY] += BB9x8.bitcount(smallGroups);
                 for (int i = (int)TreasureType.Berry; i < (int)TreasureType.COUNT; i++)
@@ -1298,7 +1298,7 @@ namespace garvoVo.Logic.INS.AI
                     killerCounter[1, 0] = killerCounter[0, 0] = 0;
                     List<double> sortList = new List<double>();
                     List<uint> moveList = sortedPlayerTurnMoves(playerId, ref sortList);
-                    // Code 7 is the end-turn move code. If the limiter's history makes it sort
+                    // Code 7 is the no-action marker. If the limiter's history makes it sort
                     // first, the limiter is reset and the moves are regenerated so a real action
                     // is picked.
                     if (moveList[0] == 7)
@@ -1454,8 +1454,8 @@ namespace garvoVo.Logic.INS.AI
                 }
                 if (bestMoveChain[0] == 0)
                     throw new Exception("No move found!");
-                // End turn chosen as the best move is replaced by the top sorted real action,
-                // after the limiter is reset.
+                // The no-action marker chosen as the best move is replaced by the top sorted
+                // real action, after the limiter is reset.
                 if (bestMoveChain[0] == 7)
                 {
                     limiter = new ActionLimiter();
@@ -1516,7 +1516,7 @@ namespace garvoVo.Logic.INS.AI
                             {
                                 if (debugMode)
                                     aimm.DisplayAIThinking("Hash Beta\n");
-                                thinkingPlayerScore = (int)value;
+                                thinkingPlayerScore = value;
                                 return;
                             }
                             break;
@@ -1530,7 +1530,7 @@ namespace garvoVo.Logic.INS.AI
                             {
                                 if (debugMode)
                                     aimm.DisplayAIThinking("Hash Alpha\n");
-                                thinkingPlayerScore = (int)value;
+                                thinkingPlayerScore = value;
                                 return;
                             }
                             break;
@@ -1544,7 +1544,7 @@ namespace garvoVo.Logic.INS.AI
                                 aimm.DisplayAIThinking("Hash Exact\n");
                             // An exact hit also narrows alpha and supplies the move for this ply.
                             // The root then has a move to return even without searching.
-                            alpha = thinkingPlayerScore = (int)value;
+                            alpha = thinkingPlayerScore = value;
                             bestMoveChain[currDepth] = hash.sugg[gameCopy.GetZobrist().zobristKey % hash.size];
                             return;
                         }
@@ -1633,7 +1633,7 @@ namespace garvoVo.Logic.INS.AI
             killerMove[1, currDepth + 1] = 0;
             killerCounter[0, currDepth + 1] = 0;
             killerCounter[1, currDepth + 1] = 0;
-            Guid alreadyDone = gameCopy.CurrentPlayer;
+            Guid movingPlayer = gameCopy.CurrentPlayer;
             ActionLimiter tempLimit = new ActionLimiter();
             // Copy of the limiter. It is restored after each move, because Update changes it while
             // the move is tried.
@@ -1666,7 +1666,7 @@ namespace garvoVo.Logic.INS.AI
                                 this.timeDone = true;
                                 // Aborting returns the current bound from the thinking player's
                                 // side: alpha on own nodes, -beta on opponent nodes.
-                                this.thinkingPlayerScore = this.thinkingPlayer == alreadyDone ? alpha : -beta;
+                                this.thinkingPlayerScore = this.thinkingPlayer == movingPlayer ? alpha : -beta;
                                 aimm.RequestAIStopContinuing();
                                 return;
                             }
@@ -1676,7 +1676,7 @@ namespace garvoVo.Logic.INS.AI
                             if (this.nodeCount > this.nodesToThink)
                             {
                                 this.timeDone = true;
-                                this.thinkingPlayerScore = this.thinkingPlayer == alreadyDone ? alpha : -beta;
+                                this.thinkingPlayerScore = this.thinkingPlayer == movingPlayer ? alpha : -beta;
                                 aimm.RequestAIStopContinuing();
                                 return;
                             }
@@ -1713,7 +1713,7 @@ namespace garvoVo.Logic.INS.AI
                 //Do the move!
                 if (currentAction == 7)
                 {
-                    if (this.thinkingPlayer == alreadyDone)
+                    if (this.thinkingPlayer == movingPlayer)
                     {
                         this.thinkingPlayerScore = -30000; //Initial negative score.
                     }
@@ -1724,7 +1724,7 @@ namespace garvoVo.Logic.INS.AI
                 }
                 else
                 {
-                    limiter.Update(gameCopy, currentAction, alreadyDone);
+                    limiter.Update(gameCopy, currentAction, movingPlayer);
                     this.currDepth++;
                     this.depthLeft--;
                     this.depthLeft -= reduction;
@@ -1732,7 +1732,7 @@ namespace garvoVo.Logic.INS.AI
                         beta = alpha + 1;
                     // Applying the action code recurses into TreeSearch through the message
                     // manager. The child's score comes back in thinkingPlayerScore.
-                    BaseINSAI.CallActualActionCode(alreadyDone, currentAction, aimm, gameCopy);
+                    BaseINSAI.CallActualActionCode(movingPlayer, currentAction, aimm, gameCopy);
                     if (this.superDebug)
                         aimm.PrintPlayerBoardAndStats(gameCopy, gameCopy.Players[gameCopy.CurrentPlayer]);
 
@@ -1747,7 +1747,7 @@ namespace garvoVo.Logic.INS.AI
                         // The reduced or null-window search beat the bound. Unless this is a
                         // full-depth PV move, the move is undone and searched again with the full
                         // window and depth.
-                        if ((this.thinkingPlayer == alreadyDone ? thinkingPlayerScore > alpha : thinkingPlayerScore < -beta))
+                        if ((this.thinkingPlayer == movingPlayer ? thinkingPlayerScore > alpha : thinkingPlayerScore < -beta))
                         {
                             //Fail-high... need to do another search with full depth!
                             if (isPVcandidate && reduction <= 0)
@@ -1768,12 +1768,12 @@ namespace garvoVo.Logic.INS.AI
                                     aimm.RequestAIResumeContinuing();
                                     alpha = presetAlpha;
                                     beta = presetBeta;
-                                    BaseINSAI.CallActualActionCode(alreadyDone, currentAction, aimm, gameCopy);
+                                    BaseINSAI.CallActualActionCode(movingPlayer, currentAction, aimm, gameCopy);
                                     //Reaquire desired aBwindow and depthLeft
                                     alpha = presetAlpha;
                                     beta = presetBeta;
                                     depthLeft -= reduction;
-                                    if (!(this.thinkingPlayer == alreadyDone ? thinkingPlayerScore > alpha : thinkingPlayerScore < -beta))
+                                    if (!(this.thinkingPlayer == movingPlayer ? thinkingPlayerScore > alpha : thinkingPlayerScore < -beta))
                                         reducedRecover++;
                                 }
                             }
@@ -1820,13 +1820,13 @@ namespace garvoVo.Logic.INS.AI
                     for (int j = 0; j < currDepth; j++)
                         s += "   ";
                     s += i + " " + moveString(gameCopy.GetZobrist().CodeToAction(gameCopy, currentAction)) + " " + thinkingPlayerScore;
-                    if (alreadyDone != this.thinkingPlayer)
+                    if (movingPlayer != this.thinkingPlayer)
                         s += "*";
                     s += " " + alpha + " " + beta + "  DL: " + depthLeft;
                     aimm.DisplayAIThinking(s);
                 }
                 /*              Update alpha beta window              */
-                if (this.thinkingPlayer != alreadyDone)
+                if (this.thinkingPlayer != movingPlayer)
                     switchAlphaBeta();
 
                 if (thinkingPlayerScore > bestScore)
@@ -1847,7 +1847,7 @@ namespace garvoVo.Logic.INS.AI
                         Console.WriteLine("beta cutoff");
                     //Store alpha/beta cutoff type move!
                     hash.record(gameCopy.GetZobrist().zobristKey, moveList[i], (ushort)depthLeft, Hash.HASH_BETA, (short)thinkingPlayerScore);
-                    if (this.thinkingPlayer != alreadyDone)
+                    if (this.thinkingPlayer != movingPlayer)
                         switchAlphaBeta();
                     return; //Cutoffs yo
                 }
@@ -1871,13 +1871,13 @@ namespace garvoVo.Logic.INS.AI
                 }
 
                 //Switch it back, folks!
-                if (this.thinkingPlayer != alreadyDone)
+                if (this.thinkingPlayer != movingPlayer)
                     switchAlphaBeta();
             }
             //Hash store stuffs!
             if (depthLeft > 0 && !timeDone)
             {
-                short store = this.thinkingPlayer == alreadyDone ? (short)alpha : (short)-beta;
+                short store = this.thinkingPlayer == movingPlayer ? (short)alpha : (short)-beta;
                 //Hash store stuffs!
                 hash.record(gameCopy.GetZobrist().zobristKey, bestMove, (ushort)depthLeft, hashscore, store);
             }
