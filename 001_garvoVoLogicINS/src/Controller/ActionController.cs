@@ -300,12 +300,12 @@ namespace garvoVo.Logic.INS.Controller
                 game.GetZobrist().zobristKey ^= game.GetZobrist().zobristTreasures[currentIdx][i][activeplayer.Treasures[i] & 15];
             }
             //Determine visible tiles
-            BB9x8 nonVisTil = game.AllForestFloors[activeplayer.BoardId].BerriesBB
+            BB9x8 treasureSquares = game.AllForestFloors[activeplayer.BoardId].BerriesBB
                               | game.AllForestFloors[activeplayer.BoardId].NutsBB
                               | game.AllForestFloors[activeplayer.BoardId].MushroomsBB
                               | game.AllForestFloors[activeplayer.BoardId].FeathersBB;
             //Update Tile Visibility
-            game.AllForestFloors[activeplayer.BoardId].VisibleTreasuresBB |= BB9x8.ALL3x6BLOCKS[act.SectionId] & game.AllForestFloors[activeplayer.BoardId].OpenholesBB & nonVisTil;
+            game.AllForestFloors[activeplayer.BoardId].VisibleTreasuresBB |= BB9x8.ALL3x6BLOCKS[act.SectionId] & game.AllForestFloors[activeplayer.BoardId].OpenholesBB & treasureSquares;
         }
 
 
@@ -334,8 +334,8 @@ namespace garvoVo.Logic.INS.Controller
                 activeplayer.Treasures[i] = activeplayer.Treasures[i] + displays[i];
                 // Index 1 counts as nuts and index 3 as feathers in the stats. Other treasure
                 // types are not tracked there.
-                if(1 == i) activeplayer.Stats.NutsCollected += displays[i];
-                if(3 == i) activeplayer.Stats.FeathersCollected += displays[i];
+                if((int)TreasureType.Nut == i) activeplayer.Stats.NutsCollected += displays[i];
+                if((int)TreasureType.Feather == i) activeplayer.Stats.FeathersCollected += displays[i];
                 //Zobrist Update (Readd treasures)
                 game.GetZobrist().zobristKey ^= game.GetZobrist().zobristTreasures[currentIdx][i][activeplayer.Treasures[i] & 15];
             }
@@ -487,12 +487,12 @@ namespace garvoVo.Logic.INS.Controller
             game.Squirrel = act.UndoSquirrel;
             game.FeatherUsable = act.UndoFeather;
             //Retrieve the piece
-            Piece piece = game.GetAllPieces()[68];
+            Piece piece = game.GetAllPieces()[(int)AnimalType.Squirrel1];
             //Restore the floor
             ForestFloorController.RemovePiece(game.AllForestFloors[activeplayer.BoardId], piece, act.StartCoordinate, new List<PieceCoordinateTuple>(act.UndoForestFloor.PieceTuples));
 
             //Update Zobrist key
-            int squirrelIdx = game.GetZobrist().pieceIdToIndex[game.GetAllPieces()[68].ID];
+            int squirrelIdx = game.GetZobrist().pieceIdToIndex[game.GetAllPieces()[(int)AnimalType.Squirrel1].ID];
             game.GetZobrist().zobristKey ^= game.GetZobrist().zobristPieceOnBoard[currentIdx][squirrelIdx][BB9x8.location(act.StartCoordinate)][0][0];
         }
 
@@ -844,8 +844,8 @@ namespace garvoVo.Logic.INS.Controller
                 game.GetZobrist().zobristKey ^= game.GetZobrist().zobristTreasures[currentIdx][i][activeplayer.Treasures[i] & 15];
                 //Execute Treasureupdate
                 activeplayer.Treasures[i] = activeplayer.Treasures[i] + reward[i];
-                if (1 == i) activeplayer.Stats.NutsCollected += reward[i];
-                if (3 == i) activeplayer.Stats.FeathersCollected += reward[i];
+                if ((int)TreasureType.Nut == i) activeplayer.Stats.NutsCollected += reward[i];
+                if ((int)TreasureType.Feather == i) activeplayer.Stats.FeathersCollected += reward[i];
                 //Zobrist Update (Readd treasures)
                 game.GetZobrist().zobristKey ^= game.GetZobrist().zobristTreasures[currentIdx][i][activeplayer.Treasures[i] & 15];
             }
@@ -923,13 +923,13 @@ namespace garvoVo.Logic.INS.Controller
             }
 
             // Generate the squirrel
-            Piece piece = game.GetAllPieces()[68];
+            Piece piece = game.GetAllPieces()[(int)AnimalType.Squirrel1];
             ForestFloor floor = game.AllForestFloors[activeplayer.BoardId];
             // Update Floor position
             ForestFloorController.PlacePiece(floor, piece, act.StartCoordinate, false);
 
             // Update zobrist hash
-            int squirrelIdx = game.GetZobrist().pieceIdToIndex[game.GetAllPieces()[68].ID];
+            int squirrelIdx = game.GetZobrist().pieceIdToIndex[game.GetAllPieces()[(int)AnimalType.Squirrel1].ID];
             game.GetZobrist().zobristKey ^= game.GetZobrist().zobristPieceOnBoard[currentIdx][squirrelIdx][BB9x8.location(act.StartCoordinate)][0][0];
 
             //Send the place to the GUI

@@ -16,7 +16,7 @@ namespace garvoVo.Logic.INS.Controller
                                     Name = PlayerName,
                                     Score = 0,
                                     PiecesInBag = new System.Collections.Generic.List<int>(0),
-                                    Treasures = new int[4],
+                                    Treasures = new int[(int)TreasureType.COUNT],
                                     Stats = new Statistics()
                                 };
 

@@ -92,7 +92,7 @@ namespace garvoVo.Logic.INS.Model
 
             // Set once an orientation repeats an earlier placement, which freezes maxRotations. A
             // square piece, for example, stops at 1 and a bar stops at 2.
-            bool missing = false;
+            bool repeated = false;
             maxRotations = 1;
 
             for (int k =0; k < 4; k ++)
@@ -126,31 +126,31 @@ namespace garvoVo.Logic.INS.Model
                             // The check runs only on orientations not yet counted and only until
                             // the first repeat, so maxRotations counts the leading distinct
                             // orientations.
-                            if(k >= maxRotations && !missing)
+                            if(k >= maxRotations && !repeated)
                             {
-                                for (int i = 0; i < 9 && !missing; i++)
+                                for (int i = 0; i < 9 && !repeated; i++)
                                 {
-                                    for (int j = 0; j < 8 && !missing; j++)
+                                    for (int j = 0; j < 8 && !repeated; j++)
                                     {
                                         if (thisPiece == BitBoard0x0[i, j] && thisHole == HoleBitBoard0x0[i, j])
-                                            missing = true;
+                                            repeated = true;
                                         else if (thisPiece == BitBoard1x0[i, j] && thisHole == HoleBitBoard1x0[i, j])
-                                            missing = true;
+                                            repeated = true;
                                         else if (thisPiece == BitBoard2x0[i, j] && thisHole == HoleBitBoard2x0[i, j])
-                                            missing = true;
+                                            repeated = true;
                                         else if (thisPiece == BitBoard3x0[i, j] && thisHole == HoleBitBoard3x0[i, j])
-                                            missing = true;
+                                            repeated = true;
                                         else if (thisPiece == BitBoard0x1[i, j] && thisHole == HoleBitBoard0x1[i, j])
-                                            missing = true;
+                                            repeated = true;
                                         else if (thisPiece == BitBoard1x1[i, j] && thisHole == HoleBitBoard1x1[i, j])
-                                            missing = true;
+                                            repeated = true;
                                         else if (thisPiece == BitBoard2x1[i, j] && thisHole == HoleBitBoard2x1[i, j])
-                                            missing = true;
+                                            repeated = true;
                                         else if (thisPiece == BitBoard3x1[i, j] && thisHole == HoleBitBoard3x1[i, j])
-                                            missing = true;
+                                            repeated = true;
                                     }
                                 }
-                                if (!missing)
+                                if (!repeated)
                                     maxRotations += 1;
                             }
 

@@ -245,8 +245,8 @@ namespace garvoVo.Logic.INS.Model
                     // piece types.
                     uint pieceIndex = (uint)pieceIdToIndex[(int)((object[])action.Arguments)[0]];
                     actionPart = PLACE_ANIMAL |
-                        (uint)pieceIndex << SHORT_PIECE_INDEX_SHIFT |
-                        (uint)location << LOCATION_SHIFT | flipped << FLIPPED_SHIFT |
+                        pieceIndex << SHORT_PIECE_INDEX_SHIFT |
+                        location << LOCATION_SHIFT | flipped << FLIPPED_SHIFT |
                         (uint)(int)((object[])action.Arguments)[1] << ORIENT_SHIFT;
                     return actionPart;
                 case "PlaceSquirrel":
@@ -265,13 +265,13 @@ namespace garvoVo.Logic.INS.Model
                     Guid fromPlayerId = (Guid)((object[])action.Arguments)[5];
                     // An empty guid means the piece comes from the forest path and is encoded as
                     // 7, so there can be at most 7 players.
-                    uint playerIndex = fromPlayerId == Guid.Empty ? (uint)7 : (uint)game.PlayerGuidsSorted.IndexOf(fromPlayerId);
+                    uint playerIndex = fromPlayerId == Guid.Empty ? FORREST_PATH : (uint)game.PlayerGuidsSorted.IndexOf(fromPlayerId);
                     actionPart = PLACE_PIECE |
                         pieceIndex2 << SHORT_PIECE_INDEX_SHIFT |
                         location3 << LOCATION_SHIFT | flipped2 << FLIPPED_SHIFT |
                         (uint)(int)((object[])action.Arguments)[2] << ORIENT_SHIFT |
                         (uint)(int)((object[])action.Arguments)[1] << BAG_INDEX_SHIFT |
-                        (uint)playerIndex << PLAYER_INDEX_SHIFT;
+                        playerIndex << PLAYER_INDEX_SHIFT;
                     return actionPart;
                 case "Resign": return RESIGN;
                 default:
@@ -299,7 +299,7 @@ namespace garvoVo.Logic.INS.Model
                         Arguments = new object[] { fromTreasure, toTreasure },
                     };
                 case PLACE_ANIMAL:
-                    bool flipped = (((code >> FLIPPED_SHIFT) & FLIPPED_MASK) == (int)1);
+                    bool flipped = (((code >> FLIPPED_SHIFT) & FLIPPED_MASK) == 1);
                     int indexInAll = (int)(code >> SHORT_PIECE_INDEX_SHIFT) & (int)SHORT_PIECE_INDEX_MASK;
                     int pieceId = indexToPieceId[indexInAll];
                     int orientation = (int)(code >> ORIENT_SHIFT) & (int)ORIENT_MASK;
@@ -310,7 +310,7 @@ namespace garvoVo.Logic.INS.Model
                         Arguments = new object[] { pieceId, orientation, flipped, BB9x8.coordinateFromIndex(location) },
                     };
                 case PLACE_SQUIRREL:
-                    bool useNut = (((code >> USE_NUT_SHIFT) & USE_NUT_MASK) == (int)1);
+                    bool useNut = (((code >> USE_NUT_SHIFT) & USE_NUT_MASK) == 1);
                     int location2 = (int)(code >> LOCATION_SHIFT) & (int)LOCATION_MASK;
                     return new AIActionHolder
                     {
@@ -318,7 +318,7 @@ namespace garvoVo.Logic.INS.Model
                         Arguments = new object[] { BB9x8.coordinateFromIndex(location2), useNut },
                     };
                 case PLACE_PIECE:
-                    bool flipped2 = (((code >> FLIPPED_SHIFT) & FLIPPED_MASK) == (int)1);
+                    bool flipped2 = (((code >> FLIPPED_SHIFT) & FLIPPED_MASK) == 1);
                     int indexInAll2 = (int)(code >> SHORT_PIECE_INDEX_SHIFT) & (int)SHORT_PIECE_INDEX_MASK;
                     int pieceId2 = indexToPieceId[indexInAll2];
                     int bagIndex = (int)(code >> BAG_INDEX_SHIFT) & (int)BAG_INDEX_MASK;
