@@ -112,7 +112,7 @@ public class BoardGO : MonoBehaviour
 		BB9x8 mushroomsBB = forestFloor.MushroomsBB;
 		BB9x8 feathersBB = forestFloor.FeathersBB;
 		BB9x8 occupiedBB = forestFloor.OccupiedBB;
-		BB9x8 opengsBB = forestFloor.OpenholesBB;
+		BB9x8 openholesBB = forestFloor.OpenholesBB;
 		
 		for (int y = 0; y < 8; y++) {
 			for (int x = 0; x < 9; x++) {
@@ -148,7 +148,7 @@ public class BoardGO : MonoBehaviour
 					}
 					// On the minimap, a treasure square is hidden only when a tile covers it and
 					// it is not an open hole.
-					treasureSquare.SetActive(!Minimap || !BB9x8.SquareOn(occupiedBB, x, y) || BB9x8.SquareOn(opengsBB, x, y));
+					treasureSquare.SetActive(!Minimap || !BB9x8.SquareOn(occupiedBB, x, y) || BB9x8.SquareOn(openholesBB, x, y));
 				}
 			}
 		}
