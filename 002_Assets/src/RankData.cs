@@ -29,21 +29,17 @@ public class RankData : MonoBehaviour
 		Color color;
 		if (own)
 		{
-			Text nameText = this.NameText;
 			color = new Color(0.8901961f, 0.5921569f, 0.09803922f);
 			this.PositionText.color = color;
-			color = color;
 			this.ELOText.color = color;
-			nameText.color = color;
+			this.NameText.color = color;
 		}
 		else
 		{
-			Text nameText = this.NameText;
 			color = new Color(1f, 1f, 1f);
 			this.PositionText.color = color;
-			color = color;
 			this.ELOText.color = color;
-			nameText.color = color;
+			this.NameText.color = color;
 		}
 		this.id = id;
 	}
