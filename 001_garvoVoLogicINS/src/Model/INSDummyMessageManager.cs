@@ -7,7 +7,7 @@ namespace garvoVo.Logic.INS.Model
 {
     /// <summary>
     /// A message manager that does nothing. It is used where no display or input is needed, such as
-    /// for game copies during AI search.
+    /// for moves applied to a game that is not on screen, or a game started before it is shown.
     /// </summary>
     public class INSDummyMessageManager : IINSMessageManager
     {
