@@ -165,7 +165,6 @@ public class GameDownloader : MonoBehaviour
                                 {
                                     GameId = game.Id,
                                     PlayerDict = PlayerInfos,
-                                    PlayerOrder = new System.Collections.Generic.List<Guid>(),
                                     AdditionalGameData = game.NetworkGameInfos.AdditionalGameData,
                                     GameEndTime = DateTime.UtcNow,
                                     GameStartTime = game.MetaGameInfos.GameStartDate,
