@@ -130,13 +130,13 @@ namespace garvoVo.Tests
         public void ServerAchievements_UnlockOnlyPastTheirThresholds()
         {
             var achievements = backend.CreateServerAchievementsManager();
-            var combined = backend.CreateEmptyStatistics().Combine(new Statistics { WonMatches = 600, NutsCollected = 99 }, new Statistics { WonMatches = 400, FeathersCollected = 2 });
+            var combined = backend.CreateEmptyStatistics().Combine(new Statistics { WonMatches = 600, NutsCollected = 99, FeathersCollected = 1 }, new Statistics { WonMatches = 400, FeathersCollected = 2 });
 
             achievements.CheckStatisticsAchievements(combined, A);
             achievements.CheckStatisticsAchievements(new Statistics { NutsCollected = 100, FeathersCollected = 3 }, B);
             achievements.ExecuteEloQuentAchievement(B);
 
-            Assert.Equal(new[] { "Noob", "Champion" }, achievements.TriggeredAchievements[A]["ins"].Keys);
+            Assert.Equal(new[] { "Noob", "Champion", "Simpleton" }, achievements.TriggeredAchievements[A]["ins"].Keys);
             Assert.Equal(new[] { "Noob", "Nutcracker", "Simpleton", "DavidGoliath" }, achievements.TriggeredAchievements[B]["ins"].Keys);
         }
     }

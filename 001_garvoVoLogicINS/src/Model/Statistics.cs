@@ -36,9 +36,9 @@ namespace garvoVo.Logic.INS.Model
         }
 
         /// <summary>
-        /// Both arguments must be Statistics, otherwise the cast throws. Match counts and nuts are
-        /// added together. The current ELO score comes from the second's current, feathers come
-        /// from the second only, and the highest ELO score is the larger of the two.
+        /// Both arguments must be Statistics, otherwise the cast throws. Match counts, nuts and
+        /// feathers are added together. The current ELO score comes from the second's current, and
+        /// the highest ELO score is the larger of the two.
         /// </summary>
         public IGameStatistics Combine(IGameStatistics first, IGameStatistics second)
         {
@@ -56,7 +56,7 @@ namespace garvoVo.Logic.INS.Model
                 WonFriendlyMatches = firstS.WonFriendlyMatches + secondS.WonFriendlyMatches,
                 LostFriendlyMatches = firstS.LostFriendlyMatches + secondS.LostFriendlyMatches,
                 NutsCollected = firstS.NutsCollected + secondS.NutsCollected,
-                FeathersCollected = secondS.FeathersCollected
+                FeathersCollected = firstS.FeathersCollected + secondS.FeathersCollected
             };
 
             return combinedS;
