@@ -137,10 +137,11 @@ public class ResetPasswordManager : zfMonoBehaviourSingleton<ResetPasswordManage
         }).Fail(delegate (ApiReplyWrapper<ResetPasswordApiReply> err)
         {
             SoundManager.Instance.Play("Error");
-            // A transport failure leaves both reset panels closed and does not call CancelAction.
+            // A transport failure closes the notice and abandons the reset, as a refusal does.
             zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.ShowBlock(err.ClientError, ScriptLocalization.Get("Ok"), delegate
             {
                 zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock();
+                CancelAction();
                 if (InputTypeHelper.Controller)
                 {
                     InputTypeHelper.Instance.SetNextSelectedGameObject(lastSelected);
@@ -192,8 +193,6 @@ public class ResetPasswordManager : zfMonoBehaviourSingleton<ResetPasswordManage
                 NewPassword = newPassword,
                 Token = token
             };
-            // No Fail handler here, so a transport failure leaves the blocker shown and both
-            // panels closed.
             WebServiceHelper.Instance.ApiCall<ResetPasswordApiReply, ResetPasswordApiCommand>(cmd, false, "POST", false, default(TimeSpan)).Done(delegate (ApiReplyWrapper<ResetPasswordApiReply> reply)
             {
                 if (reply.Reply.Done)
@@ -225,6 +224,23 @@ public class ResetPasswordManager : zfMonoBehaviourSingleton<ResetPasswordManage
                     {
                         InputTypeHelper.Instance.SetNextSelectedGameObject(LoadingBlockerManager.Instance.ActionButton.gameObject);
                     }
+                }
+            }).Fail(delegate (ApiReplyWrapper<ResetPasswordApiReply> err)
+            {
+                SoundManager.Instance.Play("Error");
+                // A transport failure closes the notice and returns to the code step, as a refusal does.
+                zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.ShowBlock(err.ClientError, ScriptLocalization.Get("Ok"), delegate
+                {
+                    zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock();
+                    Step2Tweener.StartTransition("Enter");
+                    if (InputTypeHelper.Controller)
+                    {
+                        InputTypeHelper.Instance.SetNextSelectedGameObject(CodeTextField.gameObject);
+                    }
+                });
+                if (InputTypeHelper.Controller)
+                {
+                    InputTypeHelper.Instance.SetNextSelectedGameObject(LoadingBlockerManager.Instance.ActionButton.gameObject);
                 }
             });
         }

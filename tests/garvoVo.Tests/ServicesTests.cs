@@ -54,6 +54,24 @@ namespace garvoVo.Tests
             Assert.Empty(Api.Passwords);
         }
 
+        /// <summary>A new password that can't reach the server brings the code step back after Ok; a code request that can't, the login panel.</summary>
+        [Fact]
+        public void AResetThatCantReachTheServerGoesBackAfterOk()
+        {
+            Start();
+            RequestResetCode();
+            client::SRManager.Instance.ServerAddress = "http://127.0.0.1:1/";
+            Do("type CodeTextField 123456", "type PasswordTextField secret", "type RepeatTextField secret", "click ResetPasswordButton");
+            Until(() => Listed("click").Contains("Ok"));
+            Do("click Ok");
+            Until(() => Listed("click").Contains("ResetPasswordButton"));
+            Do("click ResetPasswordStep2/CancelButton", "click ForgotPasswordButton", "type EmailTextField1 player", "type EmailTextField2 example", "type EmailTextField3 org", "click RequestCodeButton");
+            Until(() => Listed("click").Contains("Ok"));
+            Do("click Ok");
+            Until(() => Listed("click").Contains("ForgotPasswordButton"));
+            Assert.Empty(Api.Passwords);
+        }
+
         [Fact]
         public void AStoreImageComesFromTheServerAndThenFromTheCache()
         {
