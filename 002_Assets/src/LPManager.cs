@@ -26,11 +26,15 @@ public class LPManager : zfMonoBehaviourSingleton<LPManager>
 
     public bool CurrentGameIsLocal { get; set; }
 
+    /// <summary>A listener already registered for the type, as a behaviour enabled again registers it, is not added twice.</summary>
     public void AddListener(Type messageType, EventHandler<FeedMessageArgs> listener)
     {
         EventHandler<FeedMessageArgs> existing;
         listeners.TryGetValue(messageType, out existing);
-        listeners[messageType] = existing + listener;
+        if (existing == null || Array.IndexOf(existing.GetInvocationList(), listener) < 0)
+        {
+            listeners[messageType] = existing + listener;
+        }
     }
 
     public void HandleMessage(garvoVoMessageBase message, bool priority)
